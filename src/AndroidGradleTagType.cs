@@ -1,0 +1,5 @@
+public enum AndroidGradleTagType
+{
+	Dependencies = 0,
+	Repositories = 1
+}

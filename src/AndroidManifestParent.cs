@@ -1,0 +1,6 @@
+public enum AndroidManifestParent
+{
+	Manifest = 0,
+	Application = 1,
+	MainActivity = 2
+}

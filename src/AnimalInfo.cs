@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct AnimalInfo
+{
+	public int minSpawnCount;
+	public int maxSpawnCount;
+	public ObjectOnTerrainType type;
+}

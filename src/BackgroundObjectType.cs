@@ -1,0 +1,6 @@
+public enum BackgroundObjectType
+{
+	None = 0,
+	Falling = 1,
+	Destroying = 2
+}

@@ -1,0 +1,6 @@
+public enum BonusType
+{
+	Weapon = 0,
+	Health = 1,
+	WeaponRegular = 2
+}

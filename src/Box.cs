@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct Box
+{
+	public GarageBoxState state;
+	public GarageBoxInfo info;
+}

@@ -1,0 +1,6 @@
+public enum CameraNearVerticalBorder
+{
+	None = 0,
+	DownBorder = 1,
+	UpBorder = 2
+}

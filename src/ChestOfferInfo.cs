@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct ChestOfferInfo
+{
+    public ChestsType chestType;
+    public int chestCount;
+}

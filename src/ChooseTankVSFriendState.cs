@@ -1,0 +1,6 @@
+internal enum ChooseTankVSFriendState
+{
+	None = 0,
+	PlayerLeftChoose = 1,
+	PlayerRightChoose = 2
+}

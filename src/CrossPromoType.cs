@@ -1,0 +1,5 @@
+public enum CrossPromoType
+{
+	Veltano = 0,
+	TapDaq = 1
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct CurvesForCameraTweens
+{
+	public CameraTweenType CameraTweenType;
+	public AnimationCurve AnimationCurve;
+}

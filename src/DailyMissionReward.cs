@@ -1,0 +1,6 @@
+public enum DailyMissionReward
+{
+	Random = 0,
+	Gems = 1,
+	Coins = 2
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct DecalDistanceInfo
+{
+	public DecalType DecalType;
+	public float DecalDistance;
+}

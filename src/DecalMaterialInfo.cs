@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public struct DecalMaterialInfo
+{
+	public Material material;
+	public int renderQueue;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct DefaultValueStruct
+{
+	public string key;
+	public string value;
+	public string description;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public struct EffectOnTerrainLevelSettings
+{
+	public LevelSettings roundSettings;
+	
+}

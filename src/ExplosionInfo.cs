@@ -1,0 +1,15 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class ExplosionInfo {
+
+    public Vector3 explosionPosition;
+	public float explosionRadius;
+    public string tankOwnerId;
+    public string weaponId;
+}
+
+public class DamageTankInfo {
+    public string id;
+    public float value;
+}

@@ -1,0 +1,5 @@
+public enum GUILayouterType
+{
+	Horizontal = 0,
+	Vertical = 1
+}

@@ -1,0 +1,6 @@
+public class GetDailyInfo
+{
+    public MultiplayerUser user;
+    public RewardsDailyInfo gift;
+    public MultiplayerUser message;
+}

@@ -1,0 +1,4 @@
+public class GetMultiplayerUserFriendsMessage
+{
+	public MultiplayerUser[] friends;
+}

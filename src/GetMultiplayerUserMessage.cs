@@ -1,0 +1,5 @@
+public class GetMultiplayerUserMessage
+{
+	public MultiplayerUser user;
+	public MultiplayerUser message;
+}

@@ -1,0 +1,5 @@
+public enum GiftHeaderType
+{
+	Blue = 0,
+	Orange = 1
+}

@@ -1,0 +1,13 @@
+using System;
+using Extensions;
+
+[Serializable]
+public struct GiftInfo
+{
+	public GiftType giftType;
+	public GiftHeaderType headerType;
+	public bool isVisibleRewardText;
+	[Enum(typeof(GiftImages)), Header("if gift type = Coins or Gems")]
+	public string spriteName;
+	public int rewardValue;
+}

@@ -1,0 +1,5 @@
+public enum GiftSequence
+{
+	Start = 0,
+	Default = 1
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct HudEffectInfo
+{
+	public WeaponOnTerrainType weaponOnTerrainType;
+	public HudEffects hudEffectsPrefab;
+}

@@ -1,0 +1,11 @@
+public enum HudElementsState
+{
+    None,
+    PlayerTankTargetingVisible,
+    PlayerTankTargetingInvisible,
+    PlayerTankMove,
+    PlayerTankShoot,
+    EnemyShoot,
+    EnemyTargeting,
+    Prepare
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITweenColor
+{
+    Color Color { get; set; }
+}

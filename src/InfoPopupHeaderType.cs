@@ -1,0 +1,6 @@
+public enum InfoPopupHeaderType
+{
+	Blue,
+	Green,
+	Orange
+}

@@ -1,0 +1,6 @@
+public enum InvitePopupType
+{
+	None,
+	Party, // Приглашение в группу
+	Lobby // Приглашение в лобби
+}

@@ -1,0 +1,6 @@
+public enum LLAchievementState
+{
+    Unlocked,
+    Revealed,
+    Hidden
+}

@@ -1,0 +1,5 @@
+public enum LLAchievementType
+{
+    Standart,
+    Incremental
+}

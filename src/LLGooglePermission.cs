@@ -1,0 +1,6 @@
+public enum LLGooglePermission
+{
+    Profile,
+    DriveAppFolder,
+    GamesLite
+}

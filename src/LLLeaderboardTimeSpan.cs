@@ -1,0 +1,6 @@
+public enum LLLeaderboardTimeSpan
+{
+    Daily,
+    Weekly,
+    AllTime
+}

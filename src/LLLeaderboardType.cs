@@ -1,0 +1,6 @@
+public enum LLLeaderboardType
+{
+    CurrentPlayer,
+    Centered,
+    Top
+}

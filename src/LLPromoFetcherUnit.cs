@@ -1,0 +1,5 @@
+public struct LLPromoFetcherUnit
+{
+	public string promoURL;
+	public LLPromoType promoType;
+}

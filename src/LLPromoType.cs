@@ -1,0 +1,6 @@
+public enum LLPromoType
+{
+    Like,
+    Comment,
+    Subscription
+}

@@ -1,0 +1,5 @@
+public enum LLPromoVisitType
+{
+	Opened,
+	Skipped
+}

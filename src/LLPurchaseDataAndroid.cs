@@ -1,0 +1,5 @@
+public struct LLPurchaseDataAndroid 
+{
+	public string signature;
+	public string purchaseDataJson;
+}

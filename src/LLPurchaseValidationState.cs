@@ -1,0 +1,7 @@
+public enum LLPurchaseValidationState
+{
+    Undefined,
+    Valid,
+    Invalid,
+    EmptyInApp
+}

@@ -1,0 +1,7 @@
+public enum LLTransactionState
+{
+    Failed,
+    Purchased,
+    RePurchased,
+    Restored
+}

@@ -1,0 +1,12 @@
+public enum LevelType
+{
+    None,
+    OneVsOneLevel,
+    VsAILevel,
+    TwoVsTwoLevel,
+    Multiplayer,
+    Conquest,
+    PlayerAndTwoAIVsThreeAI,
+    LevelTutorial,
+    LevelTournament
+}

@@ -1,0 +1,8 @@
+public class LoginResponseMessage
+{
+	public string tokenAccess;
+	public string tokenRefresh;
+	public string userId;
+	public string anonymousId;
+	public bool isRegistration;
+}

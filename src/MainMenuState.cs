@@ -1,0 +1,8 @@
+public enum MainMenuState
+{
+	SelectGameMode,
+	SelectTank,
+	UpgradeWeapons,
+	Tournament,
+	TournamentResult,
+}

@@ -1,0 +1,7 @@
+public enum Method
+{
+    Linear,
+    EaseIn,
+    EaseOut,
+    EaseInOut
+}

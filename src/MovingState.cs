@@ -1,0 +1,7 @@
+public enum MovingState
+{
+    None,
+    MoveLeft,
+    MoveRight,
+    Braking,
+}

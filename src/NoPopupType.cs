@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum NoPopupType
+{
+    NoNetwork,
+    NoServerConnect,
+    NoVideo,
+    NoResponce
+}

@@ -1,0 +1,8 @@
+public enum ObjectScaleType
+{
+    None,
+    RetinaUpScale,
+    RetinaDownScale,
+    NonRetinaUpScale,
+    NonRetinaDownScale
+}

@@ -1,0 +1,6 @@
+public enum OpenButtonType
+{
+    FreeChest,
+    Video,
+    RateUs
+}

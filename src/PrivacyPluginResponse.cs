@@ -1,0 +1,5 @@
+public enum PrivacyPluginResponse
+{
+    None,
+    AppInitializationAvailable
+}

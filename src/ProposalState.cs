@@ -1,0 +1,5 @@
+public enum ProposalState
+{
+    None,
+    Open
+}

@@ -1,0 +1,5 @@
+public class RestResponseErrorMessage
+{
+	public string message;
+	public string stack;
+}

@@ -1,0 +1,7 @@
+public enum ResultScreenType
+{
+    None,
+    Win,
+    Defeat,
+    Draw
+}

@@ -1,0 +1,5 @@
+public class RewardsDailyInfo
+{
+	public string name;
+	public int count;
+}

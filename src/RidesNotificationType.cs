@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum RidesNotificationType
+{
+    Debug,
+    Daily,
+    DailyGift
+}

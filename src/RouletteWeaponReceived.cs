@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public struct RouletteWeaponReceived
+{
+    public WeaponBarInfo WeaponBarInfo;
+    public int BattleCountWhenReceived;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct RouletteWeaponsRatio
+{
+    public float newPercent;
+    public float upgradePercent;
+    public float openWeaponsPercent;
+}

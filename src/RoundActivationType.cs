@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum RoundActivationType
+{
+    None,
+    InEndRound,
+    DuringRound
+}

@@ -1,0 +1,19 @@
+public enum ScreenType
+{
+    None,
+    Menu,
+    Versus,
+    Game,
+    Result,
+    Settings,
+    Pause,
+    Room,
+    Universal,
+    MainMenu,
+    Arsenal,
+    Garage,
+    Shop,
+    Gift,
+    SelectTank,
+    ChestShop
+}

@@ -1,0 +1,6 @@
+public enum ScrollDirection
+{
+    Horizontal,
+    Vertical,
+    ByZ
+}

@@ -1,0 +1,9 @@
+internal enum SelectTankBottomButtonsState
+{
+    None,
+    IsBouth,
+    BuySimpleTank,
+    BuyPremiumTank,
+    IsBouthAndUsed,
+    AvailableForSubscription
+}

@@ -1,0 +1,6 @@
+public class StatusMessage
+{
+	public string match;
+	public string lobby;
+	public string party;
+}

@@ -1,0 +1,5 @@
+public class StatusUserMessage
+{
+	public string _id;
+	public StatusMessage state;
+}

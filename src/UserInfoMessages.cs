@@ -1,0 +1,13 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class DriverIDMessage : ActMessage {
+
+    public string DriverID;
+}
+
+public class PlayerOnlineMessage : ActMessage {
+
+    public string UserID;
+    public bool IsOnline;
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+using Assets.Scripts.Utils;
+
+public class WeaponLevelUpgradeSettings : MonoBehaviour
+{
+
+    #region Serializable Fields
+
+    [SerializeField]
+    private WeaponLevelSettings[] weaponLevelSettings;
+
+    #endregion
+
+    #region Properties
+
+    public WeaponLevelSettings[] WeaponLevelSettings
+    {
+        get
+        {
+            return weaponLevelSettings;
+        }
+    }
+
+
+
+    #endregion
+}
