@@ -9,5 +9,6 @@ public enum BezierPlatformType
 	NukeExplodeCrater = 6,
 	Hyperblast = 7,
 	PortGrass = 8,
-	ChinaGrass = 9
+	ChinaGrass = 9,
+	Basic = 10
 }

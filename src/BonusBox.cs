@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using GameBaseCore;
 using BestHTTP.SocketIO;
+using Newtonsoft.Json;
 
 public class BonusBox : MonoBehaviour
 {

@@ -351,7 +351,7 @@ public class CardsManager : SingletonMonoBehaviour<CardsManager>
         }
 
         SingletonMonoBehaviour<ProgressManager>.Instance.IsWeaponOpenPopupShowedFromRoulette = false;
-        GetWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as GetWeaponPopup;
+        OpenWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as OpenWeaponPopup;
 
         if (popup != null)
         {

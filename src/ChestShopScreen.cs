@@ -1,4 +1,3 @@
-using Logic.CardsLogic;
 
 using UnityEngine;
 using System.Collections.Generic;
@@ -168,7 +167,7 @@ public class ChestShopScreen : GUIScreen
         {
 			OnChestShopShowing(true);
         }
-		GetWeaponPopup.OnMultipleChestsOpened += GetWeaponPopup_OnMultipleChestsOpened;
+		OpenWeaponPopup.OnMultipleChestsOpened += GetWeaponPopup_OnMultipleChestsOpened;
 		RoulettePopup.OnMultipleChestsOpened += RoulettePopup_OnMultipleChestsOpened;
 		CardsManager.OnNewCardsGenerated += CardsManager_OnNewCardsGenerated;
         CardsManager.OnCardsStatesChanged += CardsManager_OnCardsStatesChanged;
@@ -204,7 +203,7 @@ public class ChestShopScreen : GUIScreen
         {
 			OnChestShopShowing(false);
         }
-		GetWeaponPopup.OnMultipleChestsOpened -= GetWeaponPopup_OnMultipleChestsOpened;
+		OpenWeaponPopup.OnMultipleChestsOpened -= GetWeaponPopup_OnMultipleChestsOpened;
 		RoulettePopup.OnMultipleChestsOpened -= RoulettePopup_OnMultipleChestsOpened;
 		CardsManager.OnNewCardsGenerated -= CardsManager_OnNewCardsGenerated;
         CardsManager.OnCardsStatesChanged -= CardsManager_OnCardsStatesChanged;
@@ -527,7 +526,7 @@ public class ChestShopScreen : GUIScreen
 
 	private void AdvertisingManager_OnOfferwallRewardReady(int rewardAmount)
 	{
-		Popup popup = GUIManager.ShowPopup(PopupType.OfferWallReward);
+		GUIPopup popup = GUIManager.ShowPopup(PopupType.OfferWallReward);
 		OfferWallRewardPopup offerWallRewardPopup = popup as OfferWallRewardPopup;
 
 		if (offerWallRewardPopup != null)

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-using GameBaseCore;
 
 public class DailyMissionBase : MonoBehaviour
 {

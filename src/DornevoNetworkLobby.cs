@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BestHTTP.SocketIO;
-using BestHTTP.SocketIO.Events;
 using UnityEngine;
 
 public class DornevoNetworkLobby : MonoBehaviour

@@ -1,4 +1,3 @@
-using BestHTTP.SocketIO;
 
 using UnityEngine;
 

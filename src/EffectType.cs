@@ -127,5 +127,9 @@ public enum EffectType
 	TankAcid = 124,
 	TankTigerSteamCycle = 125,
 	TankAtomicParticleOnShot = 126,
-    FullSplash = 127
+    FullSplash = 127,
+	TankSelect = 128,
+	TankDeselect = 129,
+	TankDustJumpLeft = 130,
+	TankDustJumpRigth = 131
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Spine;
-using AnimationState = Spine.AnimationState;
 using Spine.Unity;
 
 public class GameScreenNewControls : GUIScreen, IGameScreen

@@ -15,5 +15,6 @@ public enum GameState
 	Shop = 12,
 	Gift = 13,
 	SelectTank = 14,
-	ChestShop = 15
+	ChestShop = 15,
+	Map = 16
 }

@@ -1,5 +1,5 @@
+using UnityEngine;
 using System;
-using Extensions;
 
 [Serializable]
 public struct GiftInfo

@@ -2,7 +2,6 @@ using System;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto.Tls;
-using BestHTTP;
 using SystemX509 = System.Security.Cryptography.X509Certificates;
 
 public class HTTPCustomSertificateVerifier : ICertificateVerifyer

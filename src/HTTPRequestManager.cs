@@ -3,10 +3,7 @@ using UnityEngine;
 using Newtonsoft.Json;
 using System;
 using BestHTTP;
-using UnityEngine.SocialPlatforms;
 using System.Text;
-using BestHTTP.SocketIO;
-using BestHTTP.SocketIO.Events;
 
 public class HTTPRequestManager : SingletonMonoBehaviour<HTTPRequestManager> 
 {

@@ -273,7 +273,7 @@ public class Level : MonoBehaviour
                     float damage = damageInfo.explosionDamage * explodeImpact * damageInfo.ownerTank.DamageMultiplier;
 
                     TankShieldBarrier shieldBarrier = null;
-                    bool isTankUnderShieldBarrier = EffectOnTerrainManager.IsTankUnderShieldBarier(tank, out shieldBarrier);
+                    bool isTankUnderShieldBarrier = EffectOnTerrainManager.IsTankUnderShieldBarier(tank, ref shieldBarrier);
                     if (isTankUnderShieldBarrier)
                     {
                         shieldBarrier.ApplyDamage((int)damage);
@@ -460,7 +460,7 @@ public class Level : MonoBehaviour
         if (!damagedTank.IsAlive) return;
 
         TankShieldBarrier shieldBarrier = null;
-        bool isTankUnderShieldBarrier = EffectOnTerrainManager.IsTankUnderShieldBarier(damagedTank, out shieldBarrier);
+        bool isTankUnderShieldBarrier = EffectOnTerrainManager.IsTankUnderShieldBarier(damagedTank, ref shieldBarrier);
         if (isTankUnderShieldBarrier)
         {
             shieldBarrier.ApplyDamage(hitDamage);

@@ -13,5 +13,9 @@ public enum LevelState
     MasterWaitAllCancelRound,
     WaitMasterApprove,
     PreFinish,
-    Finish
+    Finish,
+    TargetingPlayer,
+    TargetingPlayerPC,
+    FirstTeamAnimation,
+    SecondTeamAnimation
 }

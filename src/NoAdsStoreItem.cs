@@ -1,4 +1,3 @@
-using Modules.AnalyticsModule;
 
 public class NoAdsStoreItem : StoreItem {
 

@@ -1,5 +1,4 @@
 using System;
-using BestHTTP;
 using UnityEngine;
 
 public class NotificationManager : SingletonMonoBehaviour<NotificationManager>

@@ -101,6 +101,18 @@ public class OpenWeaponPopup : GUIPopup {
         get; set;
     }
 
+    public UpgradeLevelType Type {
+        get; set;
+    }
+
+    public Vector3 StartCardPosition {
+        get; set;
+    }
+
+    public static event System.Action OnMultipleChestsOpened;
+
+    private Vector3 weaponSpriteLocalPosition;
+
 
 
     #endregion
@@ -110,6 +122,7 @@ public class OpenWeaponPopup : GUIPopup {
         matrixWeapon = Instantiate(matrixWeaponPrefab, CachedTransform);
         matrixWeapon.CachedTransform.localPosition = Vector3.zero;
         IsShowStartTween = true;
+        weaponSpriteLocalPosition = weaponSprite.CachedTransform.localPosition;
     }
 
     protected override void OnEnable() {
@@ -147,6 +160,12 @@ public class OpenWeaponPopup : GUIPopup {
             spriteTween.Play(true);
         } else {
             spriteTween.SetEndStateImmediately();
+        }
+        weaponSprite.CachedTransform.localPosition = weaponSpriteLocalPosition;
+        if(IsShowStartTween && StartCardPosition != Vector3.zero) {
+            weaponSprite.CachedTransform.position = new Vector3(StartCardPosition.x, StartCardPosition.y, weaponSprite.CachedTransform.position.z);
+            TweenPosition.SetPosition(weaponSprite.gameObject, weaponSpriteLocalPosition, spriteTween.duration);
+            StartCardPosition = Vector3.zero;
         }
         cell = matrixWeapon.GetWeapon(currentWeapon.WeaponType);
         cell.gameObject.SetActive(false);
@@ -202,6 +221,9 @@ public class OpenWeaponPopup : GUIPopup {
 
                     if(onFinished != null) {
                         onFinished.Invoke(control);
+                    }
+                    if(OnMultipleChestsOpened != null) {
+                        OnMultipleChestsOpened();
                     }
                 };
             }

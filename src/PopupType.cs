@@ -41,5 +41,9 @@ public enum PopupType
 	SettingsGDPRPopup,
     TankOfferProposal,
     TankOfferAlert,
-    MultiplayerUpdate
+    MultiplayerUpdate,
+    Settings,
+    SettingsWithPrivacy,
+    GamePausedPopup,
+    GamePausedPopupWithoutPrivacy
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Text;
 using MiniJSON;
 using BestHTTP.Extensions;
+using Newtonsoft.Json;
 
 public class ProgressManager : SingletonMonoBehaviour<ProgressManager>
 {

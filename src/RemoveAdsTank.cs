@@ -1,6 +1,5 @@
 using Spine;
 using UnityEngine;
-using Event = Spine.Event;
 
 public class RemoveAdsTank : MonoBehaviour
 {

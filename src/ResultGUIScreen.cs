@@ -6,12 +6,6 @@ using Spine.Unity;
 using Event = Spine.Event;
 
 
-public enum OpenButtonType
-{
-    FreeChest,
-    Video
-}
-
 /// <summary>
 /// Result screen gui screen. Result screen.
 /// </summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Spine;
 using Spine.Unity;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 
 public class RoulettePopup : GUIPopup
@@ -549,7 +548,7 @@ public class RoulettePopup : GUIPopup
                 case RouletteRewardType.WeaponBigShot10:
                 case RouletteRewardType.TankUpgrade1:
                 case RouletteRewardType.TankUpgrade2:
-                    GetWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as GetWeaponPopup;
+                    OpenWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as OpenWeaponPopup;
                     if (popup != null)
                     {
                         popup.StartCardPosition = cachedSlots[16].transform.position;
@@ -694,7 +693,7 @@ public class RoulettePopup : GUIPopup
             case RouletteRewardType.WeaponBigShot10:
             case RouletteRewardType.TankUpgrade1:
             case RouletteRewardType.TankUpgrade2:
-                GetWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as GetWeaponPopup;
+                OpenWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as OpenWeaponPopup;
                 if (popup != null)
                 {
                     popup.StartCardPosition = cachedSlots[16].transform.position;
@@ -735,7 +734,7 @@ public class RoulettePopup : GUIPopup
             case RouletteRewardType.WeaponBigShot10:
             case RouletteRewardType.TankUpgrade1:
             case RouletteRewardType.TankUpgrade2:
-                GetWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as GetWeaponPopup;
+                OpenWeaponPopup popup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ReturnPopupWithId(PopupType.OpenWeapon) as OpenWeaponPopup;
                 if (popup != null)
                 {
                     popup.StartCardPosition = cachedSlots[16].transform.position;

@@ -1,5 +1,3 @@
-using Core.Extesions;
-using Profile;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Modules.AnalyticsModule;
 using UnityEngine;
 
 public class StarterPackStoreItem : StoreItem {

@@ -61,7 +61,7 @@ public class Stone : MonoBehaviour {
 				if (levelObject.CollideObjectType == CollideObjectType.Tank) {
 					Tank tank = levelObject.GetComponent<Tank>();
 
-					if (tank.MovingState != TankMovingState.Idle) {
+					if (tank.MovingState != MovingState.None) {
 						CachedRigidbody.AddForce((Vector2.up + collision.relativeVelocity.normalized) * this.tankPushStone, ForceMode2D.Impulse);
 					}
 				}

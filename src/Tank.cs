@@ -413,7 +413,7 @@ public class Tank : MonoBehaviour
     /// </summary>
     private TrajectoryDrawer trajectoryDrawer;
 
-    private GUITankArrow tankArrow;
+    private TankNavigationArrow tankArrow;
     private TankDefensiveProtocol tankDefensiveProtocol;
     private TankShieldBarrier tankShieldBarrier;
     
@@ -1045,7 +1045,7 @@ public class Tank : MonoBehaviour
                     {
                         TankHealthPointsMessage message = new TankHealthPointsMessage();
                         message.playerId = MultiplayerManager.Instance.Player.id;
-                        message.key = (int)MultiplayerMessageType.ChangeHealthPoints;
+                        message.key = (int)MultiplayerEventCodes.HealthPoints;
                         message.healthPoints = healthPoints;
                         message.DriverID = DriverID;
                         CachedWebsocketsManager.SendAct(message);
@@ -1171,7 +1171,7 @@ public class Tank : MonoBehaviour
                         if (LevelManager.CurrentLevelType == LevelType.Multiplayer && DriverID == MultiplayerManager.Instance.Player.id)
                         {
                             MovementStateChangeMessage message = new MovementStateChangeMessage();
-                            message.key = (int)MultiplayerMessageType.MovementStateChange;
+                            message.key = (int)MultiplayerEventCodes.MovementStateChange;
                             message.MovingStateType = (int)value;
                             message.DriverID = DriverID;
                             message.Position = CachedTransform.position;
@@ -2603,7 +2603,7 @@ public class Tank : MonoBehaviour
         if (LevelManager.CurrentLevelType == LevelType.Multiplayer && isNeedSend)
         {
             ShootingInfoMessage message = new ShootingInfoMessage();
-            message.key = (int)MultiplayerMessageType.ShootingInfo;
+            message.key = (int)MultiplayerEventCodes.ShootingInfo;
             message.DriverID = DriverID;
             message.WeaponNameKey = weaponNameKey;
 
@@ -2840,7 +2840,7 @@ public class Tank : MonoBehaviour
                 {
                     WasBarrelAngleChanged = false;
                     BarrelTransformMessage message = new BarrelTransformMessage();
-                    message.key = (int)MultiplayerMessageType.BarrelTransform;
+                    message.key = (int)MultiplayerEventCodes.BarrelTransform;
                     message.DriverID = DriverID;
                     message.Angle = BarrelAngle;
                     CachedWebsocketsManager.SendAct(message);
@@ -2944,15 +2944,15 @@ public class Tank : MonoBehaviour
         string jsonString = WebsocketsManager.PayloadToJson(p.Payload, "act");
         switch (eventcode)
         {
-            case (int)MultiplayerMessageType.MovementStateChange:
+            case (int)MultiplayerEventCodes.MovementStateChange:
                 MovementStateChangeMessage message = JsonConvert.DeserializeObject<MovementStateChangeMessage>(jsonString);
                 HandleMovingState(message);
                 break;
-            case (int)MultiplayerMessageType.BarrelTransform:
+            case (int)MultiplayerEventCodes.BarrelTransform:
                 BarrelTransformMessage barrelTransforMessage = JsonConvert.DeserializeObject<BarrelTransformMessage>(jsonString);
                 HandleBarrelTransrorm(barrelTransforMessage.DriverID, barrelTransforMessage.Angle);
                 break;
-            case (int)MultiplayerMessageType.ChangeHealthPoints:
+            case (int)MultiplayerEventCodes.HealthPoints:
                 if (!MultiplayerManager.Instance.AmIMasterPlayer)
                 {
                     TankHealthPointsMessage healthPointsMessage = JsonConvert.DeserializeObject<TankHealthPointsMessage>(jsonString);
@@ -2962,7 +2962,7 @@ public class Tank : MonoBehaviour
                     }
                 }
                 break;
-            case (int)MultiplayerMessageType.ShootingInfo:
+            case (int)MultiplayerEventCodes.ShootingInfo:
                 ShootingInfoMessage sttingInfoMessage = JsonConvert.DeserializeObject<ShootingInfoMessage>(jsonString);
                 if (sttingInfoMessage.DriverID == DriverID)
                 {

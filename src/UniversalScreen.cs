@@ -1,5 +1,4 @@
 using System;
-using Tabtale.TTPlugins;
 using UnityEngine;
 
 // Универсальный экран над Garage, Menu и Arsenal экранами. Попытка собрать кнопки для них всех на одном экране.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Newtonsoft.Json;
 
 public class DriverIDMessage : ActMessage {
 

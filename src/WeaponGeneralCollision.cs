@@ -1,5 +1,4 @@
 using UnityEngine;
-using Kit;
 
 public class WeaponGeneralCollision : WeaponGeneral
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Assets.Scripts.Utils;
 
 public class WeaponLevelUpgradeSettings : MonoBehaviour
 {

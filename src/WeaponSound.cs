@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.Utils;
 
 [DisallowMultipleComponent]
 public class WeaponSound : MonoBehaviour

@@ -1,0 +1,6 @@
+public class AccountInfoTank
+{
+	public TankType type;
+	public int level;
+	public int cards;
+}

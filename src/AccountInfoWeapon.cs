@@ -1,0 +1,5 @@
+public class AccountInfoWeapon
+{
+	public WeaponType type;
+	public int level;
+}

@@ -1,0 +1,11 @@
+public enum AchivementType
+{
+	BattleMaster,
+	DeadEye,
+	DamageDealer,
+	ChestMaster,
+	Weaponsmith,
+	TankDeath,
+	TankWasted,
+	TankHealthPointsChanged
+}

@@ -1,0 +1,4 @@
+public class ActMessage
+{
+	public int key;
+}

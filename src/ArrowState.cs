@@ -1,0 +1,5 @@
+public enum ArrowState
+{
+	Left,
+	Right
+}

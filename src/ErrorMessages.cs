@@ -1,0 +1,4 @@
+public static class ErrorMessages
+{
+	public const string TOKEN_EXPRIED = "TOKEN_EXPIRED";
+}

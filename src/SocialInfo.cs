@@ -1,0 +1,7 @@
+public class SocialInfo
+{
+	public string fbId;
+	public string gameCenterId;
+	public bool isOnline;
+	public bool isInBattle;
+}

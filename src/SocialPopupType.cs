@@ -1,0 +1,7 @@
+public enum SocialPopupType
+{
+	None,
+	InstagramFirst,
+	InstagramSecond,
+	Invite
+}

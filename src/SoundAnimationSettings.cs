@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct SoundAnimationSettings
+{
+    public string animationName;
+    public string audioKey;
+}

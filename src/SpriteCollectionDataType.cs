@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct SpriteCollectionDataType
+{
+	public GiftType type;
+	public tk2dSpriteCollectionData collectionData;
+}

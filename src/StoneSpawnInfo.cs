@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct StoneSpawnInfo
+{
+    public DecalType DecalType;
+    public int StoneCount;
+}

@@ -1,0 +1,8 @@
+public enum TankOfferItemType
+{
+	Tank,
+	Weapon,
+	Chest,
+	Coins,
+	Gems
+}

@@ -1,0 +1,6 @@
+public enum TankShopType
+{
+	Usual,
+	Premium,
+	DiamondMembership
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TankUpgradeInfo
+{
+	public int level;
+	public int cards;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct TankWeaponsInfo
+{
+	public TankType TankType;
+	public WeaponType[] weaponTypes;
+}

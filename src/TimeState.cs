@@ -1,0 +1,6 @@
+public enum TimeState
+{
+	Undefined,
+	Good,
+	Cheated
+}

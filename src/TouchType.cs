@@ -1,0 +1,9 @@
+public enum TouchType
+{
+	None,
+	Tap,
+	Swipe,
+	Zoom,
+	Target,
+	TankControl
+}

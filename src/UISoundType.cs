@@ -1,0 +1,6 @@
+public enum UISoundType
+{
+	Button,
+	OkButton,
+	CancelButton
+}

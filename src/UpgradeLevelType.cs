@@ -1,0 +1,5 @@
+public enum UpgradeLevelType
+{
+	UpgradeTank,
+	UpgradeWeapon
+}

@@ -1,0 +1,5 @@
+public enum UpperCornerEffectType
+{
+	None,
+	ShieldBarrier
+}

@@ -1,0 +1,18 @@
+public enum VibrationType
+{
+	None,
+	Standard,
+	Alert,
+	Peek,
+	Pop,
+	Cancel,
+	TryAgain,
+	Failed,
+	NotificationSuccess,
+	NotificationWarning,
+	NotificationError,
+	ImpactLight,
+	ImpactMedium,
+	ImpactHeavy,
+	Selection
+}

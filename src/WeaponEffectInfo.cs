@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct WeaponEffectInfo
+{
+	public WeaponEffectType weaponEffectType;
+	public AssetLink effectPrefabLink;
+}

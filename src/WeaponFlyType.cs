@@ -1,0 +1,5 @@
+public enum WeaponFlyType
+{
+	PhysicalArc = 0,
+	Direct = 1
+}

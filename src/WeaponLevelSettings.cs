@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public struct WeaponLevelSettings
+{
+	public WeaponSpawnObjects[] weaponSpawnObjects;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct WeaponOfferInfo
+{
+	public WeaponType weaponType;
+	public int weaponCardsCount;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct WeaponSoundInfo
+{
+	public WeaponSoundType weaponSoundType;
+	public string audioKey;
+}

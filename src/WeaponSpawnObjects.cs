@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct WeaponSpawnObjects
+{
+	public WeaponGeneral spawnWeapon;
+	public int spawnWeaponCount;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct WeaponUpgradeInfo
+{
+	public int Level;
+	public int EnoughCardCount;
+	public int EnoughMoney;
+}

@@ -1,0 +1,6 @@
+public enum rowsOrColumns3
+{
+	One = 1,
+	Two = 2,
+	Three = 3
+}

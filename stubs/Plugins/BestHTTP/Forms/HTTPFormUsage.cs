@@ -1,0 +1,11 @@
+// Stands in for BestHTTP's HTTPFormUsage: how the added fields are sent.
+namespace BestHTTP.Forms
+{
+	public enum HTTPFormUsage
+	{
+		Automatic,
+		UrlEncoded,
+		Multipart,
+		RawJSon
+	}
+}

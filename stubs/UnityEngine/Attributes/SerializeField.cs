@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.SerializeField.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+}

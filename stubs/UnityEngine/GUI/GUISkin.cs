@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.GUISkin: the styles GUI draws with.
+namespace UnityEngine
+{
+    public sealed class GUISkin : Object
+    {
+        public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
+        public GUIStyle button { get; set; } = new GUIStyle { name = "button", fontSize = 0, alignment = TextAnchor.MiddleCenter };
+        public GUIStyle label { get; set; } = new GUIStyle { name = "label", wordWrap = true };
+        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
+        public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
+        public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for UnityEngine.Collider2D: a shape in world space that Physics2D queries and the stand-in's simple contacts use.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        [SerializeField] private bool m_IsTrigger;
+        [SerializeField] private Vector2 m_Offset;
+        [SerializeField] private float m_Density = 1f;
+
+        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+        public float density { get { return m_Density; } set { m_Density = value; } }
+        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+        public Bounds bounds { get { return Shape2D.BoundsOf(WorldPaths(), transform.position.z); } }
+
+        internal virtual bool IsClosed { get { return true; } }
+
+        internal virtual List<Vector2[]> WorldPaths() { return new List<Vector2[]>(); }
+
+        internal bool IsLive { get { return this != null && isActiveAndEnabled; } }
+
+        internal Vector2[] ToWorld(Vector2[] local)
+        {
+            Transform t = transform;
+            Vector2[] world = new Vector2[local.Length];
+            for (int i = 0; i < local.Length; i++) world[i] = t.TransformPoint(local[i] + m_Offset);
+            return world;
+        }
+
+        internal virtual bool ContainsPoint(Vector2 point)
+        {
+            if (!IsClosed) return false;
+            foreach (Vector2[] path in WorldPaths())
+            {
+                if (path.Length > 2 && Shape2D.PointInPolygon(point, path)) return true;
+            }
+            return false;
+        }
+
+        internal virtual bool RaycastShape(Vector2 origin, Vector2 direction, float maxDistance, out float distance, out Vector2 normal)
+        {
+            return Shape2D.RayPaths(origin, direction, maxDistance, WorldPaths(), IsClosed, out distance, out normal);
+        }
+
+        internal virtual float DistanceTo(Vector2 point)
+        {
+            return ContainsPoint(point) ? 0f : Shape2D.DistanceToPaths(point, WorldPaths(), IsClosed);
+        }
+
+        internal bool Overlaps(Collider2D other)
+        {
+            if (!bounds.Intersects(other.bounds)) return false;
+            if (other is CircleCollider2D circle) return DistanceTo(circle.WorldCenter) <= circle.WorldRadius;
+            if (this is CircleCollider2D own) return other.DistanceTo(own.WorldCenter) <= own.WorldRadius;
+            List<Vector2[]> mine = WorldPaths(), theirs = other.WorldPaths();
+            foreach (Vector2[] path in mine) foreach (Vector2 p in path) if (other.ContainsPoint(p)) return true;
+            foreach (Vector2[] path in theirs) foreach (Vector2 p in path) if (ContainsPoint(p)) return true;
+            foreach (Vector2[] a in mine)
+            {
+                int ca = IsClosed ? a.Length : a.Length - 1;
+                for (int i = 0; i < ca; i++)
+                {
+                    foreach (Vector2[] b in theirs)
+                    {
+                        int cb = other.IsClosed ? b.Length : b.Length - 1;
+                        for (int j = 0; j < cb; j++)
+                        {
+                            if (Shape2D.SegmentsIntersect(a[i], a[(i + 1) % a.Length], b[j], b[(j + 1) % b.Length])) return true;
+                        }
+                    }
+                }
+            }
+            return false;
+        }
+
+        public bool OverlapPoint(Vector2 point) { return ContainsPoint(point); }
+
+        public bool IsTouching(Collider2D collider) { return collider != null && collider.IsLive && IsLive && Overlaps(collider); }
+
+        public bool IsTouchingLayers() { return IsTouchingLayers(Physics2D.AllLayers); }
+
+        public bool IsTouchingLayers(int layerMask)
+        {
+            foreach (Collider2D other in Physics2D.LiveColliders())
+            {
+                if (other != this && (layerMask & (1 << other.gameObject.layer)) != 0 && Overlaps(other)) return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.TextureFormat (the formats the game creates textures with).
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        ARGB4444 = 2,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        RGB565 = 7,
+        RGBA4444 = 13,
+        BGRA32 = 14
+    }
+}
