@@ -9,7 +9,7 @@ public class AchievementBase
 	private AchivementType currentType;
 	private string achievementID;
 	private int reach;
-	private int progress;
+	private float progress;
 	private bool isReached;
 
 	public AchievementBase(AchivementType type, string id, int reach)
@@ -17,7 +17,7 @@ public class AchievementBase
 		currentType = type;
 		achievementID = id;
 		this.reach = reach;
-		progress = CustomPlayerPrefs.GetInt(PROGRESS_KEY + id, 0);
+		progress = CustomPlayerPrefs.GetFloat(PROGRESS_KEY + id, 0f);
 		isReached = CustomPlayerPrefs.GetBool(REACHED_KEY + id, false);
 	}
 
@@ -25,7 +25,7 @@ public class AchievementBase
 	{
 		achievementID = id;
 		reach = PERCENT_REACH;
-		progress = Mathf.RoundToInt(percentCompleted);
+		progress = percentCompleted;
 		isReached = completed;
 	}
 
@@ -45,7 +45,7 @@ public class AchievementBase
 		}
 	}
 
-	public int Progress
+	public float Progress
 	{
 		get
 		{
@@ -65,14 +65,14 @@ public class AchievementBase
 	{
 		get
 		{
-			return reach > 0 ? Mathf.Clamp01((float)progress / reach) * PERCENT_REACH : 0.0;
+			return reach > 0 ? Mathf.Clamp01(progress / reach) * PERCENT_REACH : 0.0;
 		}
 	}
 
-	public void ChangeProgress(int newProgress)
+	public void ChangeProgress(float newProgress)
 	{
 		progress = newProgress;
-		CustomPlayerPrefs.SetInt(PROGRESS_KEY + achievementID, progress);
+		CustomPlayerPrefs.SetFloat(PROGRESS_KEY + achievementID, progress);
 
 		if (!isReached && progress >= reach)
 		{

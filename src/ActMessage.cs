@@ -1,4 +1,5 @@
 public class ActMessage
 {
 	public int key;
+	public string playerId;
 }

@@ -37,7 +37,11 @@ public class EmojiSkeletonAnimation : MonoBehaviour
 
     private void LateUpdate()
     {
-        if (Tank != null && Tank.AimCircle != null)
+        if (currentPosition != null && currentPosition.anchor != null)
+        {
+            transform.position = currentPosition.anchor.position;
+        }
+        else if (Tank != null && Tank.AimCircle != null)
         {
             transform.position = Tank.AimCircle.transform.position + offsetFromTank;
         }
@@ -53,7 +57,7 @@ public class EmojiSkeletonAnimation : MonoBehaviour
         CurrentEmoji = type;
         gameObject.SetActive(true);
 
-        GameScreen gameScreen = SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
+        IGameScreen gameScreen = SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
         if (currentPosition == null && gameScreen != null && Tank != null)
         {
             currentPosition = gameScreen.GetPositionForEmoji(!Tank.IsRightTank);

@@ -226,7 +226,7 @@ public class GUIControl : MonoBehaviour
 	{
 		foreach (TweenData data in tweensData)
 		{
-			if (data.tween != null && data.tween.isActiveAndEnabled)
+			if (data.tween != null && data.tween.style == Style.Once && data.tween.isActiveAndEnabled)
 			{
 				return true;
 			}

@@ -82,8 +82,7 @@ public class GUILayouter : MonoBehaviour, ILayoutCellHandler
 	{
 		if (isRoot)
 		{
-			Camera camera = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera;
-			Vector3 center = camera != null ? camera.transform.position : CachedTransform.position;
+			Vector3 center = CachedTransform.position;
 			float offset = GUIManager.Offset.x;
 			float width = ScreenDimensions.Width - 2f * offset;
 			layoutRect = new Rect(center.x - width / 2f, center.y - ScreenDimensions.Height / 2f, width, ScreenDimensions.Height);

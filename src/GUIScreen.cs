@@ -5,33 +5,43 @@ public class GUIScreen : GUIControl
 	[SerializeField]
 	private ScreenType type;
 
+	private bool isOpened;
+	private bool isAnimating;
+
 	public ScreenType Type
 	{
 		get { return type; }
 	}
 
+	public bool IsOpened
+	{
+		get { return isOpened; }
+	}
+
+	public bool IsAnimating
+	{
+		get { return isAnimating; }
+	}
+
 	public virtual void OpenAnimationStart()
 	{
-		GUIManager.InputDisable(this);
+		isAnimating = true;
 	}
 
 	public virtual void OpenAnimationEnd()
 	{
-		GUIManager.InputEnable(this);
+		isAnimating = false;
+		isOpened = true;
 	}
 
 	public virtual void CloseAnimationStart()
 	{
-		GUIManager.InputDisable(this);
+		isAnimating = true;
+		isOpened = false;
 	}
 
 	public virtual void CloseAnimationEnd()
 	{
-		GUIManager.InputEnable(this);
-	}
-
-	protected virtual void OnDestroy()
-	{
-		GUIManager.InputEnable(this);
+		isAnimating = false;
 	}
 }

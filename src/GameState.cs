@@ -16,5 +16,6 @@ public enum GameState
 	Gift = 13,
 	SelectTank = 14,
 	ChestShop = 15,
-	Map = 16
+	Map = 16,
+	Tutorial = 17
 }

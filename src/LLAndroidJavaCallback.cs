@@ -16,6 +16,16 @@ public class LLAndroidJavaCallback
 		return new LLAndroidJavaCallback(callback, delay);
 	}
 
+	public static LLAndroidJavaCallback ProxyCallback<T>(Action<T> callback, float delay = -1f)
+	{
+		return new LLAndroidJavaCallback(callback, delay);
+	}
+
+	public static LLAndroidJavaCallback ProxyCallback<T1, T2>(Action<T1, T2> callback, float delay = -1f)
+	{
+		return new LLAndroidJavaCallback(callback, delay);
+	}
+
 	public void Invoke(params object[] args)
 	{
 		if (callback == null)

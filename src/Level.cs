@@ -1000,7 +1000,7 @@ public class Level : MonoBehaviour
         {
             if (currentPositiveFeedback == null)
             {
-                GameScreen gameScreen = SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
+                IGameScreen gameScreen = SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
                 currentPositiveFeedback = Instantiate(positiveFeedbackPrefab, gameScreen.DamageLayoutCell.CachedTransform.position, Quaternion.identity, gameScreen.CachedTransform);
                 currentPositiveFeedback.transform.position = gameScreen.DamageLayoutCell.CachedTransform.position;
             }

@@ -48,10 +48,10 @@ public class LevelMultiplayer : Level
     {
         base.Awake();
 
-        MultiplayerEventPlayer[] players = MultiplayerManager.AllPlayers;
-        if (players != null && players.Length > 0 && MultiplayerManager.MasterPlayer != null && MultiplayerManager.MasterPlayer.info != null)
+        MultiplayerEventPlayer masterPlayer = GetMasterPlayer();
+        if (masterPlayer != null && masterPlayer.info != null)
         {
-            RandomSeeds = MultiplayerManager.MasterPlayer.info.RandomSeeds;
+            RandomSeeds = masterPlayer.info.RandomSeeds;
         }
         if (RandomSeeds == null || RandomSeeds.Length == 0)
         {
@@ -145,7 +145,34 @@ public class LevelMultiplayer : Level
         message.MapInfo.BackgroundType = (int)terrainManager.CurrentBackgroundType;
         message.MapInfo.KeyFramePropertiesForCurve = terrainManager.KeyFramePropertiesForGeneratingCurve;
         message.EffectOnTerrainInfos = new List<MultiplayerEffectOnTerrainInfo>();
+        for (int i = 0; i < WeaponsOnTerrain.Count; i++)
+        {
+            EffectOnTerrain effect = WeaponsOnTerrain[i];
+            if (effect != null)
+            {
+                MultiplayerEffectOnTerrainInfo effectInfo = new MultiplayerEffectOnTerrainInfo();
+                effectInfo.ID = i;
+                effectInfo.OwnerDriverID = effect.OwnerTank != null ? effect.OwnerTank.DriverID : null;
+                effectInfo.WeaponOnTerrainType = effect.WeaponOnTerrainType;
+                effectInfo.StartRound = effect.StartRound;
+                effectInfo.Position = effect.CachedTransform.position;
+                message.EffectOnTerrainInfos.Add(effectInfo);
+            }
+        }
         message.BonusBoxes = new List<BoxInfoMessage>();
+        foreach (BonusBox box in SingletonMonoBehaviour<BonusManager>.Instance.BonusBoxes)
+        {
+            if (box != null)
+            {
+                BoxInfoMessage boxInfo = new BoxInfoMessage();
+                boxInfo.key = (int)MultiplayerEventCodes.BonusBox;
+                boxInfo.ID = box.ID;
+                boxInfo.driverID = box.OwnerID;
+                boxInfo.Position = box.CachedTransform.position;
+                boxInfo.Type = (int)box.BonusType;
+                message.BonusBoxes.Add(boxInfo);
+            }
+        }
 
         WebsocketsManager.SendAct(message);
     }
@@ -159,7 +186,7 @@ public class LevelMultiplayer : Level
             return;
         }
 
-        string firstTeamId = MultiplayerManager.MasterPlayer.team;
+        string firstTeamId = GetMasterPlayer().team;
         foreach (MultiplayerEventPlayer player in players)
         {
             bool isSecondTeam = player.team != firstTeamId;
@@ -247,6 +274,16 @@ public class LevelMultiplayer : Level
     {
         WebsocketsManager.SendMatchFinishEvent();
         base.FinishActions();
+    }
+
+    private MultiplayerEventPlayer GetMasterPlayer()
+    {
+        MultiplayerEventPlayer[] players = MultiplayerManager.AllPlayers;
+        if (players == null || players.Length == 0)
+        {
+            return null;
+        }
+        return MultiplayerManager.Player != null ? MultiplayerManager.MasterPlayer : players[0];
     }
 
     private MultiplayerTankInfo GetTankInfo(Tank tank)

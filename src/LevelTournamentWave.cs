@@ -83,7 +83,7 @@ public class LevelTournamentWave : Level {
 
                 if (weapons.IsNull() || weapons.Count == 0) {
                     if (tanks[i].IsAI) {
-                        WeaponBarInfo[] weaponBarInfos = this.TournamentInfo.tournamentWaveInfo[currentWave - 1].tankInfos[index].weaponTypes;
+                        WeaponType[] weaponBarInfos = this.TournamentInfo.tournamentWaveInfo[currentWave - 1].tankInfos[index].weaponTypes;
                         tanks[i].SetAvailableWeapons(ContentManager.WeaponTypesFromWeaponBarInfos(weaponBarInfos, false), -1);
                         weapons = tanks[i].AI.AvailableWeapons();
                         CustomDebug.LogWarning("Weapon list is NULL or empty");
@@ -161,7 +161,7 @@ public class LevelTournamentWave : Level {
                 } , 1f);
             }
 
-            WeaponType[] weaponTypes = ContentManager.WeaponTypesFromWeaponBarInfos(tankInfo.weaponTypes, true);
+            List<WeaponBarInfo> weaponTypes = ContentManager.WeaponTypesFromWeaponBarInfos(tankInfo.weaponTypes, true);
             tank.SetAvailableWeapons(weaponTypes, 0);
             tank.NewWeaponTypes = cachedProgressManager.NewOpenNotPlayedWeapons;
 
@@ -204,7 +204,7 @@ public class LevelTournamentWave : Level {
         Tank tank = CreateTank(tankPrefab, playerId, false, FirstTeamTanks, startPos, false);
         tank.Nickname = name == null ? "player" : name;
 
-        WeaponType[] currentWeaponTypes = SingletonMonoBehaviour<ContentManager>.Instance.GetStartWeaponForTank(tankType, false);
+        List<WeaponBarInfo> currentWeaponTypes = SingletonMonoBehaviour<ContentManager>.Instance.GetStartWeaponForTank(tankType, false);
 
         tank.SetAvailableWeapons(currentWeaponTypes, -1);
         tank.NewWeaponTypes = this.cachedProgressManager.NewOpenNotPlayedWeapons;

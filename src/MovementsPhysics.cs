@@ -169,7 +169,7 @@ public class MovementsPhysics : MonoBehaviour
         }
     }
 
-    public bool Raycast(CollideObjectType collideType, Vector3 origin, Vector2 direction, float rayLength, out Vector3 point, out Tank tank)
+    public static bool Raycast(CollideObjectType collideType, Vector3 origin, Vector2 direction, float rayLength, out Vector3 point, out Tank tank)
     {
         float bestDistance = float.MaxValue;
         point = origin;
@@ -222,7 +222,7 @@ public class MovementsPhysics : MonoBehaviour
         return TerrainNormalAngle(origin.x);
     }
 
-    public bool IsInsideTerrain(Vector3 position, float tolerance = 0f)
+    public static bool IsInsideTerrain(Vector3 position, float tolerance = 0f)
     {
         Vector3 localPoint;
         float surfaceY;
@@ -363,7 +363,7 @@ public class MovementsPhysics : MonoBehaviour
         CachedTransform.localScale = scale;
     }
 
-    private bool RaycastTerrain(Vector3 origin, Vector2 direction, float rayLength, out Vector3 point, out float distance)
+    private static bool RaycastTerrain(Vector3 origin, Vector2 direction, float rayLength, out Vector3 point, out float distance)
     {
         point = origin;
         distance = 0f;

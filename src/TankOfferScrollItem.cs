@@ -247,7 +247,7 @@ public class TankOfferScrollItem : ChestShopScrollItem
                 GUIScreen layoutedScreen = guiScreenManager.LayeredScreen;
                 if (layoutedScreen != null && layoutedScreen.Type == ScreenType.ChestShop)
                 {
-                    GUIScreenManager.Instance.HideLayeredScreen(ScreenType.ChestShop, isImmediate: false);
+                    GUIScreenManager.Instance.HideLayeredScreen(ScreenType.ChestShop, isOpenAnimationNeeded: true);
                 }
 
                 GUIScreen activeScreen = guiScreenManager.ActiveScreen;

@@ -134,11 +134,6 @@ public class TerrainManager : SingletonMonoBehaviour<TerrainManager>
         IncreaseDecreaseTerrain(position, radius, false, decalType, decalScale, craterType);
     }
 
-    public void IncreaseTerrain(Vector3 position, float radius)
-    {
-        IncreaseDecreaseTerrain(position, radius, true, DecalType.None, 0f, BezierPlatformType.Grass);
-    }
-
     public void IncreaseDecreaseTerrain(Vector3 position, float radius, bool isIncrease, DecalType decalType, float decalScale, BezierPlatformType craterType)
     {
         if (currentTerrain == null || radius <= 0f)

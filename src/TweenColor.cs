@@ -48,25 +48,40 @@ public class TweenColor : TweenBase
 		}
 		set
 		{
-			foreach (MonoBehaviour behaviour in Target.GetComponentsInChildren<MonoBehaviour>(true))
+			if (!ApplyColor(Target.GetComponents<MonoBehaviour>(), value))
 			{
-				ITweenColor tweenColor = behaviour as ITweenColor;
-				tk2dBaseMesh mesh = behaviour as tk2dBaseMesh;
-				SkeletonAnimation skeleton = behaviour as SkeletonAnimation;
-				if (tweenColor != null)
-				{
-					tweenColor.Color = value;
-				}
-				else if (mesh != null)
-				{
-					mesh.color = value;
-				}
-				else if (skeleton != null && skeleton.Skeleton != null)
-				{
-					skeleton.Skeleton.SetColor(value);
-				}
+				ApplyColor(Target.GetComponentsInChildren<MonoBehaviour>(true), value);
 			}
 		}
+	}
+
+	private static bool ApplyColor(MonoBehaviour[] behaviours, Color value)
+	{
+		bool isApplied = false;
+		foreach (MonoBehaviour behaviour in behaviours)
+		{
+			ITweenColor tweenColor = behaviour as ITweenColor;
+			tk2dBaseMesh mesh = behaviour as tk2dBaseMesh;
+			SkeletonAnimation skeleton = behaviour as SkeletonAnimation;
+			if (tweenColor != null)
+			{
+				tweenColor.Color = value;
+			}
+			else if (mesh != null)
+			{
+				mesh.color = value;
+			}
+			else if (skeleton != null && skeleton.Skeleton != null)
+			{
+				skeleton.Skeleton.SetColor(value);
+			}
+			else
+			{
+				continue;
+			}
+			isApplied = true;
+		}
+		return isApplied;
 	}
 
 	protected override void OnUpdate(float value)

@@ -198,7 +198,11 @@ public abstract class WeaponGeneral : MonoBehaviour, ICustomMovementPhysics
         {
             if (movementsPhysics == null)
             {
-                movementsPhysics = GetComponent<MovementsPhysics>() ?? gameObject.AddComponent<MovementsPhysics>();
+                movementsPhysics = GetComponent<MovementsPhysics>();
+                if (movementsPhysics == null)
+                {
+                    movementsPhysics = gameObject.AddComponent<MovementsPhysics>();
+                }
             }
 
             return movementsPhysics;
@@ -419,9 +423,10 @@ public abstract class WeaponGeneral : MonoBehaviour, ICustomMovementPhysics
         CachedTransform.position = position;
         gameObject.SetActive(true);
 
-        if (WeaponEffect != null)
+        TerrainBase terrain = SingletonMonoBehaviour<TerrainManager>.Instance.CurrentTerrain;
+        if (WeaponEffect != null && terrain != null)
         {
-            WeaponEffect.PlayWeaponShotCoroutine(TerrainManager.Instance.CurrentTerrain.EffectsRoot, position, StartVelocityAngle);
+            WeaponEffect.PlayWeaponShotCoroutine(terrain.EffectsRoot, position, StartVelocityAngle);
         }
     }
 
@@ -766,7 +771,10 @@ public abstract class WeaponGeneral : MonoBehaviour, ICustomMovementPhysics
 
     protected virtual void PhysicActivity()
     {
-        IsDisablePhysic = true;
+        if (WeaponEffect != null)
+        {
+            WeaponEffect.PlayWeaponEffect(WeaponEffectType.OnActivate, EffectsRoot, CachedTransform.position);
+        }
     }
 
     protected virtual void BounceActivity()
@@ -817,8 +825,6 @@ public abstract class WeaponGeneral : MonoBehaviour, ICustomMovementPhysics
 
     protected virtual void DestroyTerrainActivity()
     {
-        IsDisablePhysic = true;
-
         if (WeaponEffect != null)
         {
             WeaponEffect.PlayWeaponEffect(WeaponEffectType.OnActivate, EffectsRoot, CachedTransform.position);

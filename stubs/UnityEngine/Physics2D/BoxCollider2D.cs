@@ -11,6 +11,8 @@ namespace UnityEngine
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
         public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; } }
 
+        internal override object ShapeKey { get { return m_Size; } }
+
         internal override List<Vector2[]> WorldPaths()
         {
             Vector2 h = m_Size * 0.5f;

@@ -20,6 +20,8 @@ namespace UnityEngine
             }
         }
 
+        internal override object ShapeKey { get { return m_Radius; } }
+
         internal override List<Vector2[]> WorldPaths()
         {
             Vector2 c = WorldCenter;

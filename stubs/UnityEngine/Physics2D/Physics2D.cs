@@ -14,6 +14,10 @@ namespace UnityEngine
         private static readonly int[] s_IgnoreMatrix = new int[32];
         private static Dictionary<(Collider2D, Collider2D), bool> s_Contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
+        internal static int Epoch { get; private set; }
+
+        internal static void NewEpoch() { Epoch++; }
+
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
@@ -21,6 +25,7 @@ namespace UnityEngine
 
         internal static IEnumerable<Collider2D> LiveColliders()
         {
+            Epoch++;
             return Object.FindObjectsOfType<Collider2D>().Where(c => c.IsLive);
         }
 
@@ -144,25 +149,31 @@ namespace UnityEngine
                 List<Collider2D> own = colliders.Where(c => c.attachedRigidbody == body && !c.isTrigger).ToList();
                 Vector3 before = body.transform.position;
                 Quaternion rotationBefore = body.transform.rotation;
-                bool touchingBefore = Touching(own, colliders, body, null);
                 body.Integrate(step, gravity);
+                Epoch++;
                 Vector3 after = body.transform.position;
                 Quaternion rotationAfter = body.transform.rotation;
-                if (Touching(own, colliders, body, null) && (!touchingBefore || body.velocity.y <= 0f))
+                if (after == before && rotationAfter == rotationBefore) continue;
+                if (!Touching(own, colliders, body, null)) continue;
+                Place(body, before, after, rotationBefore, rotationAfter, 0f);
+                bool touchingBefore = Touching(own, colliders, body, null);
+                if (touchingBefore && body.velocity.y > 0f)
                 {
-                    float lo = 0f, hi = 1f;
-                    for (int i = 0; i < 10 && !touchingBefore; i++)
-                    {
-                        float mid = (lo + hi) * 0.5f;
-                        Place(body, before, after, rotationBefore, rotationAfter, mid);
-                        if (Touching(own, colliders, body, null)) hi = mid;
-                        else lo = mid;
-                    }
-                    Place(body, before, after, rotationBefore, rotationAfter, hi);
-                    Touching(own, colliders, body, impacts);
-                    Place(body, before, after, rotationBefore, rotationAfter, lo);
-                    stopped[body] = body.velocity;
+                    Place(body, before, after, rotationBefore, rotationAfter, 1f);
+                    continue;
                 }
+                float lo = 0f, hi = 1f;
+                for (int i = 0; i < 10 && !touchingBefore; i++)
+                {
+                    float mid = (lo + hi) * 0.5f;
+                    Place(body, before, after, rotationBefore, rotationAfter, mid);
+                    if (Touching(own, colliders, body, null)) hi = mid;
+                    else lo = mid;
+                }
+                Place(body, before, after, rotationBefore, rotationAfter, hi);
+                Touching(own, colliders, body, impacts);
+                Place(body, before, after, rotationBefore, rotationAfter, lo);
+                stopped[body] = body.velocity;
             }
             UpdateContacts(colliders, impacts);
             foreach (KeyValuePair<Rigidbody2D, Vector2> pair in stopped)
@@ -176,6 +187,7 @@ namespace UnityEngine
         {
             body.transform.position = Vector3.Lerp(from, to, t);
             body.transform.rotation = Quaternion.Lerp(rotationFrom, rotationTo, t);
+            Epoch++;
         }
 
         private static bool Solid(Collider2D own, Collider2D other, Rigidbody2D body)
@@ -232,12 +244,25 @@ namespace UnityEngine
         private static bool Near(Collider2D a, Collider2D b)
         {
             if (a.isTrigger || b.isTrigger) return false;
-            Bounds ba = a.bounds;
-            ba.Expand(0.02f * Mathf.Max(1f, ba.size.magnitude));
-            if (!ba.Intersects(b.bounds)) return false;
-            foreach (Vector2[] path in a.WorldPaths()) foreach (Vector2 p in path) if (b.DistanceTo(p) <= 0.01f * Mathf.Max(1f, ba.size.magnitude)) return true;
-            foreach (Vector2[] path in b.WorldPaths()) foreach (Vector2 p in path) if (a.DistanceTo(p) <= 0.01f * Mathf.Max(1f, ba.size.magnitude)) return true;
+            if (Count(a) > Count(b))
+            {
+                Collider2D t = a;
+                a = b;
+                b = t;
+            }
+            Bounds ba = a.CachedBounds;
+            float tolerance = 0.01f * Mathf.Max(1f, ba.size.magnitude);
+            ba.Expand(tolerance * 2f);
+            if (!ba.Intersects(b.CachedBounds)) return false;
+            foreach (Vector2[] path in a.Paths) foreach (Vector2 p in path) if (b.DistanceTo(p) <= tolerance) return true;
             return false;
+        }
+
+        private static int Count(Collider2D c)
+        {
+            int count = 0;
+            foreach (Vector2[] path in c.Paths) count += path.Length;
+            return count;
         }
 
         private static void Send(Collider2D a, Collider2D b, bool trigger, string suffix)

@@ -58,6 +58,8 @@ namespace UnityEngine
             points = path;
         }
 
+        internal override object ShapeKey { get { return m_Paths; } }
+
         internal override List<Vector2[]> WorldPaths()
         {
             List<Vector2[]> world = new List<Vector2[]>(m_Paths.Count);

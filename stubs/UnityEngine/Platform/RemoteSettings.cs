@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RemoteSettings: no remote server; answers from its own kept values (set by the stand-in's Set) or the caller's default.
+// Stand-in for UnityEngine.RemoteSettings: no remote server; answers from its own kept values (set by the stand-in's Set) or the caller's default, and reports them loaded (from cache) once someone listens.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,8 +10,21 @@ namespace UnityEngine
         public delegate void UpdatedEventHandler();
 
         private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+        private static UpdatedEventHandler s_Updated;
+        private static bool s_LoadScheduled;
 
-        public static event UpdatedEventHandler Updated;
+        public static event UpdatedEventHandler Updated
+        {
+            add
+            {
+                s_Updated += value;
+                if (s_LoadScheduled) return;
+                s_LoadScheduled = true;
+                PlayerLoop.Post(ForceUpdate);
+            }
+            remove { s_Updated -= value; }
+        }
+
         public static event Action BeforeFetchFromServer;
         public static event Action<bool, bool, int> Completed;
 
@@ -20,7 +33,7 @@ namespace UnityEngine
         public static void ForceUpdate()
         {
             if (BeforeFetchFromServer != null) BeforeFetchFromServer();
-            if (Updated != null) Updated();
+            if (s_Updated != null) s_Updated();
             if (Completed != null) Completed(false, false, 0);
         }
 
