@@ -8,6 +8,10 @@ public class CollisionInfo
 
 	public Vector3 IntersectionPoint { get; set; }
 
+	public CollisionInfo()
+	{
+	}
+
 	public CollisionInfo(CollideObjectType type, Vector3 intersectionPoint, Tank tank = null)
 	{
 		Type = type;

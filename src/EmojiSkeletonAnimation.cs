@@ -18,6 +18,14 @@ public class EmojiSkeletonAnimation : MonoBehaviour
     public Tank Tank { get; set; }
     public EmojiAnimationType CurrentEmoji { get; private set; }
 
+    private void Awake()
+    {
+        if (emojiAnimation == null)
+        {
+            emojiAnimation = GetComponentInChildren<SkeletonAnimation>(true);
+        }
+    }
+
     private void OnEnable()
     {
         if (emojiAnimation != null && emojiAnimation.State != null)

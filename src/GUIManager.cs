@@ -38,7 +38,7 @@ public class GUIManager : SingletonMonoBehaviour<GUIManager>
 	[SerializeField]
 	private float iphoneXOffset = 60f;
 
-	private static readonly HashSet<object> inputLockers = new HashSet<object>();
+	private readonly HashSet<object> inputLockers = new HashSet<object>();
 
 	public static event Action OnOpenAnimation;
 
@@ -89,7 +89,7 @@ public class GUIManager : SingletonMonoBehaviour<GUIManager>
 
 	public static bool IsInputEnabled
 	{
-		get { return inputLockers.Count == 0; }
+		get { return InstanceIfExist == null || InstanceIfExist.inputLockers.Count == 0; }
 	}
 
 	public static GUIPopup ActivePopup
@@ -132,13 +132,16 @@ public class GUIManager : SingletonMonoBehaviour<GUIManager>
 
 	public static void InputDisable(object owner)
 	{
-		inputLockers.Add(owner);
+		Instance.inputLockers.Add(owner);
 		UpdateInput();
 	}
 
 	public static void InputEnable(object owner)
 	{
-		inputLockers.Remove(owner);
+		if (InstanceIfExist != null)
+		{
+			InstanceIfExist.inputLockers.Remove(owner);
+		}
 		UpdateInput();
 	}
 
@@ -149,8 +152,11 @@ public class GUIManager : SingletonMonoBehaviour<GUIManager>
 
 	private static void UpdateInput()
 	{
-		inputLockers.RemoveWhere(owner => owner == null || (owner is UnityEngine.Object && (UnityEngine.Object)owner == null));
-		tk2dUIManager.Instance.InputEnabled = inputLockers.Count == 0;
+		if (InstanceIfExist != null)
+		{
+			InstanceIfExist.inputLockers.RemoveWhere(owner => owner == null || (owner is UnityEngine.Object && (UnityEngine.Object)owner == null));
+		}
+		tk2dUIManager.Instance.InputEnabled = IsInputEnabled;
 	}
 
 	public static void ShowBackScreen()

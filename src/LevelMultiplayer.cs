@@ -238,7 +238,7 @@ public class LevelMultiplayer : Level
 
     protected override void ForcedTargeting()
     {
-        if (CurrentTeam == PlayerTeam)
+        if (CanForceCurrentRound())
         {
             base.ForcedTargeting();
         }
@@ -246,7 +246,7 @@ public class LevelMultiplayer : Level
 
     protected override void ForcedShoot()
     {
-        if (CurrentTeam != PlayerTeam)
+        if (!CanForceCurrentRound() || CurrentTeam.Count == 0)
         {
             return;
         }
@@ -254,10 +254,15 @@ public class LevelMultiplayer : Level
         RoundCanceledMessage message = new RoundCanceledMessage();
         message.key = (int)MultiplayerEventCodes.CancelRound;
         message.CanceledRoundNumber = RoundNumber;
-        message.CanceledRoundPlayer = PlayerTank.DriverID;
+        message.CanceledRoundPlayer = CurrentTeam == PlayerTeam ? PlayerTank.DriverID : CurrentTeam[0].DriverID;
         WebsocketsManager.SendAct(message);
 
         base.ForcedShoot();
+    }
+
+    private bool CanForceCurrentRound()
+    {
+        return CurrentTeam == PlayerTeam || MultiplayerManager.AmIMasterPlayer;
     }
 
     protected override void MultiplayerDownTap(WeaponGeneral weapon)
@@ -414,7 +419,8 @@ public class LevelMultiplayer : Level
 
             case (int)MultiplayerEventCodes.CancelRound:
                 RoundCanceledMessage canceled = JsonConvert.DeserializeObject<RoundCanceledMessage>(json);
-                if (canceled.CanceledRoundPlayer != PlayerTank.DriverID && canceled.CanceledRoundNumber == RoundNumber && CurrentTeam != PlayerTeam)
+                Tank canceledTank = GetTankByID(canceled.CanceledRoundPlayer);
+                if (canceledTank != null && CurrentTeam.Contains(canceledTank) && canceled.CanceledRoundNumber == RoundNumber)
                 {
                     base.ForcedTargeting();
                     base.ForcedShoot();

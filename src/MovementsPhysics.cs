@@ -142,7 +142,7 @@ public class MovementsPhysics : MonoBehaviour
         Vector3 acceleration = accelerationDirection * (acceleartion * WeaponGeneral.SCALE);
         if (Weapon.WeaponFlyType == WeaponFlyType.PhysicalArc)
         {
-            acceleration += new Vector3(windVelocity, -GRAVITY, 0f) * WeaponGeneral.SCALE;
+            acceleration += new Vector3(windVelocity, -GRAVITY * scaleSignMultiple, 0f) * WeaponGeneral.SCALE;
         }
 
         Vector3 from = CachedTransform.position;
@@ -253,6 +253,13 @@ public class MovementsPhysics : MonoBehaviour
                 Tank tank = hit.collider != null ? TankFromCollider(hit.collider) : null;
                 if (tank == null)
                 {
+                    LevelObject levelObject = hit.collider != null ? hit.collider.GetComponent<LevelObject>() : null;
+                    if (!wasInTerrain && levelObject != null && levelObject.CollideObjectType == CollideObjectType.Terrain && hit.distance < firstDistance)
+                    {
+                        first = new CollisionInfo(CollideObjectType.Terrain, new Vector3(hit.point.x, hit.point.y, to.z));
+                        firstDistance = hit.distance;
+                    }
+
                     continue;
                 }
 
@@ -358,9 +365,6 @@ public class MovementsPhysics : MonoBehaviour
     private void ApplyRotation(float angle)
     {
         CachedTransform.rotation = Quaternion.Euler(0f, 0f, angle);
-        Vector3 scale = CachedTransform.localScale;
-        scale.y = Mathf.Abs(scale.y) * (Mathf.Cos(angle * Mathf.Deg2Rad) < 0f ? -1f : 1f) * Mathf.Sign(scaleSignMultiple);
-        CachedTransform.localScale = scale;
     }
 
     private static bool RaycastTerrain(Vector3 origin, Vector2 direction, float rayLength, out Vector3 point, out float distance)

@@ -10,8 +10,7 @@ public class TankSkeletonAnimation : MonoBehaviour
     public struct AnimationInfo
     {
         public AnimationType type;
-        public string animationName;
-        public string audioKey;
+        public SoundAnimationSettings settings;
     }
 
     [SerializeField]
@@ -73,7 +72,7 @@ public class TankSkeletonAnimation : MonoBehaviour
         }
 
         AnimationInfo info = animations.Find(item => item.type == type);
-        string animationName = string.IsNullOrEmpty(info.animationName) ? type.ToString() : info.animationName;
+        string animationName = string.IsNullOrEmpty(info.settings.animationName) ? type.ToString() : info.settings.animationName;
 
         SkeletonAnimation.State.SetAnimation(0, animationName, isLoop);
         if (!isLoop && !string.IsNullOrEmpty(idleAnimationName) && type != AnimationType.PreDeath)
@@ -81,9 +80,9 @@ public class TankSkeletonAnimation : MonoBehaviour
             SkeletonAnimation.State.AddAnimation(0, idleAnimationName, true, 0f);
         }
 
-        if (!string.IsNullOrEmpty(info.audioKey))
+        if (!string.IsNullOrEmpty(info.settings.audioKey))
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlayAudioWithKey(info.audioKey);
+            SingletonMonoBehaviour<AudioManager>.Instance.PlayAudioWithKey(info.settings.audioKey);
         }
     }
 }

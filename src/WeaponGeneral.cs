@@ -458,6 +458,7 @@ public abstract class WeaponGeneral : MonoBehaviour, ICustomMovementPhysics
         if (!isMovingStarted)
         {
             isMovingStarted = true;
+            activations = new List<WeaponActivation>(GetComponents<WeaponActivation>());
             StartMovingAction();
         }
 
