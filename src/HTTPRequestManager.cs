@@ -627,6 +627,7 @@ public class HTTPRequestManager : SingletonMonoBehaviour<HTTPRequestManager>
 				{	
 					if (resultCallback)
 					{
+						request.SetHeader(X_AUTH_TOKEN_KEY, XAuthToken);
 						request.Send();
 					}	
 					else

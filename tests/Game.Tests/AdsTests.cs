@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class AdsTests
+{
+	private readonly List<string> shown = new List<string>();
+	private LLAndroidJavaCallback[] video;
+	private LLAndroidJavaCallback[] interstitial;
+	private bool adReady;
+	private bool watchedToEnd;
+
+	private object AdNetwork(string className, string member, bool isStatic, Type returnType, object[] args)
+	{
+		switch (member)
+		{
+			case "LLIronSourceSetVideoCallbacks":
+				video = Array.ConvertAll(args, a => (LLAndroidJavaCallback)a);
+				break;
+			case "LLIronSourceSetInterstitialCallbacks":
+				interstitial = Array.ConvertAll(args, a => (LLAndroidJavaCallback)a);
+				break;
+			case "LLIronSourceShowVideoAd":
+				shown.Add("video");
+				video[0].Invoke(true);
+				video[2].Invoke(watchedToEnd);
+				break;
+			case "LLIronSourceShowInterstitial":
+				shown.Add("interstitial");
+				interstitial[0].Invoke(true);
+				interstitial[1].Invoke();
+				break;
+		}
+		return member.StartsWith("LLIronSourceIs") ? (object)adReady : null;
+	}
+
+	[Fact]
+	public void RewardedVideoPaysOnlyWhenAnAdWasReadyAndWatchedToTheEnd()
+	{
+		Engine.StartGame();
+		AndroidJavaObject.JavaSide = AdNetwork;
+		LLIronSourceManager.Initialize();
+		AdvertisingManager ads = SingletonMonoBehaviour<AdvertisingManager>.Instance;
+		List<string> results = new List<string>();
+
+		ads.ShowVideo(watched => results.Add("none " + watched));
+		adReady = true;
+		ads.ShowVideo(watched => results.Add("skipped " + watched));
+		Assert.True(ads.IsVideoShowing);
+		ads.ShowVideo(watched => results.Add("while showing " + watched));
+		PlayerLoop.Run(0.2f);
+		watchedToEnd = true;
+		ads.ShowVideo(watched => results.Add("watched " + watched));
+		PlayerLoop.Run(0.2f);
+
+		Assert.Equal(new[] { "none False", "while showing False", "skipped False", "watched True" }, results);
+		Assert.Equal(new[] { "video", "video" }, shown);
+		Assert.Equal(1, ads.VideoWatchCount);
+		Assert.False(ads.IsVideoShowing);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void InterstitialsStopOnceNoAdsIsBought()
+	{
+		Engine.StartGame();
+		AndroidJavaObject.JavaSide = AdNetwork;
+		LLIronSourceManager.Initialize();
+		AdvertisingManager ads = SingletonMonoBehaviour<AdvertisingManager>.Instance;
+		StoreItem noAds = SingletonMonoBehaviour<ShopManager>.Instance.GetStoreItemByID(ShopItemID.NO_ADS);
+		adReady = true;
+
+		ads.ShowInterstitial();
+		Assert.False(ads.IsInterstitialShowing);
+		LLStoreManager.PurchaseCompleted(noAds.BundleShopItemID, "t1", (int)LLTransactionState.Purchased, (int)LLPurchaseValidationState.Valid, "{}", "sig");
+		ads.ShowInterstitial();
+		ads.ShowBanner();
+
+		Assert.Equal(new[] { "interstitial" }, shown);
+		Assert.Equal(1, ads.InterstitialWatchCount);
+		Assert.True(SingletonMonoBehaviour<ProgressManager>.Instance.NoAdsBought);
+	}
+}

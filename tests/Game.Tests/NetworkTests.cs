@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+public class NetworkTests
+{
+	[Fact]
+	public void MatchMessagesSurviveTheSocketEncoderAndPayloadUnwrapping()
+	{
+		VeltanoEncoder encoder = new VeltanoEncoder();
+		PlayerOnlineMessage sent = new PlayerOnlineMessage { key = 17, playerId = "p-1", UserID = "u \"2\"", IsOnline = true };
+
+		string payload = encoder.Encode(new List<object> { "act", sent });
+		string json = WebsocketsManager.PayloadToJson(payload, "act");
+		ActMessage act = JsonConvert.DeserializeObject<ActMessage>(json);
+		PlayerOnlineMessage received = JsonConvert.DeserializeObject<PlayerOnlineMessage>(json);
+
+		Assert.Equal(2, encoder.Decode(payload).Count);
+		Assert.Equal("act", encoder.Decode(payload)[0]);
+		Assert.Equal(17, act.key);
+		Assert.Equal("p-1", act.playerId);
+		Assert.Equal("u \"2\"", received.UserID);
+		Assert.True(received.IsOnline);
+		Assert.Equal("{\"UserID\":\"x\"}", WebsocketsManager.PayloadToJson("[{\"UserID\":\"x\"}]"));
+	}
+
+	[Fact]
+	public void FirstLaunchRegistersAnonymouslyThenFetchesTheSocketTokenAndAServerErrorStoresNothing()
+	{
+		Engine.StartGame();
+		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		List<string> requests = new List<string>();
+		int registerStatus = 500;
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.Start();
+		Thread thread = new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext context = server.GetContext();
+					string path = context.Request.Url.AbsolutePath;
+					lock (requests)
+					{
+						requests.Add(context.Request.HttpMethod + " " + path + " " + context.Request.Headers["x-auth-token"]);
+					}
+					string body = path.EndsWith("/register")
+						? "{\"tokenAccess\":\"a1\",\"tokenRefresh\":\"r1\",\"userId\":\"u1\",\"anonymousId\":\"anon\"}"
+						: "{\"tokenAccess\":\"ws1\"}";
+					context.Response.StatusCode = path.EndsWith("/register") ? registerStatus : 200;
+					byte[] bytes = Encoding.UTF8.GetBytes(context.Response.StatusCode == 200 ? body : "{\"message\":\"down\"}");
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+			}
+			catch (Exception)
+			{
+			}
+		});
+		thread.IsBackground = true;
+		thread.Start();
+		int logins = 0;
+		Action onLogin = () => logins++;
+		HTTPRequestManager.OnSuccessfulLogin += onLogin;
+		try
+		{
+			HTTPRequestManager http = Engine.Make<HTTPRequestManager>("server_URL", "http://127.0.0.1:" + port + "/");
+			http.Initialize();
+			RunUntil(() => requests.Count == 1);
+			PlayerLoop.Run(0.2f);
+			Assert.Equal(string.Empty, http.XAuthToken);
+			Assert.Equal(0, logins);
+
+			registerStatus = 200;
+			http.Initialize();
+			RunUntil(() => logins == 1);
+			Assert.Equal("a1", http.XAuthToken);
+			Assert.Equal("r1", http.RefreshToken);
+			Assert.Equal("u1", http.OwnerPlayerAccountID);
+			Assert.Equal("anon", http.AnonymousID);
+			Assert.Equal("ws1", http.WebSocketToken);
+			http.Initialize();
+			PlayerLoop.Run(0.2f);
+		}
+		finally
+		{
+			HTTPRequestManager.OnSuccessfulLogin -= onLogin;
+			server.Close();
+		}
+
+		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1" }, requests);
+	}
+
+	private static void RunUntil(Func<bool> done)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!done() && watch.Elapsed < TimeSpan.FromSeconds(10))
+		{
+			PlayerLoop.Step(1f / 60f);
+			Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+}
