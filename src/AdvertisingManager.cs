@@ -89,6 +89,12 @@ public class AdvertisingManager : SingletonMonoBehaviour<AdvertisingManager>
 		}
 	}
 
+	protected override void Awake()
+	{
+		base.Awake();
+		LLIronSourceManager.Initialize();
+	}
+
 	private void OnEnable()
 	{
 		LLIronSourceManager.OnIronSourceVideoShow += LLIronSourceManager_OnIronSourceVideoShow;

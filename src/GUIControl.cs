@@ -154,7 +154,7 @@ public class GUIControl : MonoBehaviour
 		{
 			gameObject.SetActive(true);
 		}
-		if (immediately || !gameObject.activeInHierarchy)
+		if (immediately || !gameObject.activeInHierarchy || delay <= 0f && tweensData.TrueForAll(d => d.tween == null) && controlsData.TrueForAll(d => d.control == null))
 		{
 			foreach (TweenData data in tweensData)
 			{

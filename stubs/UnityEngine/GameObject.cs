@@ -98,6 +98,7 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Attach(c);
+			SceneLoader.InitSerialized(c);
 			if (c is MonoBehaviour && activeInHierarchy)
 			{
 				PlayerLoop.Wake((MonoBehaviour)c);

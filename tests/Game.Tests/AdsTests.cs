@@ -40,7 +40,6 @@ public class AdsTests
 	{
 		Engine.StartGame();
 		AndroidJavaObject.JavaSide = AdNetwork;
-		LLIronSourceManager.Initialize();
 		AdvertisingManager ads = SingletonMonoBehaviour<AdvertisingManager>.Instance;
 		List<string> results = new List<string>();
 
@@ -66,7 +65,6 @@ public class AdsTests
 	{
 		Engine.StartGame();
 		AndroidJavaObject.JavaSide = AdNetwork;
-		LLIronSourceManager.Initialize();
 		AdvertisingManager ads = SingletonMonoBehaviour<AdvertisingManager>.Instance;
 		StoreItem noAds = SingletonMonoBehaviour<ShopManager>.Instance.GetStoreItemByID(ShopItemID.NO_ADS);
 		adReady = true;
