@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -145,6 +146,10 @@ public static class Program
 		{
 			Console.WriteLine("no button " + path);
 		}
+		else if (ShownPopups().Any() && !ShownPopups().Any(p => p.GetComponentsInChildren<tk2dUIItem>().Contains(item)))
+		{
+			Console.WriteLine("button " + path + " is covered by popup " + ShownPopups().Last().name);
+		}
 		else if (!item.CanBePressed)
 		{
 			Console.WriteLine("button " + path + " cannot be pressed now (input is locked)");
@@ -182,11 +187,16 @@ public static class Program
 				Describe(text, "screen", screen);
 			}
 		}
-		foreach (GUIPopup popup in UnityEngine.Object.FindObjectsOfType<GUIPopup>().Where(p => p.IsShown && p.transform.parent != null && p.transform.parent.GetComponentInParent<GUIControl>(true) == null))
+		foreach (GUIPopup popup in ShownPopups())
 		{
 			Describe(text, "popup", popup);
 		}
 		Console.Write(text.Length > 0 ? text.ToString() : "nothing on the screen\n");
+	}
+
+	private static IEnumerable<GUIPopup> ShownPopups()
+	{
+		return UnityEngine.Object.FindObjectsOfType<GUIPopup>().Where(p => p.IsShown && p.transform.parent != null && p.transform.parent.GetComponentInParent<GUIControl>(true) == null);
 	}
 
 	private static void Describe(StringBuilder text, string kind, GUIControl control)
