@@ -12,12 +12,18 @@ public static class Program
 {
 	private const float FRAME_TIME = 1f / 60f;
 	private const double START_TIMEOUT = 60.0;
+	private const double DRAG_HOLD = 0.25;
 	private const string OPEN_URL_LOG = "Application.OpenURL: ";
 
 	private static readonly BlockingCollection<string> input = new BlockingCollection<string>();
 	private static readonly Stopwatch clock = Stopwatch.StartNew();
 	private static bool menuShown;
 	private static double browserUntil;
+	private static tk2dUIItem dragItem;
+	private static Vector2 dragFrom;
+	private static Vector2 dragBy;
+	private static double dragStart;
+	private static double dragSeconds = -1.0;
 
 	public static int Main(string[] args)
 	{
@@ -41,6 +47,7 @@ public static class Program
 		bool quit = false;
 		while (!quit)
 		{
+			UpdateDrag();
 			PlayerLoop.Step(FRAME_TIME);
 			if (browserUntil > 0.0 && clock.Elapsed.TotalSeconds >= browserUntil)
 			{
@@ -104,6 +111,9 @@ public static class Program
 		case "press":
 			Press(argument);
 			break;
+		case "drag":
+			StartDrag(argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), ref waitUntil);
+			break;
 		case "wait":
 			double seconds;
 			if (double.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
@@ -121,7 +131,7 @@ public static class Program
 		case "quit":
 			return true;
 		default:
-			Console.WriteLine("commands: press <path>, wait <seconds>, show, quit");
+			Console.WriteLine("commands: press <path>, drag <path> <dx> <dy> [seconds], wait <seconds>, show, quit");
 			break;
 		}
 		return false;
@@ -166,6 +176,72 @@ public static class Program
 				UnityEngine.Debug.LogException(e);
 			}
 		}
+	}
+
+	private static void StartDrag(string[] args, ref double waitUntil)
+	{
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		float dx, dy, seconds = 0.5f;
+		if (args.Length < 3 || !float.TryParse(args[1], System.Globalization.NumberStyles.Float, inv, out dx) || !float.TryParse(args[2], System.Globalization.NumberStyles.Float, inv, out dy)
+			|| args.Length > 3 && !float.TryParse(args[3], System.Globalization.NumberStyles.Float, inv, out seconds))
+		{
+			Console.WriteLine("drag needs a path and screen pixels, e.g. drag GameScreen/controlWeaponSpriteVertical -120 80 1");
+			return;
+		}
+		Transform target = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.gameObject.activeInHierarchy && ("/" + PathOf(t, null)).EndsWith("/" + args[0]));
+		if (target == null)
+		{
+			Console.WriteLine("no object " + args[0]);
+			return;
+		}
+		Camera camera = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera;
+		dragFrom = camera.WorldToScreenPoint(target.position);
+		dragBy = new Vector2(dx, dy);
+		dragItem = target.GetComponent<tk2dUIItem>() ?? ItemAt(dragFrom);
+		if (dragItem != null && ShownPopups().Any() && !ShownPopups().Any(p => p.GetComponentsInChildren<tk2dUIItem>().Contains(dragItem)))
+		{
+			Console.WriteLine("touch at " + args[0] + " is covered by popup " + ShownPopups().Last().name);
+			return;
+		}
+		Console.WriteLine("touch at " + args[0] + " (" + dragFrom.x.ToString("0", inv) + "," + dragFrom.y.ToString("0", inv) + ") on " + (dragItem != null ? PathOf(dragItem.transform, null) : "no button") + ", moving " + dx.ToString(inv) + "," + dy.ToString(inv));
+		dragStart = clock.Elapsed.TotalSeconds;
+		dragSeconds = Math.Max(seconds, FRAME_TIME);
+		waitUntil = dragStart + dragSeconds + DRAG_HOLD + FRAME_TIME * 2;
+		Input.SetTouches(new Touch { position = dragFrom, rawPosition = dragFrom, phase = TouchPhase.Began, tapCount = 1 });
+		if (dragItem != null)
+		{
+			dragItem.SimulateDown();
+		}
+	}
+
+	private static void UpdateDrag()
+	{
+		if (dragSeconds < 0.0)
+		{
+			return;
+		}
+		double elapsed = clock.Elapsed.TotalSeconds - dragStart;
+		Vector2 position = dragFrom + dragBy * (float)Math.Min(1.0, elapsed / dragSeconds);
+		bool lift = elapsed >= dragSeconds + DRAG_HOLD;
+		Input.SetTouches(new Touch { position = position, rawPosition = dragFrom, deltaPosition = position - (Vector2)Input.mousePosition, phase = lift ? TouchPhase.Ended : elapsed < dragSeconds ? TouchPhase.Moved : TouchPhase.Stationary, tapCount = 1 });
+		if (lift)
+		{
+			dragSeconds = -1.0;
+			if (dragItem != null)
+			{
+				dragItem.SimulateRelease(dragItem.GetComponent<BoxCollider>() == null || ItemAt(position) == dragItem);
+			}
+			Input.SetTouches();
+			Console.WriteLine("released at (" + position.x.ToString("0", System.Globalization.CultureInfo.InvariantCulture) + "," + position.y.ToString("0", System.Globalization.CultureInfo.InvariantCulture) + ")");
+		}
+	}
+
+	private static tk2dUIItem ItemAt(Vector2 screen)
+	{
+		Vector3 world = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.ScreenToWorldPoint(screen);
+		return UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Select(i => new { item = i, box = i.GetComponent<BoxCollider>() })
+			.Where(h => h.box != null && h.box.enabled && h.item.CanBePressed && world.x >= h.box.bounds.min.x && world.x <= h.box.bounds.max.x && world.y >= h.box.bounds.min.y && world.y <= h.box.bounds.max.y)
+			.OrderBy(h => h.box.bounds.size.x * h.box.bounds.size.y).Select(h => h.item).FirstOrDefault();
 	}
 
 	private static void Show()

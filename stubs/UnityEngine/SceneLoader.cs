@@ -85,6 +85,10 @@ namespace UnityEngine
 		private static void Build(GameObject go, JObject data, List<KeyValuePair<Object, JObject>> pending)
 		{
 			go.activeSelfValue = go.isAsset || go.activeSelfValue && (data.Value<bool?>("active") ?? true);
+			if (data["layer"] != null)
+			{
+				go.layer = LayerMask.NameToLayer((string)data["layer"]);
+			}
 			if (data["position"] != null)
 			{
 				go.transform.localPositionValue = data["position"].ToObject<Vector3>();
@@ -93,6 +97,10 @@ namespace UnityEngine
 			{
 				Type type = FindType((string)c["type"]);
 				Component component = go.components.Find(x => x.GetType() == type) ?? Attach(go, type, 0);
+				if (component is Behaviour && c["enabled"] != null)
+				{
+					((Behaviour)component).enabledValue = (bool)c["enabled"];
+				}
 				pending.Add(new KeyValuePair<Object, JObject>(component, c));
 			}
 			foreach (JObject child in Items(data["children"]))

@@ -162,8 +162,7 @@ namespace Spine
 
 		private Animation FindAnimation(string animationName)
 		{
-			// No skeleton assets exist here: a name the data lacks becomes an empty animation, which completes at once.
-			return Data.FindAnimation(animationName) ?? Data.AddAnimation(animationName, 0f);
+			return Data.FindAnimation(animationName);
 		}
 
 		private TrackEntry NewEntry(int trackIndex, Animation animation, bool loop)

@@ -12,7 +12,8 @@ namespace Spine
 
 		public Animation FindAnimation(string animationName)
 		{
-			return Animations.Find(a => a.Name == animationName);
+			// No skeleton assets exist here: a name the data lacks becomes an empty animation, which completes at once.
+			return Animations.Find(a => a.Name == animationName) ?? AddAnimation(animationName, 0f);
 		}
 
 		public EventData FindEvent(string eventDataName)
