@@ -357,6 +357,9 @@ public class GUIScreenManager : SingletonMonoBehaviour<GUIScreenManager>
             case GameState.Gift:
                 t = ScreenType.Gift;
                 break;
+            case GameState.Tutorial:
+                SingletonMonoBehaviour<LevelManager>.Instance.StartTutorial();
+                return;
             default:
                 break;
         }

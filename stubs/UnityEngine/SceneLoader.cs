@@ -318,6 +318,15 @@ namespace UnityEngine
 
 		private static Object Resolve(string reference, Type t)
 		{
+			if (typeof(ScriptableObject).IsAssignableFrom(t))
+			{
+				Object asset = Resources.Load(reference.TrimStart('@'), t);
+				if (!asset)
+				{
+					throw new ArgumentException("Scene data refers to an unknown " + t.Name + " resource: " + reference);
+				}
+				return asset;
+			}
 			string[] parts = reference.TrimStart('@').Split('/');
 			GameObject go;
 			if (!roots.TryGetValue(parts[0], out go))
