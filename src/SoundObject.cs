@@ -13,7 +13,6 @@ public class SoundObject : MonoBehaviour
 	public string Key { get; private set; }
 	public UnityEngine.Object Clip { get; private set; }
 	public bool IsPlaying { get; private set; }
-	public bool IsPaused { get; private set; }
 
 	public float ClipLength
 	{
@@ -46,26 +45,7 @@ public class SoundObject : MonoBehaviour
 		this.delay = delay;
 		playTime = startTime;
 		isFadingOut = false;
-		IsPaused = false;
 		IsPlaying = true;
-	}
-
-	public void Pause()
-	{
-		if (IsPlaying)
-		{
-			IsPlaying = false;
-			IsPaused = true;
-		}
-	}
-
-	public void Unpause()
-	{
-		if (IsPaused)
-		{
-			IsPaused = false;
-			IsPlaying = true;
-		}
 	}
 
 	public void Stop(float fadeOut)
@@ -126,7 +106,6 @@ public class SoundObject : MonoBehaviour
 	private void Finish()
 	{
 		IsPlaying = false;
-		IsPaused = false;
 		if (SoundsManager.InstanceIfExist != null)
 		{
 			SoundsManager.InstanceIfExist.RemoveSoundObject(this);

@@ -58,11 +58,6 @@ namespace UnityEngine
 			PlayerLoop.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
 		public void CancelInvoke()
 		{
 			PlayerLoop.CancelInvokes(this, null);

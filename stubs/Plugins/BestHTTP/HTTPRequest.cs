@@ -87,15 +87,6 @@ namespace BestHTTP
 			return this;
 		}
 
-		public void Abort()
-		{
-			if (cancellation != null && State <= HTTPRequestStates.Processing)
-			{
-				State = HTTPRequestStates.Aborted;
-				cancellation.Cancel();
-			}
-		}
-
 		private async Task Process(HttpRequestMessage message, CancellationToken token)
 		{
 			HTTPRequestStates state = HTTPRequestStates.Finished;

@@ -44,10 +44,5 @@ namespace BestHTTP
 			return Headers.TryGetValue(name.ToLowerInvariant(), out values) ? values : null;
 		}
 
-		public string GetFirstHeaderValue(string name)
-		{
-			List<string> values = GetHeaderValues(name);
-			return values != null && values.Count > 0 ? values[0] : null;
-		}
 	}
 }

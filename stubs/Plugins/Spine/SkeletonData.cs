@@ -40,11 +40,5 @@ namespace Spine
 			return eventData;
 		}
 
-		public BoneData AddBone(string boneName)
-		{
-			BoneData boneData = new BoneData(boneName);
-			Bones.Add(boneData);
-			return boneData;
-		}
 	}
 }

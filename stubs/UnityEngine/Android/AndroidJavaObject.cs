@@ -37,8 +37,6 @@ namespace UnityEngine
         public void Set<T>(string fieldName, T val) { Answer<object>(fieldName, false, new object[] { val }); }
         public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, true, null); }
         public void SetStatic<T>(string fieldName, T val) { Answer<object>(fieldName, true, new object[] { val }); }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
     }
 }

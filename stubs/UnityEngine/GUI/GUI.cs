@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
@@ -22,11 +21,7 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void DrawTexture(Rect position, Texture image) { }
         public static bool Button(Rect position, string text) { return false; }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
-        public static string TextField(Rect position, string text) { return text; }
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
     }
 }

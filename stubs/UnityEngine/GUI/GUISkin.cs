@@ -6,8 +6,5 @@ namespace UnityEngine
         public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
         public GUIStyle button { get; set; } = new GUIStyle { name = "button", fontSize = 0, alignment = TextAnchor.MiddleCenter };
         public GUIStyle label { get; set; } = new GUIStyle { name = "label", wordWrap = true };
-        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-        public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
-        public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
     }
 }

@@ -26,10 +26,7 @@ namespace UnityEngine
         public bool wordWrap { get; set; }
         public bool richText { get; set; } = true;
         public GUIStyleState normal { get; set; } = new GUIStyleState();
-        public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
-        public float fixedWidth { get; set; }
-        public float fixedHeight { get; set; }
 
         public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
     }

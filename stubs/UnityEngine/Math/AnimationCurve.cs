@@ -52,11 +52,6 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
-        }
-
         public int AddKey(Keyframe key)
         {
             for (int i = 0; i < m_Keys.Count; i++)
@@ -75,14 +70,6 @@ namespace UnityEngine
             if (index >= 0) SmoothTangents(index, 0f);
             return index;
         }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
 
         public void SmoothTangents(int index, float weight)
         {

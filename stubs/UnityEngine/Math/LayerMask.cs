@@ -28,24 +28,10 @@ namespace UnityEngine
             return mask;
         }
 
-        public static void SetLayerName(int layer, string layerName) { s_Names[layer] = layerName; }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? string.Empty : string.Empty; }
-
         public static int NameToLayer(string layerName)
         {
             return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Names, layerName);
         }
 
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames ?? new string[0])
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

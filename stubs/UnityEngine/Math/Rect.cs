@@ -60,8 +60,6 @@ namespace UnityEngine
         public float xMax { get { return m_Width + m_XMin; } set { m_Width = value - m_XMin; } }
         public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-
         public void Set(float x, float y, float width, float height)
         {
             m_XMin = x;

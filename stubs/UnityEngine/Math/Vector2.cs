@@ -72,7 +72,6 @@ namespace UnityEngine
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
         public static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y)); }
         public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y)); }
-        public static Vector2 Perpendicular(Vector2 v) { return new Vector2(-v.y, v.x); }
         public static Vector2 Reflect(Vector2 direction, Vector2 normal) { return direction - 2f * Dot(normal, direction) * normal; }
 
         public static float Angle(Vector2 from, Vector2 to)

@@ -89,8 +89,6 @@ namespace UnityEngine
             return sqr < Mathf.Epsilon ? zero : onNormal * (Dot(vector, onNormal) / sqr);
         }
 
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
-
         public static float Angle(Vector3 from, Vector3 to)
         {
             float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);

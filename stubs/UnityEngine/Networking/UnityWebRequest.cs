@@ -43,15 +43,11 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public bool chunkedTransfer { get; set; }
         public int timeout { get; set; }
-        public bool useHttpContinue { get; set; } = true;
-        public int redirectLimit { get; set; } = 32;
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
         public ulong downloadedBytes { get; private set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
@@ -75,18 +71,6 @@ namespace UnityEngine.Networking
         }
 
         public void SetRequestHeader(string name, string value) { m_RequestHeaders[name] = value; }
-
-        public string GetRequestHeader(string name)
-        {
-            string value;
-            return m_RequestHeaders.TryGetValue(name, out value) ? value : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            string value;
-            return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out value) ? value : null;
-        }
 
         public Dictionary<string, string> GetResponseHeaders() { return m_ResponseHeaders; }
 

@@ -31,10 +31,6 @@ namespace UnityEngine
         public string error { get { return m_Request.isDone ? m_Request.error : null; } }
         public byte[] bytes { get { return m_Request.isDone && m_Request.downloadHandler.data != null ? m_Request.downloadHandler.data : new byte[0]; } }
         public string text { get { return m_Request.isDone ? m_Request.downloadHandler.text ?? string.Empty : string.Empty; } }
-        public Dictionary<string, string> responseHeaders { get { return m_Request.GetResponseHeaders() ?? new Dictionary<string, string>(); } }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 
         public void Dispose() { m_Request.Dispose(); }
     }

@@ -9,7 +9,6 @@ namespace UnityEngine
         [SerializeField] private float m_EdgeRadius;
 
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; } }
 
         internal override object ShapeKey { get { return m_Size; } }
 

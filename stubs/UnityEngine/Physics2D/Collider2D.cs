@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
         public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
-        public float density { get { return m_Density; } set { m_Density = value; } }
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
         public Bounds bounds { get { Physics2D.NewEpoch(); return Shape2D.BoundsOf(Paths, transform.position.z); } }
 

@@ -14,15 +14,6 @@ namespace UnityEngine
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled { get; set; } = true;
         public ContactPoint2D[] contacts { get { return (ContactPoint2D[])m_Contacts.Clone(); } }
-        public int contactCount { get { return m_Contacts.Length; } }
 
-        public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
-
-        public int GetContacts(ContactPoint2D[] contacts)
-        {
-            int count = Mathf.Min(contacts.Length, m_Contacts.Length);
-            System.Array.Copy(m_Contacts, contacts, count);
-            return count;
-        }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
-        public float separation { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }

@@ -40,20 +40,6 @@ namespace UnityEngine
             }
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore)
-            {
-                s_IgnoreMatrix[layer1] |= 1 << layer2;
-                s_IgnoreMatrix[layer2] |= 1 << layer1;
-            }
-            else
-            {
-                s_IgnoreMatrix[layer1] &= ~(1 << layer2);
-                s_IgnoreMatrix[layer2] &= ~(1 << layer1);
-            }
-        }
-
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (s_IgnoreMatrix[layer1] & (1 << layer2)) != 0; }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
@@ -96,28 +82,10 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers,
-            float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return Raycast(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
-        }
-
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers,
-            float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return RaycastAll(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
-        }
-
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers,
             float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             return Candidates(layerMask, minDepth, maxDepth).Where(c => c.DistanceTo(point) <= radius).ToArray();
-        }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers,
-            float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth).FirstOrDefault();
         }
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers,

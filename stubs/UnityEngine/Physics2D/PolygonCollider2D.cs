@@ -28,13 +28,6 @@ namespace UnityEngine
             set { m_Paths = new List<Vector2[]> { value == null ? new Vector2[0] : (Vector2[])value.Clone() }; }
         }
 
-        public int GetTotalPointCount()
-        {
-            int count = 0;
-            foreach (Vector2[] path in m_Paths) count += path.Length;
-            return count;
-        }
-
         public Vector2[] GetPath(int index) { return (Vector2[])m_Paths[index].Clone(); }
 
         public void SetPath(int index, Vector2[] points)
@@ -46,17 +39,6 @@ namespace UnityEngine
         }
 
         public void SetPath(int index, List<Vector2> points) { SetPath(index, points == null ? null : points.ToArray()); }
-
-        public void CreatePrimitive(int sides, Vector2 scale, Vector2 offset)
-        {
-            Vector2[] path = new Vector2[sides];
-            for (int i = 0; i < sides; i++)
-            {
-                float a = Mathf.PI * 2f * i / sides;
-                path[i] = new Vector2(Mathf.Cos(a) * scale.x * 0.5f, Mathf.Sin(a) * scale.y * 0.5f) + offset;
-            }
-            points = path;
-        }
 
         internal override object ShapeKey { get { return m_Paths; } }
 

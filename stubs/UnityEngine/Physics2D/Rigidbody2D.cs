@@ -20,15 +20,9 @@ namespace UnityEngine
         private bool m_Sleeping;
 
         public RigidbodyType2D bodyType { get { return m_BodyType; } set { m_BodyType = value; } }
-        public bool isKinematic { get { return m_BodyType == RigidbodyType2D.Kinematic; } set { m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = Mathf.Max(value, 0.0001f); } }
-        public float inertia { get { return m_Inertia; } set { m_Inertia = Mathf.Max(value, 0.0001f); } }
         public float drag { get { return m_LinearDrag; } set { m_LinearDrag = Mathf.Max(value, 0f); } }
-        public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = Mathf.Max(value, 0f); } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
         public RigidbodyConstraints2D constraints { get { return m_Constraints; } set { m_Constraints = value; ApplyConstraints(); } }
-        public bool useAutoMass { get; set; }
 
         public bool freezeRotation
         {
@@ -55,8 +49,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 worldCenterOfMass { get { return position; } }
-
         internal bool IsLive { get { return this != null && m_Simulated && gameObject.activeInHierarchy; } }
 
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
@@ -69,18 +61,6 @@ namespace UnityEngine
             m_Sleeping = false;
         }
 
-        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
-        {
-            AddForce(transform.rotation * relativeForce, mode);
-        }
-
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
-        {
-            AddForce(force, mode);
-            Vector2 arm = position - this.position;
-            AddTorque((arm.x * force.y - arm.y * force.x), mode);
-        }
-
         public void AddTorque(float torque) { AddTorque(torque, ForceMode2D.Force); }
 
         public void AddTorque(float torque, ForceMode2D mode)
@@ -91,13 +71,9 @@ namespace UnityEngine
             m_Sleeping = false;
         }
 
-        public void MovePosition(Vector2 position) { m_MovePosition = position; }
         public void MoveRotation(float angle) { m_MoveRotation = angle; }
         public void MoveRotation(Quaternion rotation) { m_MoveRotation = rotation.eulerAngles.z; }
         public void Sleep() { m_Sleeping = true; }
-        public void WakeUp() { m_Sleeping = false; }
-        public bool IsSleeping() { return m_Sleeping; }
-        public bool IsAwake() { return !m_Sleeping; }
 
         public bool IsTouching(Collider2D collider)
         {

@@ -8,9 +8,6 @@ namespace UnityEngine.Analytics
         private const int MaxParameters = 10;
 
         public static bool enabled { get; set; } = true;
-        public static bool limitUserTracking { get; set; }
-        public static bool deviceStatsEnabled { get; set; } = true;
-        public static bool initializeOnStartup { get; set; } = true;
 
         public static AnalyticsResult CustomEvent(string customEventName)
         {
@@ -30,11 +27,5 @@ namespace UnityEngine.Analytics
             return AnalyticsResult.Ok;
         }
 
-        public static AnalyticsResult Transaction(string productId, decimal amount, string currency)
-        {
-            return enabled ? AnalyticsResult.Ok : AnalyticsResult.AnalyticsDisabled;
-        }
-
-        public static AnalyticsResult FlushEvents() { return enabled ? AnalyticsResult.Ok : AnalyticsResult.AnalyticsDisabled; }
     }
 }

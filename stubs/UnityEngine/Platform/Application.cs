@@ -17,22 +17,16 @@ namespace UnityEngine
         public static event Action quitting;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static bool isFocused { get { return true; } }
         public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "com.example.tankstars";
-        public static string bundleIdentifier { get { return identifier; } }
         public static string productName { get; set; } = "Tank Stars";
         public static string companyName { get; set; } = "Example";
-        public static string unityVersion { get { return "2019.4.0f1"; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get; private set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath().TrimEnd('/', '\\'); } }
 
         public static string persistentDataPath
         {
@@ -70,7 +64,6 @@ namespace UnityEngine
         }
 
         public static void SetInternetReachability(NetworkReachability reachability) { internetReachability = reachability; }
-        public static void SetSystemLanguage(SystemLanguage language) { s_SystemLanguage = language; }
 
         public static void SetPersistentDataPath(string path)
         {

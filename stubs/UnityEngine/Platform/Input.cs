@@ -13,18 +13,10 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
         public static int touchCount { get { return s_Touches.Length; } }
-        public static bool touchSupported { get { return true; } }
-        public static bool anyKey { get { return s_Buttons[0] || s_Buttons[1] || s_Buttons[2]; } }
 
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
         public static Touch GetTouch(int index) { return s_Touches[index]; }
-
-        public static bool GetMouseButton(int button) { return s_Buttons[button]; }
-        public static bool GetMouseButtonDown(int button) { return s_DownFrame[button] == Time.frameCount; }
-        public static bool GetMouseButtonUp(int button) { return s_UpFrame[button] == Time.frameCount; }
-
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 
         public static void SetMouseButton(int button, bool pressed)
         {

@@ -37,10 +37,7 @@ namespace UnityEngine
             if (Completed != null) Completed(false, false, 0);
         }
 
-        public static bool WasLastUpdatedFromServer() { return false; }
         public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static int GetCount() { return s_Values.Count; }
-        public static string[] GetKeys() { return new List<string>(s_Values.Keys).ToArray(); }
 
         private static T Get<T>(string key, T defaultValue)
         {
@@ -57,7 +54,6 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static long GetLong(string key, long defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool GetBool(string key, bool defaultValue = false) { return Get(key, defaultValue); }

@@ -7,14 +7,9 @@ namespace UnityEngine
 
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-        public static float dpi { get; set; } = 420f;
         public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
 
         public static ScreenOrientation orientation
         {

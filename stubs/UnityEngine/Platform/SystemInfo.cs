@@ -9,17 +9,9 @@ namespace UnityEngine
         private static string s_DeviceId;
 
         public static string deviceModel { get { return "Stand-in Phone"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return "Android OS (" + Environment.OSVersion.VersionString + ")"; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
         public static int processorFrequency { get { return 2000; } }
-        public static string processorType { get { return System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
-        public static string graphicsDeviceVendor { get { return "Stand-in"; } }
-        public static int graphicsShaderLevel { get { return 35; } }
-        public static bool supportsVibration { get { return true; } }
 
         public static string deviceUniqueIdentifier
         {

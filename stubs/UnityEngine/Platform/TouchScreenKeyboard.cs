@@ -30,14 +30,11 @@ namespace UnityEngine
         }
 
         public static bool isSupported { get { return true; } }
-        public static bool hideInput { get; set; }
-        public static bool visible { get { return Current != null && Current.active; } }
         public static TouchScreenKeyboard Current { get; private set; }
 
         public string text { get; set; }
         public Status status { get; private set; }
         public bool done { get { return status == Status.Done; } }
-        public bool wasCanceled { get { return status == Status.Canceled; } }
         public int characterLimit { get; set; }
 
         public bool active

@@ -36,20 +36,13 @@ namespace UnityEngine
         }
 
         public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray(); } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-        public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-        public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
-        public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
 
         public Rect pixelRect
         {
@@ -60,8 +53,6 @@ namespace UnityEngine
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect { get { return m_Aspect > 0f ? m_Aspect : (pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f); } set { m_Aspect = value; } }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         private float HalfHeightAt(float distance)
         {
@@ -104,8 +95,6 @@ namespace UnityEngine
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
             return new Ray(near, near - transform.position);
         }
-
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
         public void Render() { }
     }

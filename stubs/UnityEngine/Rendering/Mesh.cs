@@ -20,9 +20,6 @@ namespace UnityEngine
         }
 
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return m_Vertices.Length; } }
-        public int subMeshCount { get { return 1; } set { } }
-        public bool isReadable { get { return true; } }
 
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = Copy(value); } }
         public int[] triangles
@@ -49,14 +46,10 @@ namespace UnityEngine
 
         private static T[] Copy<T>(T[] source) { return source == null ? new T[0] : (T[])source.Clone(); }
 
-        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
         public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
         public void SetColors(List<Color32> inColors) { colors32 = inColors.ToArray(); }
         public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
         public void SetTriangles(List<int> triangles, int submesh) { this.triangles = triangles.ToArray(); }
-        public int[] GetTriangles(int submesh) { return triangles; }
-        public void MarkDynamic() { }
 
         public void Clear() { Clear(true); }
 

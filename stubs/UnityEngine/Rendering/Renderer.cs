@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial
         {

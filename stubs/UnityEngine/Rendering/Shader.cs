@@ -30,20 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id))
-                {
-                    id = s_Ids.Count + 1;
-                    s_Ids[name] = id;
-                }
-                return id;
-            }
-        }
-
         internal static string IdToName(int id)
         {
             lock (s_Ids)

@@ -31,23 +31,11 @@ namespace UnityEngine
             return m_Pixels[y * m_Width + x];
         }
 
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_Width), (int)(v * m_Height)); }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color;
-        }
-
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != m_Pixels.Length) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data available");
             Array.Copy(colors, m_Pixels, colors.Length);
         }
-
-        public Color32[] GetPixels32() { return Array.ConvertAll(m_Pixels, c => (Color32)c); }
-        public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
 
         public bool Resize(int width, int height)
         {

@@ -14,15 +14,10 @@ namespace UnityEngine
         [SerializeField] private Color m_EndColor = Color.white;
 
         public float time { get { return m_Time; } set { m_Time = value; } }
-        public float startWidth { get { return m_StartWidth; } set { m_StartWidth = value; } }
-        public float endWidth { get { return m_EndWidth; } set { m_EndWidth = value; } }
         public float widthMultiplier { get { return m_WidthMultiplier; } set { m_WidthMultiplier = value; } }
         public bool emitting { get { return m_Emitting; } set { m_Emitting = value; } }
-        public bool autodestruct { get { return m_Autodestruct; } set { m_Autodestruct = value; } }
-        public float minVertexDistance { get { return m_MinVertexDistance; } set { m_MinVertexDistance = value; } }
         public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
         public Color endColor { get { return m_EndColor; } set { m_EndColor = value; } }
-        public int positionCount { get { return 0; } }
 
         public void Clear() { }
     }
