@@ -151,7 +151,17 @@ public static class Program
 			Console.WriteLine(AndroidDevice.Press(path.Substring(AndroidDevice.DIALOG_PATH.Length + 1)) ? "pressed " + path : "no button " + path);
 			return;
 		}
-		tk2dUIItem item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => ("/" + PathOf(i.transform, null)).EndsWith("/" + path));
+		// "<path>#n" takes the n-th of several buttons with the same path, in the order that show prints them.
+		int number;
+		int hash = path.LastIndexOf('#');
+		if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out number) || number < 1)
+		{
+			number = 1;
+			hash = path.Length;
+		}
+		string itemPath = path.Substring(0, hash);
+		tk2dUIItem item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => ("/" + PathOf(i.transform, null)).EndsWith("/" + itemPath))
+			.OrderBy(i => HierarchyOrder(i.transform), StringComparer.Ordinal).Skip(number - 1).FirstOrDefault();
 		if (item == null)
 		{
 			Console.WriteLine("no button " + path);
@@ -282,10 +292,27 @@ public static class Program
 		{
 			text.AppendLine("  label " + PathOf(label.transform, control.transform) + ": \"" + label.text.Replace("\n", "\\n") + "\"");
 		}
-		foreach (tk2dUIItem button in control.GetComponentsInChildren<tk2dUIItem>())
+		List<string> buttons = control.GetComponentsInChildren<tk2dUIItem>().Select(b => PathOf(b.transform, control.transform)).ToList();
+		for (int i = 0; i < buttons.Count; i++)
 		{
-			text.AppendLine("  button " + PathOf(button.transform, control.transform));
+			int same = buttons.Count(b => b == buttons[i]);
+			text.AppendLine("  button " + buttons[i] + (same > 1 ? "#" + (buttons.Take(i + 1).Count(b => b == buttons[i])) : string.Empty));
 		}
+	}
+
+	private static string HierarchyOrder(Transform t)
+	{
+		string order = string.Empty;
+		for (Transform p = t; p.parent != null; p = p.parent)
+		{
+			int index = 0;
+			while (p.parent.GetChild(index) != p)
+			{
+				index++;
+			}
+			order = index.ToString("D5") + "/" + order;
+		}
+		return t.root.name + "/" + order;
 	}
 
 	private static string PathOf(Transform t, Transform root)
