@@ -354,7 +354,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
     public Transform FireButtonTransform { get { return fireButtonHorizontalTransform; } }
     public Transform WeaponChooseTransform { get { return weaponChooseHorizontalTransform; } }
     public Transform FuelTransform { get { return fuelTransform; } }
-    public List<WeaponSlot> WeaponSlots { get { return isVerticalOrientationNow ? weaponSlotsVertical : weaponSlotsHorizontal; } }
+    public List<WeaponSlot> WeaponSlots { get { return weaponSlotsHorizontal; } }
     public GUILayoutCell DamageLayoutCell { get { return damageLayoutCell; } }
     public List<TankNavigationArrow> TankNavigationArrows { get { return tankNavigationArrows; } }
     public SkeletonAnimation ControlTankTutorialAnimation { get { return controlTankTutorialAnimation; } }
