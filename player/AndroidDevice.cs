@@ -8,6 +8,7 @@ public static class AndroidDevice
 
 	private const string ACTIVITY_CLASS = "com.llplugins.LLActivity";
 	private const string EEA_CLASS = "com.llplugins.LLEeaLocationManager";
+	private const string NOTIFICATION_CLASS = "com.llplugins.LLNotificationManager";
 
 	public class SystemDialog
 	{
@@ -37,7 +38,24 @@ public static class AndroidDevice
 		{
 			return IsLocationInEeaOrUnknown();
 		}
+		else if (className == NOTIFICATION_CLASS)
+		{
+			PrintNotification(member, args);
+		}
 		return null;
+	}
+
+	// The phone's notification list: what the game schedules (key, title, body, fire time) or cancels (key) is printed.
+	private static void PrintNotification(string member, object[] args)
+	{
+		if (member == "LLNotificationManagerScheduleLocalNotification")
+		{
+			Console.WriteLine("notification scheduled [{0}] {1}: \"{2}\" at {3}", args[0], args[3], args[4], args[5]);
+		}
+		else if (member == "LLNotificationManagerCancelAllLocalNotificationWithKey")
+		{
+			Console.WriteLine("notifications cancelled [{0}]", args[0]);
+		}
 	}
 
 	// No location service here: the location is unknown, which the plug-in answers as "in the EEA or unknown".

@@ -108,6 +108,11 @@ public class ProposalBase : MonoBehaviour
 		{
 			OnProposalOpen();
 		}
+
+		if (type == ProposalType.DailyGift)
+		{
+			SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState = GameState.Gift;
+		}
 	}
 
 	public virtual void ReloadProposal()

@@ -268,7 +268,7 @@ public class ProposalManager : SingletonMonoBehaviour<ProposalManager> {
 
     public bool IsRateUsAvailable {
         get {
-            bool res = !CachedProgressManager.WasPlayerRate ;
+            bool res = !CachedProgressManager.IsRateUsWasOpened ;
             res &= CachedProgressManager.BattleCount >= minMatchesForRateUs;
             res &= PopupRateUsTimeNeed == TimeSpan.Zero;
 			res &= resultScreenType == ResultScreenType.Win;
