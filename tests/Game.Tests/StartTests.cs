@@ -94,6 +94,76 @@ public class StartTests
 		return device;
 	}
 
+	// A device past the tutorial with five battles, today's daily missions dealt and no offer popup due (the last no-ads offer was just shown), and the given keys.
+	private static string PastTutorialDevice(JObject strings)
+	{
+		string device = Path.Combine(Application.persistentDataPath, "past-tutorial-device");
+		if (Directory.Exists(device))
+		{
+			Directory.Delete(device, true);
+		}
+		Directory.CreateDirectory(device);
+		JObject ints = new JObject { ["was_privacy_popups_shown"] = 1, ["is_user_consent_available"] = 1, ["is_last_position_in_europe"] = 1, ["was_super_foolish_popup_closed"] = 1,
+			["Battles"] = 5, ["total_sessions_count"] = 5 };
+		JObject kept = new JObject { ["last_popup_noads_date"] = DateTime.Now.ToBinary().ToString(), ["daily_mission_generate"] = DateTime.Now.ToBinary().ToString(),
+			["daily_mission_cell_0"] = "3", ["daily_mission_cell_1"] = "2", ["daily_mission_cell_2"] = "8",
+			["daily_mission_DriveMiles"] = "0;100;50;2", ["daily_mission_KillTanks"] = "0;2;100;2", ["daily_mission_Fires"] = "0;20;50;2" };
+		kept.Merge(strings);
+		File.WriteAllText(Path.Combine(device, "playerprefs.json"), new JObject { ["ints"] = ints, ["floats"] = new JObject(), ["strings"] = kept }.ToString());
+		return device;
+	}
+
+	private static MainMenuScreen OpenedMainMenu()
+	{
+		Assert.True(StepUntil(() => IsMainMenuShown() && GUIManager.IsInputEnabled && GUIManager.ActivePopup == null));
+		return (MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen;
+	}
+
+	[Fact]
+	public void DueDailyGiftIsTheProposalButtonsOfferAndItsClaimPaysAndMovesTheCalendarOn()
+	{
+		Launch(PastTutorialDevice(new JObject { ["last_gift_date"] = DateTime.Now.AddDays(-2).ToBinary().ToString() }), () =>
+		{
+			MainMenuScreen menu = OpenedMainMenu();
+			Assert.Equal(ProposalType.DailyGift, menu.CurrentProposal.Type);
+			((tk2dUIItem)Engine.Get(menu, "proposalButton")).SimulateClick();
+			Assert.Equal(GameState.Gift, SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState);
+			GUIScreenManager screens = SingletonMonoBehaviour<GUIScreenManager>.Instance;
+			Assert.True(StepUntil(() => screens.ActiveScreen.Type == ScreenType.Gift && screens.ActiveScreen.IsOpened && GUIManager.IsInputEnabled));
+
+			GiftCell[] days = screens.ActiveScreen.GetComponentsInChildren<GiftCell>();
+			Assert.Equal(GiftManager.GIFT_COUNT, days.Length);
+			Assert.Equal(new[] { 0 }, Enumerable.Range(0, days.Length).Where(i => days[i].IsAvailable));
+			((tk2dUIItem)Engine.Get(days[0], "claimButton")).SimulateClick();
+			Assert.Equal(100, SingletonMonoBehaviour<ProgressManager>.Instance.Coins);
+			Assert.Equal(1, SingletonMonoBehaviour<GiftManager>.Instance.CurrentGiftNumber);
+
+			menu = OpenedMainMenu();
+			Assert.Equal(ProposalType.TimerChest, menu.CurrentProposal.Type);
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
+	[Fact]
+	public void FinishedDailyMissionIsClaimedFromItsCellOnce()
+	{
+		Launch(PastTutorialDevice(new JObject { ["daily_mission_KillTanks"] = "2;2;100;2" }), () =>
+		{
+			((tk2dUIItem)Engine.Get(OpenedMainMenu(), "dailyMissionButton")).SimulateClick();
+			Assert.True(StepUntil(() => GUIManager.AcivePopupType == PopupType.DailyMission && GUIManager.IsInputEnabled));
+			DailyMissionCell[] cells = GUIManager.ActivePopup.GetComponentsInChildren<DailyMissionCell>();
+			tk2dUIItem[] claims = cells.Select(c => (tk2dUIItem)Engine.Get(c, "claimButton")).ToArray();
+			Assert.Equal(new[] { false, true, false }, claims.Select(b => b.gameObject.activeSelf));
+
+			claims[1].SimulateClick();
+			Assert.True(StepUntil(() => !claims[1].gameObject.activeSelf));
+			Assert.Equal(100, SingletonMonoBehaviour<ProgressManager>.Instance.Coins);
+			Assert.True(SingletonMonoBehaviour<AchivementsManager>.Instance.IsClaimedMission(1));
+			Assert.Equal("1/3", ((tk2dTextMesh)Engine.Get(GUIManager.ActivePopup, "progressBarLabel")).text);
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
 	[Fact]
 	public void NewDeviceAcceptsBothSystemDialogsAndReachesTheMainMenuWithOneUserOnTheServer()
 	{
