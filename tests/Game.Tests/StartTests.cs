@@ -94,7 +94,7 @@ public class StartTests
 		return device;
 	}
 
-	// A device past the tutorial with five battles, today's daily missions dealt and no offer popup due (the last no-ads offer was just shown), and the given keys.
+	// A device past the tutorial with five battles, today's daily missions dealt and no offer popup due (the no-ads offer was just shown, another one a battle ago), and the given keys.
 	private static string PastTutorialDevice(JObject strings)
 	{
 		string device = Path.Combine(Application.persistentDataPath, "past-tutorial-device");
@@ -104,7 +104,7 @@ public class StartTests
 		}
 		Directory.CreateDirectory(device);
 		JObject ints = new JObject { ["was_privacy_popups_shown"] = 1, ["is_user_consent_available"] = 1, ["is_last_position_in_europe"] = 1, ["was_super_foolish_popup_closed"] = 1,
-			["Battles"] = 5, ["total_sessions_count"] = 5 };
+			["Battles"] = 5, ["total_sessions_count"] = 5, ["battles_count_between_offset"] = 1 };
 		JObject kept = new JObject { ["last_popup_noads_date"] = DateTime.Now.ToBinary().ToString(), ["daily_mission_generate"] = DateTime.Now.ToBinary().ToString(),
 			["daily_mission_cell_0"] = "3", ["daily_mission_cell_1"] = "2", ["daily_mission_cell_2"] = "8",
 			["daily_mission_DriveMiles"] = "0;100;50;2", ["daily_mission_KillTanks"] = "0;2;100;2", ["daily_mission_Fires"] = "0;20;50;2" };
