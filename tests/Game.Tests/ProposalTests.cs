@@ -6,6 +6,42 @@ using Xunit;
 public class ProposalTests
 {
 	[Fact]
+	public void MenuShowsTheFirstDueOfferInPriorityOrderAndOffersWaitTwoBattlesAfterOne()
+	{
+		ProgressManager progress = Engine.StartGame();
+		GUIPopup starter = Battle.Prefab<StarterPackPopup>("StarterPackPopup", "typePopup", PopupType.StarterPack);
+		GUIPopup noAds = Battle.Prefab<RemoveAdPopup>("RemoveAdPopup", "typePopup", PopupType.RemoveAd);
+		Engine.Make<GUIPopupManager>("popups", new List<GUIPopup> { starter, noAds });
+		ProposalManager proposals = Engine.Make<ProposalManager>("proposalPopupMenuPriority", new List<ProposalPopupType> { ProposalPopupType.Starter, ProposalPopupType.NoAds });
+		GameManager game = Battle.Asleep<GameManager>();
+		for (int i = 0; i < 6; i++)
+		{
+			progress.BattleFinish(LevelType.VsAILevel, true);
+		}
+		Func<GameState, PopupType> offerOn = state =>
+		{
+			game.CurrentGameState = state;
+			PlayerLoop.Run(0.6f);
+			PopupType shown = GUIManager.AcivePopupType;
+			if (GUIManager.ActivePopup != null)
+			{
+				GUIManager.ActivePopup.Hide();
+			}
+			game.CurrentGameState = GameState.Game;
+			return shown;
+		};
+
+		Assert.Equal(PopupType.StarterPack, offerOn(GameState.Menu));
+		Assert.Equal(2, progress.BattlesCountBetweenOffset);
+		Assert.Equal(PopupType.RemoveAd, offerOn(GameState.Menu));
+		proposals.TimeSpanOffset = TimeSpan.FromHours(25);
+		progress.BattleFinish(LevelType.VsAILevel, true);
+		Assert.Equal(PopupType.None, offerOn(GameState.Menu));
+		progress.BattleFinish(LevelType.VsAILevel, true);
+		Assert.Equal(PopupType.StarterPack, offerOn(GameState.Menu));
+	}
+
+	[Fact]
 	public void RatePopupFollowsAWinAfterThreeBattlesComesBackADayLaterUnratedAndNeverOnceRated()
 	{
 		ProgressManager progress = Engine.StartGame();
