@@ -3,67 +3,25 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-public sealed class PrivacyServer : IDisposable
+public sealed class PrivacyServer : LoopbackServer
 {
-	private readonly HttpListener listener = new HttpListener();
 	private readonly string file;
 	private readonly Dictionary<string, JObject> users;
 
-	public PrivacyServer(string file)
+	public PrivacyServer(string file) : base("privacy server")
 	{
 		this.file = file;
 		users = File.Exists(file) ? JsonConvert.DeserializeObject<Dictionary<string, JObject>>(File.ReadAllText(file)) : new Dictionary<string, JObject>();
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		Uri = "http://127.0.0.1:" + port;
-		listener.Prefixes.Add(Uri + "/");
-		listener.Start();
-		new Thread(Serve) { IsBackground = true }.Start();
 	}
 
-	public string Uri { get; private set; }
-
-	public void Dispose()
+	protected override int Handle(HttpListenerRequest request, string body, out string answer)
 	{
-		listener.Close();
-	}
-
-	private void Serve()
-	{
-		while (listener.IsListening)
-		{
-			HttpListenerContext context;
-			try
-			{
-				context = listener.GetContext();
-			}
-			catch (Exception)
-			{
-				return;
-			}
-			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-			string answer;
-			int status;
-			lock (users)
-			{
-				status = Handle(context.Request.HttpMethod, context.Request.Url.AbsolutePath.TrimEnd('/'), body, out answer);
-				File.WriteAllText(file, JsonConvert.SerializeObject(users, Formatting.Indented));
-			}
-			Console.Error.WriteLine("privacy server: " + context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + body + " -> " + status + " " + answer);
-			byte[] data = Encoding.UTF8.GetBytes(answer);
-			context.Response.StatusCode = status;
-			context.Response.ContentType = answer.StartsWith("{") ? "application/json" : "text/plain";
-			context.Response.OutputStream.Write(data, 0, data.Length);
-			context.Response.Close();
-		}
+		int status = Handle(request.HttpMethod, request.Url.AbsolutePath.TrimEnd('/'), body, out answer);
+		File.WriteAllText(file, JsonConvert.SerializeObject(users, Formatting.Indented));
+		return status;
 	}
 
 	private int Handle(string method, string path, string body, out string answer)

@@ -30,6 +30,8 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		PrivacyServer server = new PrivacyServer(Path.Combine(Application.persistentDataPath, "privacy-server.json"));
 		Environment.SetEnvironmentVariable("PRIVACY_SERVER_URI", server.Uri);
+		RestServer restServer = new RestServer(Path.Combine(Application.persistentDataPath, "rest-server.json"));
+		Environment.SetEnvironmentVariable("REST_SERVER_URI", restServer.Uri + "/");
 		AndroidJavaObject.JavaSide = AndroidDevice.Answer;
 		// A link opens the browser: the game loses focus and gets it back a second later, as when the user returns.
 		Application.logMessageReceived += (condition, stackTrace, type) =>
@@ -84,6 +86,7 @@ public static class Program
 		}
 		Application.Quit();
 		server.Dispose();
+		restServer.Dispose();
 		return 0;
 	}
 

@@ -171,10 +171,14 @@ public class HTTPRequestManager : SingletonMonoBehaviour<HTTPRequestManager>
 
 	private void OnEnable()
 	{
+		GameManager.OnGameLoaded += GameManager_OnGameLoaded;
+		GameCenterManager.OnAuthentication += SocialManager_OnAuthentication;
 	}
 
 	private void OnDisable()
 	{
+		GameManager.OnGameLoaded -= GameManager_OnGameLoaded;
+		GameCenterManager.OnAuthentication -= SocialManager_OnAuthentication;
 	}
 		
 	public void AnonymousRegisterRequest(string nickname, Action<HTTPRequest, HTTPResponse> callback = null, Action<bool> resultCallback = null)
@@ -676,6 +680,7 @@ public class HTTPRequestManager : SingletonMonoBehaviour<HTTPRequestManager>
 			else
 			{
 				CustomDebug.Log("X_AUTH_TOKEN: stored");
+				AnonymousLoginRequest();
 			}
 		}
 	}

@@ -4,6 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
@@ -33,7 +36,7 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void FirstLaunchRegistersAnonymouslyThenFetchesTheSocketTokenAndAServerErrorStoresNothing()
+	public void FirstLaunchRegistersAnonymouslyALaterStartLogsInAndAServerErrorStoresNothing()
 	{
 		Engine.StartGame();
 		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
@@ -56,9 +59,9 @@ public class NetworkTests
 					string path = context.Request.Url.AbsolutePath;
 					lock (requests)
 					{
-						requests.Add(context.Request.HttpMethod + " " + path + " " + context.Request.Headers["x-auth-token"]);
+						requests.Add(context.Request.HttpMethod + " " + path + " " + context.Request.Headers["x-auth-token"] + new StreamReader(context.Request.InputStream).ReadToEnd());
 					}
-					string body = path.EndsWith("/register")
+					string body = path.Contains("/anonymous/")
 						? "{\"tokenAccess\":\"a1\",\"tokenRefresh\":\"r1\",\"userId\":\"u1\",\"anonymousId\":\"anon\"}"
 						: "{\"tokenAccess\":\"ws1\"}";
 					context.Response.StatusCode = path.EndsWith("/register") ? registerStatus : 200;
@@ -94,7 +97,7 @@ public class NetworkTests
 			Assert.Equal("anon", http.AnonymousID);
 			Assert.Equal("ws1", http.WebSocketToken);
 			http.Initialize();
-			PlayerLoop.Run(0.2f);
+			RunUntil(() => logins == 2);
 		}
 		finally
 		{
@@ -102,7 +105,45 @@ public class NetworkTests
 			server.Close();
 		}
 
-		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1" }, requests);
+		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1", "POST /v1/login/TANKS/anonymous/login anonymousId=anon", "GET /v1/ws-token a1" }, requests);
+	}
+
+	[Fact]
+	public void TheRestClientsCertificateCheckRefusesAnotherHostAndAnUntrustedRoot()
+	{
+		Engine.StartGame();
+		Engine.Make<HTTPRequestManager>("server_URL", "https://rest.game.example/");
+		Org.BouncyCastle.Crypto.Tls.ICertificateVerifyer verifyer = BestHTTP.HTTPManager.DefaultCertificateVerifyer;
+		using (ECDsa rootKey = ECDsa.Create())
+		using (ECDsa leafKey = ECDsa.Create())
+		{
+			CertificateRequest rootRequest = new CertificateRequest("CN=Test Root", rootKey, HashAlgorithmName.SHA256);
+			rootRequest.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+			X509Certificate2 root = rootRequest.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+			CertificateRequest leafRequest = new CertificateRequest("CN=rest.game.example", leafKey, HashAlgorithmName.SHA256);
+			SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+			names.AddDnsName("rest.game.example");
+			leafRequest.CertificateExtensions.Add(names.Build());
+			X509Certificate2 leaf = leafRequest.Create(root, DateTimeOffset.UtcNow.AddHours(-1), DateTimeOffset.UtcNow.AddHours(12), new byte[] { 1, 2, 3, 4 });
+			Org.BouncyCastle.Asn1.X509.X509CertificateStructure[] chain = new[] { leaf, root }
+				.Select(c => Org.BouncyCastle.Asn1.X509.X509CertificateStructure.GetInstance(Org.BouncyCastle.Asn1.Asn1Object.FromByteArray(c.RawData))).ToArray();
+
+			Assert.False(verifyer.IsValid(new Uri("https://rest.game.example/"), chain));
+			using (X509Store store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+			{
+				store.Open(OpenFlags.ReadWrite);
+				store.Add(root);
+				try
+				{
+					Assert.True(verifyer.IsValid(new Uri("https://rest.game.example/"), chain));
+					Assert.False(verifyer.IsValid(new Uri("https://other.example/"), chain));
+				}
+				finally
+				{
+					store.Remove(root);
+				}
+			}
+		}
 	}
 
 	private static void RunUntil(Func<bool> done)

@@ -39,9 +39,15 @@ public class StartTests
 		return IsMainMenuShown() && GUIManager.IsInputEnabled && GUIManager.AcivePopupType == SingletonMonoBehaviour<AnalyticsManager>.Instance.FirstLaunchPopupType;
 	}
 
-	private static string[] ServerUsers(string device)
+	private static string[] ServerUsers(string device, string file = "privacy-server.json", string users = null)
 	{
-		return JObject.Parse(File.ReadAllText(Path.Combine(device, "privacy-server.json"))).Properties().Select(p => p.Name).ToArray();
+		JObject saved = JObject.Parse(File.ReadAllText(Path.Combine(device, file)));
+		return ((JObject)(users == null ? saved : saved[users])).Properties().Select(p => p.Name).ToArray();
+	}
+
+	private static bool IsLoggedIn()
+	{
+		return SingletonMonoBehaviour<HTTPRequestManager>.Instance.WebSocketToken != null;
 	}
 
 	// Starts the game on the device kept in the folder as Program.Main does, up to the main menu or the first system dialog.
@@ -51,9 +57,11 @@ public class StartTests
 		Application.SetPersistentDataPath(device);
 		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
 		PrivacyServer server = new PrivacyServer(Path.Combine(device, "privacy-server.json"));
+		RestServer restServer = new RestServer(Path.Combine(device, "rest-server.json"));
 		try
 		{
 			Environment.SetEnvironmentVariable("PRIVACY_SERVER_URI", server.Uri);
+			Environment.SetEnvironmentVariable("REST_SERVER_URI", restServer.Uri + "/");
 			AndroidJavaObject.JavaSide = AndroidDevice.Answer;
 			AndroidDevice.DialogChanged = false;
 			SceneLoader.Load(Path.Combine(AppContext.BaseDirectory, "Scene", "main.scene.json"), typeof(GameManager).Assembly);
@@ -64,7 +72,9 @@ public class StartTests
 		{
 			Application.Quit();
 			server.Dispose();
+			restServer.Dispose();
 			Environment.SetEnvironmentVariable("PRIVACY_SERVER_URI", null);
+			Environment.SetEnvironmentVariable("REST_SERVER_URI", null);
 			Application.SetPersistentDataPath(Path.GetDirectoryName(device));
 			PlayerLoop.Reset();
 		}
@@ -88,6 +98,8 @@ public class StartTests
 			Assert.Null(AndroidDevice.Dialog);
 			Assert.Equal(GameState.Menu, SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState);
 			Assert.Single(ServerUsers(device));
+			Assert.True(StepUntil(IsLoggedIn));
+			Assert.Single(ServerUsers(device, "rest-server.json", "users"));
 			Assert.False(SingletonMonoBehaviour<SubscriptionManager>.Instance.IsSubscriptionActive);
 			Assert.Empty(Engine.Errors);
 		});
@@ -105,6 +117,7 @@ public class StartTests
 	{
 		string device = FirstStart();
 		string[] users = ServerUsers(device);
+		string[] restUsers = ServerUsers(device, "rest-server.json", "users");
 		Launch(device, () =>
 		{
 			Assert.True(IsMainMenuShown());
@@ -113,6 +126,9 @@ public class StartTests
 			Assert.False(AndroidDevice.DialogChanged);
 			Assert.Equal(GameState.Menu, SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState);
 			Assert.Equal(users, ServerUsers(device));
+			Assert.True(StepUntil(IsLoggedIn));
+			Assert.Equal(restUsers, ServerUsers(device, "rest-server.json", "users"));
+			Assert.Equal(restUsers[0], SingletonMonoBehaviour<HTTPRequestManager>.Instance.OwnerPlayerAccountID);
 			Assert.False(SingletonMonoBehaviour<SubscriptionManager>.Instance.IsSubscriptionActive);
 			Assert.Empty(Engine.Errors);
 		});
