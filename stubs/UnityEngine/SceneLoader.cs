@@ -15,6 +15,7 @@ namespace UnityEngine
 		private const int MaxPlaceholderDepth = 3;
 
 		private static Assembly[] assemblies = new Assembly[0];
+		private static string sceneFolder = string.Empty;
 		private static readonly Dictionary<string, GameObject> roots = new Dictionary<string, GameObject>();
 		private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
 
@@ -23,6 +24,7 @@ namespace UnityEngine
 			assemblies = scriptAssemblies.Concat(new[] { typeof(Object).Assembly }).ToArray();
 			RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad);
 			JObject scene = JObject.Parse(System.IO.File.ReadAllText(path));
+			sceneFolder = System.IO.Path.GetDirectoryName(path);
 			List<KeyValuePair<Object, JObject>> pending = new List<KeyValuePair<Object, JObject>>();
 			foreach (JObject data in Items(scene["prefabs"]))
 			{
@@ -286,6 +288,10 @@ namespace UnityEngine
 			{
 				string text = (string)token;
 				return Convert(new JValue(Environment.GetEnvironmentVariable(text.Substring(2, text.Length - 3))), t, depth, owner);
+			}
+			if (t == typeof(TextAsset))
+			{
+				return new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(sceneFolder, (string)token)));
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{

@@ -4,7 +4,7 @@ using Xunit;
 
 public class AchievementTests
 {
-	private const string CSV = "type,name,reach,id\r\n0,Battle master,3,ach.battle_master\n4,Weaponsmith,2,ach.weaponsmith";
+	private const string CSV = "type,name,reach,id\r\n0,Battle master,3,ach.battle_master\n1,Deadeye,2,ach.deadeye\n4,Weaponsmith,2,ach.weaponsmith";
 
 	private static AchivementsManager StartAchievements(bool keepPrefs)
 	{
@@ -42,11 +42,33 @@ public class AchievementTests
 		progress.SetWeaponCardsCount(WeaponType.BigShot, 5);
 		Assert.True(progress.UpgradeWeapon(WeaponType.BigShot));
 		Assert.True(achievements.Achievements[AchivementType.Weaponsmith].IsReached);
-		Assert.Equal(2, achievements.Achievements.Count);
+		Assert.Equal(3, achievements.Achievements.Count);
 
 		achievements = StartAchievements(true);
 		Assert.Equal(3f, achievements.Achievements[AchivementType.BattleMaster].Progress);
 		Assert.True(achievements.Achievements[AchivementType.BattleMaster].IsReached);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void HitsFromFullHealthInTheFirstRoundCountForDeadeyeAndWhatTheGameServiceKeptComesBackWithoutThePrefs()
+	{
+		AchivementsManager achievements = StartAchievements(false);
+		Engine.Raise(typeof(Tank), "OnEnemyDamaged", 30f, false);
+		Engine.Raise(typeof(Tank), "OnEnemyDamaged", 30f, true);
+		AchievementBase deadeye = achievements.Achievements[AchivementType.DeadEye];
+		Assert.Equal(1f, deadeye.Progress);
+		Assert.False(deadeye.IsReached);
+		Engine.Raise(typeof(Tank), "OnEnemyDamaged", 30f, true);
+		Assert.True(deadeye.IsReached);
+		PlayerLoop.Run(0.1f);
+
+		PlayerPrefs.DeleteAll();
+		achievements = StartAchievements(true);
+		deadeye = achievements.Achievements[AchivementType.DeadEye];
+		Assert.Equal(0f, deadeye.Progress);
+		Assert.True(deadeye.IsReached);
+		Assert.False(achievements.Achievements[AchivementType.BattleMaster].IsReached);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -29,7 +29,8 @@ public static class Engine
 		};
 		Application.logMessageReceived += (text, stack, type) =>
 		{
-			if (type == LogType.Error || type == LogType.Exception)
+			// GameCenterManager logs it when the game service has nothing kept for the player yet (a new device).
+			if ((type == LogType.Error || type == LogType.Exception) && text != "Wrong achievements parsing!")
 			{
 				Errors.Add(text);
 			}
@@ -53,9 +54,11 @@ public static class Engine
 		else
 		{
 			PlayerPrefs.DeleteAll();
+			File.Delete(Path.Combine(Application.persistentDataPath, "game-service.json"));
 		}
 		Application.SetInternetReachability(NetworkReachability.NotReachable);
 		AndroidJavaObject.JavaSide = null;
+		Social.Active = null;
 		LLStoreManager.OwnedSubsLoaded(null);
 		LLFirebaseManager.SetUserConsent(true);
 		LLFacebookManager.SetUserConsent(true);

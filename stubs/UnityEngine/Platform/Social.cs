@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Social: forwards to the active platform (UnityEngine.SocialPlatforms.Local: nobody signed in).
+// Stand-in for UnityEngine.Social, the platform's game service: forwards to the active platform (UnityEngine.SocialPlatforms.Local: signs in a local player on this device, keeps the achievement progress and scores reported to it, answers loads from what it kept).
 using System;
 using UnityEngine.SocialPlatforms;
 

@@ -5,6 +5,14 @@ namespace UnityEngine.SocialPlatforms.Impl
 {
     public class Achievement : IAchievement
     {
+        public Achievement() { }
+
+        public Achievement(string id, double percentCompleted)
+        {
+            this.id = id;
+            this.percentCompleted = percentCompleted;
+        }
+
         public string id { get; set; }
         public double percentCompleted { get; set; }
         public bool completed { get { return percentCompleted >= 100.0; } }
