@@ -89,6 +89,7 @@ public class StartTests
 			Assert.Equal(GameState.Menu, SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState);
 			Assert.Single(ServerUsers(device));
 			Assert.False(SingletonMonoBehaviour<SubscriptionManager>.Instance.IsSubscriptionActive);
+			Assert.Equal(5, SingletonMonoBehaviour<AchivementsManager>.Instance.Achievements.Count);
 			Assert.Empty(Engine.Errors);
 		});
 		return device;
