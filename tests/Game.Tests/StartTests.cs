@@ -101,6 +101,7 @@ public class StartTests
 			Assert.True(StepUntil(IsLoggedIn));
 			Assert.Single(ServerUsers(device, "rest-server.json", "users"));
 			Assert.False(SingletonMonoBehaviour<SubscriptionManager>.Instance.IsSubscriptionActive);
+			Assert.Equal(5, SingletonMonoBehaviour<AchivementsManager>.Instance.Achievements.Count);
 			Assert.Empty(Engine.Errors);
 		});
 		return device;
