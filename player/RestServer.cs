@@ -1,4 +1,4 @@
-// Stands in for the game's REST backend (HTTPRequestManager) on 127.0.0.1: anonymous register and login, socket tokens and token refresh for the users it keeps in a file; everything else is refused.
+// Stands in for the game's REST backend (HTTPRequestManager) on 127.0.0.1: anonymous and game-service logins, socket tokens and token refresh for the users it keeps in a file; everything else is refused.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 public sealed class RestServer : LoopbackServer
 {
 	private const string LOGIN_PATH = "/v1/login/TANKS/anonymous/";
+	private const string GAME_CENTER_LOGIN_PATH = "/v1/login/TANKS/game-center/login";
 	private const string NEW_TOKENS_PATH = "/v1/get-new-tokens/";
 	private static readonly TimeSpan TOKEN_LIFETIME = TimeSpan.FromHours(1);
 
@@ -38,6 +39,19 @@ public sealed class RestServer : LoopbackServer
 			Users[userId] = user;
 			isRegistration = true;
 		}
+		else if (request.HttpMethod == "POST" && path == GAME_CENTER_LOGIN_PATH)
+		{
+			// The game service's player logs in to the account kept for it, made on its first login.
+			string gameCenterId = Field(body, "gameCenterId");
+			user = Users.Properties().Select(p => (JObject)p.Value).FirstOrDefault(u => (string)u["gameCenterId"] == gameCenterId);
+			if (user == null)
+			{
+				string userId = Guid.NewGuid().ToString("N");
+				user = new JObject { ["userId"] = userId, ["gameCenterId"] = gameCenterId };
+				Users[userId] = user;
+				isRegistration = true;
+			}
+		}
 		else if (request.HttpMethod == "POST" && path == LOGIN_PATH + "login")
 		{
 			string anonymousId = Field(body, "anonymousId");
@@ -55,7 +69,6 @@ public sealed class RestServer : LoopbackServer
 			{
 				return Refuse(401, "INVALID_TOKEN", "unknown refresh token", out answer);
 			}
-			RefreshTokens.Remove(refreshToken);
 			user = (JObject)Users[(string)userId];
 		}
 		else if (request.HttpMethod == "GET" && path == "/v1/ws-token")

@@ -680,7 +680,7 @@ public class HTTPRequestManager : SingletonMonoBehaviour<HTTPRequestManager>
 			else
 			{
 				CustomDebug.Log("X_AUTH_TOKEN: stored");
-				AnonymousLoginRequest();
+				GetWebsocketToken();
 			}
 		}
 	}

@@ -36,7 +36,7 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void FirstLaunchRegistersAnonymouslyALaterStartLogsInAndAServerErrorStoresNothing()
+	public void FirstLaunchRegistersAnonymouslyALaterStartUsesTheStoredTokenAndAServerErrorStoresNothing()
 	{
 		Engine.StartGame();
 		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
@@ -59,9 +59,9 @@ public class NetworkTests
 					string path = context.Request.Url.AbsolutePath;
 					lock (requests)
 					{
-						requests.Add(context.Request.HttpMethod + " " + path + " " + context.Request.Headers["x-auth-token"] + new StreamReader(context.Request.InputStream).ReadToEnd());
+						requests.Add(context.Request.HttpMethod + " " + path + " " + context.Request.Headers["x-auth-token"]);
 					}
-					string body = path.Contains("/anonymous/")
+					string body = path.EndsWith("/register")
 						? "{\"tokenAccess\":\"a1\",\"tokenRefresh\":\"r1\",\"userId\":\"u1\",\"anonymousId\":\"anon\"}"
 						: "{\"tokenAccess\":\"ws1\"}";
 					context.Response.StatusCode = path.EndsWith("/register") ? registerStatus : 200;
@@ -105,7 +105,7 @@ public class NetworkTests
 			server.Close();
 		}
 
-		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1", "POST /v1/login/TANKS/anonymous/login anonymousId=anon", "GET /v1/ws-token a1" }, requests);
+		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1", "GET /v1/ws-token a1" }, requests);
 	}
 
 	[Fact]
