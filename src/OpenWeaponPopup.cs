@@ -90,6 +90,7 @@ public class OpenWeaponPopup : GUIPopup {
 
 
     private GUIWeapon currentWeapon;
+    private GUITank currentTank;
     private MatrixWeapon matrixWeapon;
     private MatrixWeaponCell cell;
     private GameObject fxGo;
@@ -153,9 +154,12 @@ public class OpenWeaponPopup : GUIPopup {
             go.SetActive(true);
         }
 
-        currentWeapon = CachedRouletteManager.CurrentReward.weapon;
-        weaponSprite.SetSprite(currentWeapon.WeaponIconName);
-        weaponNameLabel.text = currentWeapon.WeaponNameLocalization;
+        UpgradeCardInfo card = SingletonMonoBehaviour<CardsManager>.Instance.ClaimedUpgradeCardInfo;
+        bool isFromRoulette = CachedProgressManager.IsWeaponOpenPopupShowedFromRoulette;
+        currentWeapon = isFromRoulette ? CachedRouletteManager.CurrentReward.weapon : SingletonMonoBehaviour<ContentManager>.Instance.GetWeaponByType(card.weaponType);
+        currentTank = isFromRoulette ? CachedRouletteManager.CurrentReward.tank : SingletonMonoBehaviour<ContentManager>.Instance.GetTankByType(card.tankType);
+        weaponSprite.SetSprite(currentWeapon != null ? currentWeapon.WeaponIconName : currentTank.TankBigIconSpriteName);
+        weaponNameLabel.text = currentWeapon != null ? currentWeapon.WeaponNameLocalization : currentTank.TankName;
         if(IsShowStartTween) {
             spriteTween.Play(true);
         } else {
@@ -167,8 +171,10 @@ public class OpenWeaponPopup : GUIPopup {
             TweenPosition.SetPosition(weaponSprite.gameObject, weaponSpriteLocalPosition, spriteTween.duration);
             StartCardPosition = Vector3.zero;
         }
-        cell = matrixWeapon.GetWeapon(currentWeapon.WeaponType);
-        cell.gameObject.SetActive(false);
+        cell = currentWeapon != null ? matrixWeapon.GetWeapon(currentWeapon.WeaponType) : null;
+        if(cell != null) {
+            cell.gameObject.SetActive(false);
+        }
 
         tweenScale.SetBeginStateImmediately();
         tweenTransform.SetBeginStateImmediately();
@@ -200,13 +206,13 @@ public class OpenWeaponPopup : GUIPopup {
         IsShowStartTween = true;
         InitPopup(Vector3.zero, Vector3.one);
         System.Action<GUIControl> onFinishedCallback = null;
-        if(CachedRouletteManager.CallBackAfterScrollEnd != null) {
+        if(CachedProgressManager.IsWeaponOpenPopupShowedFromRoulette && CachedRouletteManager.CallBackAfterScrollEnd != null) {
             CachedRouletteManager.CallBackAfterScrollEnd.Invoke();
 
             SingletonMonoBehaviour<AudioManager>.Instance.IsMusicEnabledCustom = true;
         }
 
-        if(CachedRouletteManager.CurrentForGetRewards.Count > 1) {
+        if(CachedProgressManager.IsWeaponOpenPopupShowedFromRoulette && CachedRouletteManager.CurrentForGetRewards.Count > 1) {
             if(CachedRouletteManager.CurrentRewardIndex < CachedRouletteManager.CurrentForGetRewards.Count) {
                 onFinishedCallback = delegate (GUIControl control) {
                     weaponSprite.gameObject.SetActive(true);
@@ -272,6 +278,8 @@ public class OpenWeaponPopup : GUIPopup {
                 StartCoroutine(ArrivalOnMatrixCompleate());
             });
             SingletonMonoBehaviour<AudioManager>.Instance.PlayAudioWithKey("doorButtonAppear");
+        } else {
+            StartCoroutine(ArrivalOnMatrixCompleate());
         }
     }
 
@@ -282,7 +290,9 @@ public class OpenWeaponPopup : GUIPopup {
         effect.transform.localScale = Vector3.one * GameManager.RetinaMultiplier;
 
         yield return new WaitForSeconds(0.4f);
-        cell.gameObject.SetActive(true);
+        if(cell != null) {
+            cell.gameObject.SetActive(true);
+        }
         if(fxGo != null) {
             fxGo.transform.parent = tweenTransform.gameObject.transform;
             fxGo.transform.localPosition = Vector3.forward;
@@ -317,7 +327,7 @@ public class OpenWeaponPopup : GUIPopup {
         fxGo.transform.localScale = Vector3.one * GameManager.RetinaMultiplier;
 
 
-        currentLevel = CachedProgressManager.GetWeaponLevel(currentWeapon.WeaponType);
+        currentLevel = currentWeapon != null ? CachedProgressManager.GetWeaponLevel(currentWeapon.WeaponType) : CachedProgressManager.TankLevels[currentTank.TankType].level;
 
         for(int i = 0; i < upgradeStars.Length; i++) {
             if(i < currentLevel || i == 0) {
@@ -335,7 +345,16 @@ public class OpenWeaponPopup : GUIPopup {
         } else {
             upgradeStars[currentLevel].SetEndStateImmediately();
         }
-        CachedRouletteManager.GetReward(null);
+        if(CachedProgressManager.IsWeaponOpenPopupShowedFromRoulette) {
+            CachedRouletteManager.GetReward(null);
+            RouletteChestType chestType = CachedRouletteManager.ChestType == RouletteChestType.CrystalFake ? RouletteChestType.Crystal : CachedRouletteManager.ChestType;
+            ChestInfo chest = SingletonMonoBehaviour<ContentManager>.Instance.AllChestsInfo.Find(item => item.ChestAnimation.RouletteChestType == chestType);
+            if(chest != null) {
+                chest.AddChests(-1);
+            }
+        } else {
+            SingletonMonoBehaviour<CardsManager>.Instance.GetReward();
+        }
     }
 
     void UpgradeWeponLevel(int index) {
