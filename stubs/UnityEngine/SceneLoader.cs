@@ -227,6 +227,10 @@ namespace UnityEngine
 					concreteTypes[abstractType] = t = assemblies.SelectMany(a => a.GetTypes()).Where(d => !d.IsAbstract && abstractType.IsAssignableFrom(d)).OrderBy(d => d.Name.Length).FirstOrDefault() ?? abstractType;
 				}
 			}
+			if (t == typeof(Material))
+			{
+				return new Material((Shader)null) { name = f.Name };
+			}
 			if (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && (!t.IsAbstract || t == typeof(Transform))))
 			{
 				return null;

@@ -6,7 +6,7 @@ public class tk2dSpriteDefinition
 {
 	public string name;
 	public Material material;
-	public Material materialInst;
+	public Material materialInst = new Material((Shader)null);
 	public Vector3[] boundsData = { Vector3.zero, Vector3.one };
 	public Vector3[] untrimmedBoundsData = { Vector3.zero, Vector3.one };
 
