@@ -73,8 +73,10 @@ public class StarterPackPopup : GUIPopup
 		{
 			return;
 		}
+		// The store prices and sells the starter pack that the shop registered first, as the chest shop's starter pack cell buys it.
+		StoreItem storeItem = SingletonMonoBehaviour<ShopManager>.Instance.GetStoreItemByID(starterPackStoreItem.ShopItemID);
 		GUIManager.InputDisable(this);
-		starterPackStoreItem.Buy((success) =>
+		storeItem.Buy((success) =>
 		{
 			GUIManager.InputEnable(this);
 			if (success)
