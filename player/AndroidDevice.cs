@@ -6,9 +6,9 @@ public static class AndroidDevice
 {
 	public const string DIALOG_PATH = "dialog";
 
+	private const string NOTIFICATION_CLASS = "com.llplugins.LLNotificationManager";
 	private const string ACTIVITY_CLASS = "com.llplugins.LLActivity";
 	private const string EEA_CLASS = "com.llplugins.LLEeaLocationManager";
-	private const string NOTIFICATION_CLASS = "com.llplugins.LLNotificationManager";
 
 	public class SystemDialog
 	{
@@ -24,7 +24,11 @@ public static class AndroidDevice
 
 	public static object Answer(string className, string member, bool isStatic, Type returnType, object[] args)
 	{
-		if (className == ACTIVITY_CLASS && member == "LLActivityShowPopup")
+		if (className == NOTIFICATION_CLASS)
+		{
+			PrintNotification(member, args);
+		}
+		else if (className == ACTIVITY_CLASS && member == "LLActivityShowPopup")
 		{
 			Dialog = new SystemDialog { Header = (string)args[0], Message = (string)args[1], Labels = (string[])args[4], Callbacks = (LLAndroidJavaCallback[])args[6] };
 			DialogChanged = true;
@@ -38,24 +42,7 @@ public static class AndroidDevice
 		{
 			return IsLocationInEeaOrUnknown();
 		}
-		else if (className == NOTIFICATION_CLASS)
-		{
-			PrintNotification(member, args);
-		}
 		return null;
-	}
-
-	// The phone's notification list: what the game schedules (key, title, body, fire time) or cancels (key) is printed.
-	private static void PrintNotification(string member, object[] args)
-	{
-		if (member == "LLNotificationManagerScheduleLocalNotification")
-		{
-			Console.WriteLine("notification scheduled [{0}] {1}: \"{2}\" at {3}", args[0], args[3], args[4], args[5]);
-		}
-		else if (member == "LLNotificationManagerCancelAllLocalNotificationWithKey")
-		{
-			Console.WriteLine("notifications cancelled [{0}]", args[0]);
-		}
 	}
 
 	// No location service here: the location is unknown, which the plug-in answers as "in the EEA or unknown".
@@ -75,5 +62,18 @@ public static class AndroidDevice
 		Dialog = null;
 		dialog.Callbacks[index].Invoke();
 		return true;
+	}
+
+	// The phone's notification list: what the game schedules (key, title, body, fire time) or cancels (key) is printed.
+	private static void PrintNotification(string member, object[] args)
+	{
+		if (member == "LLNotificationManagerScheduleLocalNotification")
+		{
+			Console.WriteLine("notification scheduled [{0}] {1}: \"{2}\" at {3}", args[0], args[3], args[4], args[5]);
+		}
+		else if (member == "LLNotificationManagerCancelAllLocalNotificationWithKey")
+		{
+			Console.WriteLine("notifications cancelled [{0}]", args[0]);
+		}
 	}
 }
