@@ -52,8 +52,8 @@ public static class Program
 			if (browserUntil > 0.0 && clock.Elapsed.TotalSeconds >= browserUntil)
 			{
 				browserUntil = 0.0;
-				PlayerLoop.Pause(true);
-				PlayerLoop.Pause(false);
+				AndroidDevice.Pause(true);
+				AndroidDevice.Pause(false);
 			}
 			if (!menuShown && IsMainMenuShown())
 			{

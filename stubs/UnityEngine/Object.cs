@@ -313,7 +313,7 @@ namespace UnityEngine
 		private static bool TryCopyValue(object value, Dictionary<Object, Object> map, bool engine, int depth, out object result)
 		{
 			result = value;
-			if (value == null || value is string || value.GetType().IsValueType)
+			if (value == null || value is string || value.GetType().IsValueType && !IsSerializedStruct(value.GetType()))
 			{
 				return true;
 			}
@@ -336,7 +336,7 @@ namespace UnityEngine
 			if (array != null)
 			{
 				Array copy = (Array)array.Clone();
-				if (array.Rank == 1 && !type.GetElementType().IsValueType)
+				if (array.Rank == 1 && (!type.GetElementType().IsValueType || IsSerializedStruct(type.GetElementType())))
 				{
 					for (int i = 0; i < copy.Length; i++)
 					{
@@ -371,6 +371,13 @@ namespace UnityEngine
 				return true;
 			}
 			return engine || type.Assembly == typeof(Object).Assembly;
+		}
+
+		// A game's [Serializable] struct holds references that Instantiate points at the copy, as Unity does.
+		private static bool IsSerializedStruct(Type type)
+		{
+			return type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.Assembly != typeof(Object).Assembly && type.IsDefined(typeof(SerializableAttribute), false)
+				&& (type.Namespace == null || !type.Namespace.StartsWith("System"));
 		}
 	}
 }
