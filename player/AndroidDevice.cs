@@ -117,15 +117,15 @@ public static class AndroidDevice
 		return null;
 	}
 
-	// The store's price list: the size in a product's name sets its tier (s, m, l, xl), anything else sells at the middle tier.
+	// The store's price list: the size or period in a product's name sets its tier, anything else sells at 4.99.
 	private static decimal PriceOf(string productID)
 	{
 		decimal price;
 		if (!storePrices.TryGetValue(productID, out price))
 		{
-			string[] tiers = { ".s", ".m", ".l", ".xl" };
+			string[] tiers = { ".s", ".m", ".l", ".xl", ".weekly", ".monthly", ".yearly" };
 			int tier = Array.FindIndex(tiers, t => productID.EndsWith(t, StringComparison.Ordinal));
-			price = tier < 0 ? 4.99m : new decimal[] { 0.99m, 4.99m, 9.99m, 19.99m }[tier];
+			price = tier < 0 ? 4.99m : new decimal[] { 0.99m, 4.99m, 9.99m, 19.99m, 7.99m, 19.99m, 59.99m }[tier];
 			storePrices[productID] = price;
 		}
 		return price;
