@@ -146,10 +146,11 @@ public static class AndroidDevice
 			offerwallCallbacks = Array.ConvertAll(args, a => (LLAndroidJavaCallback)a);
 			break;
 		case "LLIronSourceInit":
+			int creditsSoFar = offerwallCredits;
 			PlayerLoop.Post(() =>
 			{
 				offerwallCallbacks[0].Invoke(true);
-				offerwallCallbacks[1].Invoke(offerwallCredits, true);
+				offerwallCallbacks[1].Invoke(creditsSoFar, true);
 			});
 			break;
 		case "LLIronSourceIsVideoAvailable":
@@ -176,11 +177,12 @@ public static class AndroidDevice
 			break;
 		case "LLIronSourceShowOfferwall":
 			offerwallCredits += OFFER_CREDITS;
-			Console.WriteLine("ad: offerwall shown, an offer completed for " + OFFER_CREDITS + " credits (" + offerwallCredits + " in all)");
+			int creditsInAll = offerwallCredits;
+			Console.WriteLine("ad: offerwall shown, an offer completed for " + OFFER_CREDITS + " credits (" + creditsInAll + " in all)");
 			PlayerLoop.Post(() =>
 			{
 				offerwallCallbacks[2].Invoke(true);
-				offerwallCallbacks[1].Invoke(offerwallCredits, false);
+				offerwallCallbacks[1].Invoke(creditsInAll, false);
 				Console.WriteLine("ad: offerwall closed");
 				offerwallCallbacks[2].Invoke(false);
 			});

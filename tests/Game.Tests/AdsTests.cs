@@ -79,4 +79,26 @@ public class AdsTests
 		Assert.Equal(1, ads.InterstitialWatchCount);
 		Assert.True(SingletonMonoBehaviour<ProgressManager>.Instance.NoAdsBought);
 	}
+
+	[Fact]
+	public void WatchedVideoClaimsTheVideoCardWhichThenPaysItsTankCards()
+	{
+		ProgressManager progress = Engine.StartGame();
+		CardsManager cards = Engine.Make<CardsManager>("totalUpgradeCardsCount", 3, "videoUpgradeCardsCount", 1, "weaponUpgradeChance", 1f, "tankUpgradeCardsCount", 5);
+		Engine.Raise(typeof(GameManager), "OnGameLoaded");
+		UpgradeCardInfo videoCard = cards.UpgradeCardInfos[0];
+		AndroidJavaObject.JavaSide = AdNetwork;
+		List<CardState> results = new List<CardState>();
+
+		cards.TryGetUpgradeCard(videoCard, results.Add);
+		adReady = true;
+		watchedToEnd = true;
+		cards.TryGetUpgradeCard(videoCard, results.Add);
+		PlayerLoop.Run(0.2f);
+		cards.GetReward();
+
+		Assert.Equal(new[] { CardState.Claimed }, results);
+		Assert.Equal(new[] { "video" }, shown);
+		Assert.Equal(5, progress.GetTankCardsCount(TankType.Abrams));
+	}
 }

@@ -95,4 +95,41 @@ public class PurchaseTests
 		subscription.ClaimReward();
 		Assert.Equal(0, subscription.SubscriptionRewardCount);
 	}
+
+	[Fact]
+	public void CoinShopPopupShowsTheStorePriceAndAPurchaseLeftUnpaidGrantsNothing()
+	{
+		ProgressManager progress = Engine.StartGame();
+		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		StoreItem coins = SingletonMonoBehaviour<ShopManager>.Instance.GetStoreItemByID(ShopItemID.COINS_M);
+		List<string> asked = new List<string>();
+		AndroidJavaObject.JavaSide = (className, member, isStatic, returnType, args) =>
+		{
+			if (member == "LLStoreBuyProduct")
+			{
+				asked.Add((string)args[0]);
+				LLStoreManager.PurchaseCompleted((string)args[0], string.Empty, (int)LLTransactionState.Failed, (int)LLPurchaseValidationState.Undefined, string.Empty, string.Empty);
+			}
+			return member == "LLStoreCanMakePayments" ? (object)true : null;
+		};
+		GameObject popupObject = new GameObject("PopupShopCoinsPopup");
+		popupObject.SetActive(false);
+		tk2dUIItem buyButton = Engine.Child<tk2dUIItem>(popupObject);
+		GUIStoreItemInfo cell = new GUIStoreItemInfo { animation = new GameObject("loading"), priceTitle = Engine.Child<tk2dTextMesh>(popupObject),
+			button = Engine.Add<StoreBuyButton>(buyButton.gameObject, "button", buyButton, "shopItemID", ShopItemID.COINS_M) };
+		tk2dTextMesh countLabel = Engine.Child<tk2dTextMesh>(popupObject);
+		Engine.Add<GUIShopPopup>(popupObject, "storeItems", new[] { cell }, "contentCountLabels", new[] { countLabel });
+		LLStoreManager.ProductReceived(coins.BundleShopItemID, "$4.99", "4.99", "USD");
+		popupObject.SetActive(true);
+		Assert.Equal("$4.99", cell.priceTitle.text);
+		Assert.Equal("1100", countLabel.text);
+
+		buyButton.SimulateClick();
+		PlayerLoop.Run(0.2f);
+
+		Assert.Equal(new[] { coins.BundleShopItemID }, asked);
+		Assert.Equal(0, progress.Coins);
+		Assert.True(GUIManager.IsInputEnabled);
+		Assert.Empty(Engine.Errors);
+	}
 }
