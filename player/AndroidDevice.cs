@@ -20,7 +20,6 @@ public static class AndroidDevice
 	private static LLAndroidJavaCallback[] videoCallbacks;
 	private static LLAndroidJavaCallback[] interstitialCallbacks;
 	private static LLAndroidJavaCallback[] offerwallCallbacks;
-	private static readonly Dictionary<string, decimal> storePrices = new Dictionary<string, decimal>();
 	private static int offerwallCredits;
 
 	public class SystemDialog
@@ -120,15 +119,9 @@ public static class AndroidDevice
 	// The store's price list: the size or period in a product's name sets its tier, anything else sells at 4.99.
 	private static decimal PriceOf(string productID)
 	{
-		decimal price;
-		if (!storePrices.TryGetValue(productID, out price))
-		{
-			string[] tiers = { ".s", ".m", ".l", ".xl", ".weekly", ".monthly", ".yearly" };
-			int tier = Array.FindIndex(tiers, t => productID.EndsWith(t, StringComparison.Ordinal));
-			price = tier < 0 ? 4.99m : new decimal[] { 0.99m, 4.99m, 9.99m, 19.99m, 7.99m, 19.99m, 59.99m }[tier];
-			storePrices[productID] = price;
-		}
-		return price;
+		string[] tiers = { ".s", ".m", ".l", ".xl", ".weekly", ".monthly", ".yearly" };
+		int tier = Array.FindIndex(tiers, t => productID.EndsWith(t, StringComparison.Ordinal));
+		return tier < 0 ? 4.99m : new decimal[] { 0.99m, 4.99m, 9.99m, 19.99m, 7.99m, 19.99m, 59.99m }[tier];
 	}
 
 	// An ad network that always has an ad and plays it to the end through the callbacks the game handed it.
