@@ -947,7 +947,7 @@ public class ProposalManager : SingletonMonoBehaviour<ProposalManager> {
 				if(popupType == PopupType.DiamondMembership) {
 					currentPopup = SingletonMonoBehaviour<GUIPopupManager>.Instance.ShowPopup(popupType);
 					DiamondMembershipPopup membershipPopup = currentPopup as DiamondMembershipPopup;
-					DiamondMembershipPopupType membershipType = SingletonMonoBehaviour<ShopManager>.Instance.TrialAvailable ? DiamondMembershipPopupType.TrialAvailable : DiamondMembershipPopupType.TrialNonAvailable;
+					DiamondMembershipPopupType membershipType = SingletonMonoBehaviour<ShopManager>.Instance.TrialAvailable ? DiamondMembershipPopupType.TryForFree : DiamondMembershipPopupType.ThreeButtons;
 					membershipPopup.Initialize(membershipType);
 
 					currentPopup.OnHide += GUIPopup_OnHide;
