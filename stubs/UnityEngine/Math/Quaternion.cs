@@ -5,6 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Quaternion : IEquatable<Quaternion>
     {
         public float x;

@@ -5,6 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector2 : IEquatable<Vector2>
     {
         public float x;

@@ -5,6 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector3 : IEquatable<Vector3>
     {
         public const float kEpsilon = 1E-05f;
