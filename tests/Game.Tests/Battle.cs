@@ -128,7 +128,7 @@ public static class Battle
 		return spawn.gameObject;
 	}
 
-	public static Level Level(BigShot shell)
+	public static Level Level(BigShot shell, System.Type levelType = null)
 	{
 		GUIManager gui = Engine.Make<GUIManager>();
 		Engine.Set(gui, "curves", new List<GUIManager.CurveInfo> { new GUIManager.CurveInfo { key = "OnTankExplosionFall", curve = AnimationCurve.Linear(0f, 0f, 1f, 1f) } });
@@ -149,7 +149,7 @@ public static class Battle
 		LevelManager levels = Asleep<LevelManager>();
 		Asleep<MultiplayerManager>();
 		Engine.Set(Asleep<GUIScreenManager>(), "gameScreen", new TestGameScreen { SharingDamageInfo = Asleep<SharingDamageInfo>() });
-		GameObject go = Sleeping("Level", Vector3.zero, typeof(Level));
+		GameObject go = Sleeping("Level", Vector3.zero, levelType ?? typeof(Level));
 		Level level = go.GetComponent<Level>();
 		Engine.Set(level, "levelType", LevelType.VsAILevel, "damageInfoOverTankControllerPrefab", Prefab<GUIDamageInfoOverTankController>("DamageInfos"));
 		go.SetActive(true);

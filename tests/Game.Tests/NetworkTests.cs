@@ -4,8 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using BestHTTP.SocketIO;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -103,6 +105,33 @@ public class NetworkTests
 		}
 
 		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1" }, requests);
+	}
+
+	[Fact]
+	public void AFireActOfTheOtherPlayerIsReplayedFromItsPositionRotationAndAim()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		BigShot prefab = Battle.Prefab<BigShot>("BigShotPrefab");
+		prefab.WeaponFlyType = WeaponFlyType.PhysicalArc;
+		Level level = Battle.Level(prefab, typeof(LevelMultiplayer));
+		level.enabled = true;
+		Battle.Tank(level, true, 5000f, terrain);
+		Tank other = Battle.Tank(level, false, 11000f, terrain);
+		other.DriverID = "other";
+		Engine.Set(level, "currentTeam", level.SecondTeamTanks, "currentTank", other, "currentState", LevelState.SecondTeamTargeting);
+		FireMessage fire = new FireMessage { key = 5, DriverID = "other", WeaponType = (int)WeaponType.BigShot, WeaponAngle = 130f, BarrelAngle = 130f,
+			WeaponDragRatio = 0.8f, Position = new Vector3(10500f, Battle.SurfaceAt(terrain, 10500f) + 50f, 0f), Rotation = Quaternion.Euler(0f, 0f, 5f) };
+
+		string payload = new VeltanoEncoder().Encode(new List<object> { "act", fire });
+		typeof(WebsocketsManager).GetMethod("OnAct", BindingFlags.Instance | BindingFlags.NonPublic)
+			.Invoke(Battle.Asleep<WebsocketsManager>(), new object[] { null, new Packet("/", payload), new object[0] });
+
+		Assert.Equal(fire.Position, other.CachedTransform.position);
+		Assert.Equal(5f, other.CachedTransform.eulerAngles.z, 3);
+		Assert.Equal(130f, other.WeaponAngle);
+		Assert.Equal(LevelState.SecondTeamShoot, level.CurrentLevelState);
+		Assert.Equal(other, Assert.Single(level.Weapons).TankOwner);
 	}
 
 	private static void RunUntil(Func<bool> done)
