@@ -2,7 +2,7 @@
 const http = require("http");
 const { Server } = require("socket.io");
 
-const port = Number(process.argv[2] || process.env.MATCH_SERVER_PORT || 4000);
+const port = Number(process.argv[2] || 4000);
 const queue = [];
 let matchCount = 0;
 
