@@ -2406,7 +2406,11 @@ public class MainMenuScreen : GUIScreen
 				WeaponType[] weaponTypesForTank = ContentManager.Instance.WeaponTypesForTankType(LevelManager.Instance.GarageSelectedTankType);
 				for (int i = 0; i < this.weaponUpgradeInfos.Count; i++)
 				{
-					this.weaponUpgradeInfos[i].WeaponType = weaponTypesForTank[i];
+					this.weaponUpgradeInfoCells[i].SetActive(i < weaponTypesForTank.Length);
+					if (i < weaponTypesForTank.Length)
+					{
+						this.weaponUpgradeInfos[i].WeaponType = weaponTypesForTank[i];
+					}
 				}
 
 				this.InitUpgradeTankPlace();

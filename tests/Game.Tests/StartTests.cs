@@ -11,7 +11,7 @@ public class StartTests
 {
 	private const float FRAME_TIME = 1f / 60f;
 
-	private static bool StepUntil(Func<bool> done, double seconds = 15.0)
+	internal static bool StepUntil(Func<bool> done, double seconds = 15.0)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!done())
@@ -45,7 +45,7 @@ public class StartTests
 	}
 
 	// Starts the game on the device kept in the folder as Program.Main does, up to the main menu or the first system dialog.
-	private static void Launch(string device, Action run)
+	internal static void Launch(string device, Action run)
 	{
 		Engine.Begin();
 		Application.SetPersistentDataPath(device);
