@@ -330,6 +330,7 @@ public class GUIScreenManager : SingletonMonoBehaviour<GUIScreenManager>
         ScreenType t = ScreenType.None;
         switch (state)
         {
+            case GameState.Map:
             case GameState.Menu:
                 t = ScreenType.MainMenu;
                 break;

@@ -6,7 +6,7 @@ using Xunit;
 public class GarageTests
 {
 	// Starts the scene on a device past the tutorial with the given prefs (JSON members of "ints" and "strings").
-	private static void OnDevice(string name, string ints, string strings, Action<MainMenuScreen> run)
+	internal static void OnDevice(string name, string ints, string strings, Action<MainMenuScreen> run)
 	{
 		string device = Path.Combine(Application.persistentDataPath, name);
 		if (Directory.Exists(device))
@@ -22,12 +22,12 @@ public class GarageTests
 		});
 	}
 
-	private static T Field<T>(Component owner, string name)
+	internal static T Field<T>(Component owner, string name)
 	{
 		return (T)Engine.Get(owner, name);
 	}
 
-	private static void Press(tk2dUIItem button)
+	internal static void Press(tk2dUIItem button)
 	{
 		button.SimulateClick();
 		PlayerLoop.Run(1.5f);
