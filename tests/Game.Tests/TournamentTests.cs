@@ -40,4 +40,38 @@ public class TournamentTests
 			Assert.Empty(Engine.Errors);
 		});
 	}
+
+	private static LevelTournamentWave Level
+	{
+		get { return SingletonMonoBehaviour<LevelManager>.Instance.Level as LevelTournamentWave; }
+	}
+
+	// On the player's turn the enemy loses its health as a hit would take it, and the player fires.
+	private static void KillOnThisTurn(Tank tank)
+	{
+		tank.HealthPoints = 0;
+		GarageTests.Field<tk2dUIItem>((Component)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen, "fireButton").SimulateClick();
+	}
+
+	[Fact]
+	public void TwoChosenTanksStartTheFirstWaveAndAWinBringsTheNextWave()
+	{
+		GarageTests.OnDevice("tournament-waves", "\"Battles\": 10, \"opened_tanks_count\": 2", "\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\"", menu =>
+		{
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "playTournamentsButton"));
+			TournamentCell first = GarageTests.Field<GameObject[]>(menu, "tournamentCellParents")[0].GetComponentInChildren<TournamentCell>();
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(first, "tournamentButton"));
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "battleButton"));
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "rightScrollUIItem"));
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "battleButton"));
+			Assert.True(StartTests.StepUntil(() => Level != null && Level.CurrentLevelState == LevelState.FirstTeamTargeting, 60.0));
+			Assert.Equal(TankType.Abrams, Level.PlayerTank.TankType);
+			Assert.Equal(TankType.Koalitsia, SingletonMonoBehaviour<LevelManager>.Instance.CurrentSessionTankTypeRightPlayer);
+			Assert.Equal(1, Level.CurrentWave);
+
+			KillOnThisTurn(Level.SecondTeamTanks[0]);
+			Assert.True(StartTests.StepUntil(() => Level.CurrentWave == 2 && Level.SecondTeamTanks.Exists(t => t.IsAlive), 60.0));
+			Assert.Equal(TankType.Rocket, Level.SecondTeamTanks.Find(t => t.IsAlive).TankType);
+		});
+	}
 }
