@@ -1,0 +1,77 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class TournamentTests
+{
+	[Fact]
+	public void AWonTournamentComesBackToTheMenusResultIsClaimedOnceAndTheDailyResetClearsIt()
+	{
+		string today = DateTime.Now.ToBinary().ToString();
+		GarageTests.OnDevice("tournament", "\"Battles\": 10, \"opened_tanks_count\": 2",
+			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", menu =>
+		{
+			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
+			LevelManager levels = SingletonMonoBehaviour<LevelManager>.Instance;
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "playTournamentsButton"));
+			GameObject[] cells = GarageTests.Field<GameObject[]>(menu, "tournamentCellParents");
+			Assert.Equal(3, cells.Length);
+			Assert.False(GarageTests.Field<GUILayouter>(menu, "tournamentResultLayouter").gameObject.activeInHierarchy);
+
+			// What Level.FinishActions does after the last wave is won.
+			levels.CurrentChoosedTournament = levels.TournamentInfo[0];
+			levels.LastLevelType = LevelType.LevelTournament;
+			levels.LastLevelResultType = ResultScreenType.Win;
+			SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState = GameState.Map;
+			Assert.True(StartTests.StepUntil(() => SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen != menu && GUIManager.IsInputEnabled));
+			MainMenuScreen result = (MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen;
+			PlayerLoop.Run(1f);
+			Assert.Equal(MainMenuState.TournamentResult, result.CurrentMainState);
+			Assert.True(GarageTests.Field<GUILayouter>(result, "tournamentResultLayouter").gameObject.activeInHierarchy);
+
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(result, "tournamentResultClaimButton"));
+			Assert.True(progress.GetClaimTournament(1));
+
+			progress.LastTournamentReset = DateTime.Now.AddDays(-1);
+			PlayerLoop.Run(0.5f);
+			Assert.False(progress.GetClaimTournament(1));
+			Assert.True(progress.IsAvailableTournament(1));
+			Assert.Null(progress.GetUsedTank(1));
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
+	private static LevelTournamentWave Level
+	{
+		get { return SingletonMonoBehaviour<LevelManager>.Instance.Level as LevelTournamentWave; }
+	}
+
+	// On the player's turn the enemy loses its health as a hit would take it, and the player fires.
+	private static void KillOnThisTurn(Tank tank)
+	{
+		tank.HealthPoints = 0;
+		GarageTests.Field<tk2dUIItem>((Component)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen, "fireButton").SimulateClick();
+	}
+
+	[Fact]
+	public void TwoChosenTanksStartTheFirstWaveAndAWinBringsTheNextWave()
+	{
+		GarageTests.OnDevice("tournament-waves", "\"Battles\": 10, \"opened_tanks_count\": 2", "\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\"", menu =>
+		{
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "playTournamentsButton"));
+			TournamentCell first = GarageTests.Field<GameObject[]>(menu, "tournamentCellParents")[0].GetComponentInChildren<TournamentCell>();
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(first, "tournamentButton"));
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "battleButton"));
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "rightScrollUIItem"));
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "battleButton"));
+			Assert.True(StartTests.StepUntil(() => Level != null && Level.CurrentLevelState == LevelState.FirstTeamTargeting, 60.0));
+			Assert.Equal(TankType.Abrams, Level.PlayerTank.TankType);
+			Assert.Equal(TankType.Koalitsia, SingletonMonoBehaviour<LevelManager>.Instance.CurrentSessionTankTypeRightPlayer);
+			Assert.Equal(1, Level.CurrentWave);
+
+			KillOnThisTurn(Level.SecondTeamTanks[0]);
+			Assert.True(StartTests.StepUntil(() => Level.CurrentWave == 2 && Level.SecondTeamTanks.Exists(t => t.IsAlive), 60.0));
+			Assert.Equal(TankType.Rocket, Level.SecondTeamTanks.Find(t => t.IsAlive).TankType);
+		});
+	}
+}
