@@ -292,10 +292,6 @@ public static class Program
 		{
 			text.AppendLine("  label " + PathOf(label.transform, control.transform) + ": \"" + label.text.Replace("\n", "\\n") + "\"");
 		}
-		foreach (tk2dProgressBar bar in control.GetComponentsInChildren<tk2dProgressBar>())
-		{
-			text.AppendLine("  bar " + PathOf(bar.transform, control.transform) + ": " + bar.fillAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
-		}
 		List<string> buttons = control.GetComponentsInChildren<tk2dUIItem>().Select(b => PathOf(b.transform, control.transform)).ToList();
 		for (int i = 0; i < buttons.Count; i++)
 		{
