@@ -173,6 +173,10 @@ public static class Program
 		{
 			Console.WriteLine("button " + path + " is covered by popup " + ShownPopups().Last().name);
 		}
+		else if (IsScaledAway(item.transform))
+		{
+			Console.WriteLine("button " + path + " is hidden (scaled to nothing)");
+		}
 		else if (!item.CanBePressed)
 		{
 			Console.WriteLine("button " + path + " cannot be pressed now (input is locked)");
@@ -309,6 +313,19 @@ public static class Program
 			int same = buttons.Count(b => b == buttons[i]);
 			text.AppendLine("  button " + buttons[i] + (same > 1 ? "#" + (buttons.Take(i + 1).Count(b => b == buttons[i])) : string.Empty));
 		}
+	}
+
+	// The game hides some buttons by scaling them, or a parent, to zero: a finger cannot touch them.
+	private static bool IsScaledAway(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			if (t.localScale.x == 0f || t.localScale.y == 0f)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	private static string HierarchyOrder(Transform t)
