@@ -292,6 +292,10 @@ public static class Program
 		{
 			text.AppendLine("  label " + PathOf(label.transform, control.transform) + ": \"" + label.text.Replace("\n", "\\n") + "\"");
 		}
+		foreach (tk2dProgressBar bar in control.GetComponentsInChildren<tk2dProgressBar>())
+		{
+			text.AppendLine("  bar " + PathOf(bar.transform, control.transform) + ": " + Mathf.RoundToInt(bar.fillAmount * 100) + "%");
+		}
 		List<string> buttons = control.GetComponentsInChildren<tk2dUIItem>().Select(b => PathOf(b.transform, control.transform)).ToList();
 		for (int i = 0; i < buttons.Count; i++)
 		{

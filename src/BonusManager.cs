@@ -112,7 +112,7 @@ public class BonusManager : SingletonMonoBehaviour<BonusManager>
     {
         BonusBox box = Instantiate(boxPrefab, this.CachedTerrain.BonusesRoot);
         box.CachedTransform.position = boxPosition;
-        box.BonusType = isRegular ? BonusType.Regular : BonusType.Premium;
+        box.BonusType = isRegular ? BonusType.WeaponRegular : BonusType.Weapon;
         box.OwnerID = ownerID;
         box.ID = boxID != -1 ? boxID : box.ID;
 

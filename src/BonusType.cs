@@ -3,8 +3,6 @@ public enum BonusType
 	Weapon = 0,
 	Health = 1,
 	WeaponRegular = 2,
-	Premium = 3,
-	Regular = 4,
 	Supply = 5,
 	WeaponBarInfo = 6
 }

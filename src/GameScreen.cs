@@ -1179,7 +1179,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
         Vector3 dragDelta = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.ScreenToWorldPoint(Input.mousePosition) - SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.ScreenToWorldPoint(beginPosition);
         bool isMultiTouch = Input.touchCount == 1;
 
-        if (dragDelta != Vector3.zero && !Level.PlayerTank.IsReadyForShot && !isControlsDisable && Level.CurrentTeam == Level.PlayerTeam && isMultiTouch)
+        if (dragDelta != Vector3.zero && !Level.CurrentTank.IsReadyForShot && !isControlsDisable && Level.CurrentTeam.Contains(Level.CurrentTank) && isMultiTouch)
         {
             stretchVector = lastStretchVector + dragDelta;
 
@@ -1188,7 +1188,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
                 stretchVector *= maxStretch / stretchVector.magnitude;
             }
 
-            Level.PlayerTank.StretchVector = stretchVector;
+            Level.CurrentTank.StretchVector = stretchVector;
             StartCoroutine(SetDragCoroutine(stretchVector, dragDelta));
         }
     }
@@ -1199,8 +1199,8 @@ public partial class GameScreen : GUIScreen, IGameScreen
 
         yield return new WaitForSeconds(lagControlTime);
 
-        Level.PlayerTank.LastInputMoveStretchVector = inputMoveStretchVector;
-        Level.PlayerTank.LastInputStretchVector = inputStretchVector;
+        Level.CurrentTank.LastInputMoveStretchVector = inputMoveStretchVector;
+        Level.CurrentTank.LastInputStretchVector = inputStretchVector;
     }
 
     private void SetDrag(Vector3 inputStretchVector, Vector3 inputMoveStretchVector)
@@ -1217,7 +1217,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
         }
 
         levelManager.Level.OnDragWeapon(dragRatio, angle);
-        Level.PlayerTank.Angle = angle;
+        Level.CurrentTank.Angle = angle;
 
         if (OnTankControl != null)
         {
@@ -1710,7 +1710,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
 
             if (touchType == TouchType.Target)
             {
-                SetDrag(Level.PlayerTank.LastInputStretchVector, Level.PlayerTank.LastInputMoveStretchVector);
+                SetDrag(Level.CurrentTank.LastInputStretchVector, Level.CurrentTank.LastInputMoveStretchVector);
             }
 
             touchType = TouchType.None;

@@ -1804,7 +1804,7 @@ public class Level : MonoBehaviour
             
             string driverId = "driverId2" + i.ToString();
             float xPosition = GetTankPosition(false);
-            Tank currentTank = CreateTank(tankPrefab, driverId, true, secondTeamTanks, xPosition);
+            Tank currentTank = CreateTank(tankPrefab, driverId, true, secondTeamTanks, xPosition, LevelType == LevelType.VsAILevel);
             currentTank.Nickname = (tankNickname == null) ? "player" : tankNickname;
 
             SetAvailableWeapons(currentTank, true, SingletonMonoBehaviour<LevelManager>.Instance.CurrentSessionWeaponRightPlayer);
@@ -1904,6 +1904,7 @@ public class Level : MonoBehaviour
                 if ((isTimerEnable) && (LevelType != LevelType.Multiplayer))
                 {
                     IsTimerActive = true;
+                    CurrentTimerTime = TimerDuration;
                 }
                 SetTankLayer(firstTeamTanks, LayerMask.NameToLayer("CurrentTank"));
                 SetTankLayer(secondTeamTanks, LayerMask.NameToLayer("Tank"));
@@ -1917,6 +1918,7 @@ public class Level : MonoBehaviour
                 if ((isTimerEnable) && (LevelType != LevelType.Multiplayer))
                 {
                     IsTimerActive = true;
+                    CurrentTimerTime = TimerDuration;
                 }
                 SetTankLayer(firstTeamTanks, LayerMask.NameToLayer("Tank"));
                 SetTankLayer(secondTeamTanks, LayerMask.NameToLayer("CurrentTank"));
