@@ -11,7 +11,7 @@ public class StartTests
 {
 	private const float FRAME_TIME = 1f / 60f;
 
-	private static bool StepUntil(Func<bool> done, double seconds = 15.0)
+	internal static bool StepUntil(Func<bool> done, double seconds = 15.0)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!done())
@@ -26,7 +26,7 @@ public class StartTests
 		return true;
 	}
 
-	private static bool IsMainMenuShown()
+	internal static bool IsMainMenuShown()
 	{
 		GUIScreenManager manager = SingletonMonoBehaviour<GUIScreenManager>.InstanceIfExist;
 		GUIScreen screen = manager != null ? manager.ActiveScreen : null;
@@ -34,7 +34,7 @@ public class StartTests
 	}
 
 	// The start is over when the splash is gone: input is open again and the first-launch offer is shown over the main menu.
-	private static bool IsStartOver()
+	internal static bool IsStartOver()
 	{
 		return IsMainMenuShown() && GUIManager.IsInputEnabled && GUIManager.AcivePopupType == SingletonMonoBehaviour<AnalyticsManager>.Instance.FirstLaunchPopupType;
 	}
@@ -45,7 +45,7 @@ public class StartTests
 	}
 
 	// Starts the game on the device kept in the folder as Program.Main does, up to the main menu or the first system dialog.
-	private static void Launch(string device, Action run)
+	internal static void Launch(string device, Action run)
 	{
 		Engine.Begin();
 		Application.SetPersistentDataPath(device);
@@ -70,7 +70,7 @@ public class StartTests
 		}
 	}
 
-	private static string FirstStart()
+	internal static string FirstStart()
 	{
 		string device = Path.Combine(Application.persistentDataPath, "start-device");
 		if (Directory.Exists(device))

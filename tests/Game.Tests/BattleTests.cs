@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Battles started from the main menu of the scene, on a device past the tutorial, as the player starts them.
+public class BattleTests
+{
+	private static Level level
+	{
+		get { return SingletonMonoBehaviour<LevelManager>.Instance.Level; }
+	}
+
+	private static void Press(Component screen, string button)
+	{
+		tk2dUIItem item = (tk2dUIItem)Engine.Get(screen, button);
+		Assert.True(StartTests.StepUntil(() => item.CanBePressed), button);
+		Assert.True(item.SimulateClick(), button);
+	}
+
+	// A new device through consent, then past both tutorial matches: the battle opens from the main menu.
+	private static void FromMenu(Action<MainMenuScreen> run)
+	{
+		string device = StartTests.FirstStart();
+		Application.SetPersistentDataPath(device);
+		PlayerPrefs.SetInt("Battles", 5);
+		PlayerPrefs.Save();
+		Application.SetPersistentDataPath(Path.GetDirectoryName(device));
+		StartTests.Launch(device, () =>
+		{
+			Assert.True(StartTests.StepUntil(() => StartTests.IsMainMenuShown() && GUIManager.IsInputEnabled));
+			if (GUIManager.ActivePopup != null)
+			{
+				Press(GUIManager.ActivePopup, "closeButton");
+			}
+			Assert.True(StartTests.StepUntil(() => GUIManager.ActivePopup == null && GUIManager.IsInputEnabled));
+			Engine.Set(SingletonMonoBehaviour<ContentManager>.Instance, "tankWeaponsInfos", Enum.GetValues(typeof(TankType)).Cast<TankType>()
+				.Select(type => new TankWeaponsInfo { TankType = type, weaponTypes = new[] { WeaponType.BigShot, WeaponType.Railgun } }).ToArray());
+			run((MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen);
+		});
+	}
+
+	[Fact]
+	public void AgainstTheComputerTheSecondTeamIsDrivenByAIWhichFiresWhenThePlayersTurnRunsOut()
+	{
+		FromMenu(menu =>
+		{
+			Press(menu, "playVsComputerButton");
+			Press(menu, "battleButton");
+			Assert.True(StartTests.StepUntil(() => level != null && level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			Assert.False(level.PlayerTank.IsAI);
+			Assert.True(level.SecondTeamTanks.Single().IsAI);
+			Assert.InRange(level.CurrentTimerTime, 20f, level.TimerDuration);
+
+			Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.SecondTeamTargeting, 30.0));
+			Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.SecondTeamShoot, 30.0));
+			Assert.Same(level.SecondTeamTanks[0], level.Weapons.Single().TankOwner);
+		});
+	}
+
+	[Fact]
+	public void AgainstAFriendTheSecondPlayerAimsItsOwnTankByDraggingTheStick()
+	{
+		FromMenu(menu =>
+		{
+			Press(menu, "playVsFriendButton");
+			Press(menu, "battleButton");
+			Press(menu, "battleButton");
+			Assert.True(StartTests.StepUntil(() => level != null && level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			GameScreen game = (GameScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
+			Press(game, "fireButton");
+			Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.SecondTeamTargeting, 30.0));
+
+			Tank first = level.FirstTeamTanks[0];
+			Tank second = level.SecondTeamTanks[0];
+			Assert.Same(second, level.CurrentTank);
+			float firstAngle = first.WeaponAngle;
+			float secondAngle = second.WeaponAngle;
+			Vector3 firstStretch = first.TrajectoryDrawer.LastStretchVector;
+			Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(((Component)Engine.Get(game, "controlWeaponSpriteVertical")).transform.position);
+			tk2dUIItem background = ((tk2dUIItem[])Engine.Get(game, "backgroundButtons"))[0];
+			Input.SetTouches(new Touch { position = from, rawPosition = from, phase = TouchPhase.Began, tapCount = 1 });
+			Assert.True(background.SimulateDown());
+			for (int i = 1; i <= 30; i++)
+			{
+				Vector2 at = from + new Vector2(-4f, 3f) * i;
+				Input.SetTouches(new Touch { position = at, rawPosition = from, phase = TouchPhase.Moved, tapCount = 1 });
+				PlayerLoop.Step(1f / 60f);
+			}
+			background.SimulateRelease(true);
+			Input.SetTouches();
+			PlayerLoop.Step(1f / 60f);
+
+			Assert.NotEqual(Vector3.zero, second.StretchVector);
+			Assert.Equal(second.StretchVector, second.TrajectoryDrawer.LastStretchVector);
+			Assert.NotEqual(secondAngle, second.WeaponAngle);
+			Assert.Equal(firstAngle, first.WeaponAngle);
+			Assert.Equal(firstStretch, first.TrajectoryDrawer.LastStretchVector);
+		});
+	}
+}
