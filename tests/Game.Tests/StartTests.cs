@@ -26,7 +26,7 @@ public class StartTests
 		return true;
 	}
 
-	private static bool IsMainMenuShown()
+	internal static bool IsMainMenuShown()
 	{
 		GUIScreenManager manager = SingletonMonoBehaviour<GUIScreenManager>.InstanceIfExist;
 		GUIScreen screen = manager != null ? manager.ActiveScreen : null;
@@ -34,7 +34,7 @@ public class StartTests
 	}
 
 	// The start is over when the splash is gone: input is open again and the first-launch offer is shown over the main menu.
-	private static bool IsStartOver()
+	internal static bool IsStartOver()
 	{
 		return IsMainMenuShown() && GUIManager.IsInputEnabled && GUIManager.AcivePopupType == SingletonMonoBehaviour<AnalyticsManager>.Instance.FirstLaunchPopupType;
 	}
@@ -80,7 +80,7 @@ public class StartTests
 		}
 	}
 
-	private static string FirstStart()
+	internal static string FirstStart()
 	{
 		string device = Path.Combine(Application.persistentDataPath, "start-device");
 		if (Directory.Exists(device))
