@@ -99,4 +99,37 @@ public class BattleTests
 			Assert.Equal(firstStretch, first.TrajectoryDrawer.LastStretchVector);
 		});
 	}
+
+	[Theory]
+	[InlineData(500, true)]
+	[InlineData(5, false)]
+	public void PlayerKilledByTheComputerIsOfferedARevivalForGemsWhichTheSceneButtonGrantsOnlyWithEnoughGems(int gems, bool revives)
+	{
+		FromMenu(menu =>
+		{
+			SingletonMonoBehaviour<ProgressManager>.Instance.AddGems(gems - SingletonMonoBehaviour<ProgressManager>.Instance.Gems);
+			Press(menu, "playVsComputerButton");
+			Press(menu, "battleButton");
+			Assert.True(StartTests.StepUntil(() => level != null && level.CurrentLevelState == LevelState.SecondTeamShoot, 60.0));
+			Tank player = level.PlayerTank;
+			player.ApplyHit(player.HealthPoints, new DamageInfo());
+			Assert.True(StartTests.StepUntil(() => GUIManager.AcivePopupType == PopupType.YouDied, 30.0));
+
+			tk2dUIItem revive = ((tk2dUIItem[])Engine.Get(GUIManager.ActivePopup, "coinsButtons"))[1];
+			Assert.Equal(revives, revive.CanBePressed);
+			if (revives)
+			{
+				Assert.True(revive.SimulateClick());
+				Assert.True(player.IsAlive);
+				Assert.Equal(gems - 10, SingletonMonoBehaviour<ProgressManager>.Instance.Gems);
+				Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			}
+			else
+			{
+				Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.Finish, 30.0));
+				Assert.False(player.IsAlive);
+				Assert.Equal(gems, SingletonMonoBehaviour<ProgressManager>.Instance.Gems);
+			}
+		});
+	}
 }
