@@ -31,12 +31,16 @@ public class TournamentTests
 
 			GarageTests.Press(GarageTests.Field<tk2dUIItem>(result, "tournamentResultClaimButton"));
 			Assert.True(progress.GetClaimTournament(1));
+			// The claimed tournament's cell hides its buttons: no second chest, no new start before the reset.
+			TournamentCell first = GarageTests.Field<GameObject[]>(result, "tournamentCellParents")[0].GetComponentInChildren<TournamentCell>();
+			Assert.Equal(Vector3.zero, GarageTests.Field<tk2dUIItem>(first, "claimButton").transform.parent.localScale);
 
 			progress.LastTournamentReset = DateTime.Now.AddDays(-1);
 			PlayerLoop.Run(0.5f);
 			Assert.False(progress.GetClaimTournament(1));
 			Assert.True(progress.IsAvailableTournament(1));
 			Assert.Null(progress.GetUsedTank(1));
+			Assert.Equal(Vector3.one, GarageTests.Field<tk2dUIItem>(first, "tournamentButton").transform.parent.localScale);
 			Assert.Empty(Engine.Errors);
 		});
 	}
