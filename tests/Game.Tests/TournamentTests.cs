@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,10 @@ public class TournamentTests
 			Assert.Equal(TankType.Abrams, Level.PlayerTank.TankType);
 			Assert.Equal(TankType.Koalitsia, SingletonMonoBehaviour<LevelManager>.Instance.CurrentSessionTankTypeRightPlayer);
 			Assert.Equal(1, Level.CurrentWave);
+			// After a revive the enemy must miss: the level's aiParameters give its aim an error.
+			AI ai = Level.SecondTeamTanks[0].AI;
+			ai.IsMustMiss = true;
+			Assert.True((float)typeof(AI).GetMethod("GetError", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ai, null) >= Level.MinAICurrencyWhenMustMiss);
 
 			KillOnThisTurn(Level.SecondTeamTanks[0]);
 			Assert.True(StartTests.StepUntil(() => Level.CurrentWave == 2 && Level.SecondTeamTanks.Exists(t => t.IsAlive), 60.0));
