@@ -32,6 +32,20 @@ namespace UnityEngine
 			posted.Enqueue(action);
 		}
 
+		// Each reset starts another player; what was sent in an earlier one (an HTTP answer that comes late) is dropped, as a quit player runs no callbacks.
+		public static int Generation { get; private set; }
+
+		public static void Post(Action action, int generation)
+		{
+			posted.Enqueue(() =>
+			{
+				if (generation == Generation)
+				{
+					action();
+				}
+			});
+		}
+
 		public static GameObject CreatePrefab(string name)
 		{
 			GameObject prefab = new GameObject(name, true);
@@ -129,6 +143,7 @@ namespace UnityEngine
 			timers.Clear();
 			destroys.Clear();
 			posted.Clear();
+			Generation++;
 			Time.Reset();
 			Resources.Clear();
 		}

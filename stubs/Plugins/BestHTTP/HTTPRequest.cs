@@ -83,11 +83,12 @@ namespace BestHTTP
 			cancellation = new CancellationTokenSource(Timeout);
 			CancellationToken token = cancellation.Token;
 			HttpRequestMessage message = BuildMessage();
-			Task.Run(() => Process(message, token));
+			int generation = UnityEngine.PlayerLoop.Generation;
+			Task.Run(() => Process(message, token, generation));
 			return this;
 		}
 
-		private async Task Process(HttpRequestMessage message, CancellationToken token)
+		private async Task Process(HttpRequestMessage message, CancellationToken token, int generation)
 		{
 			HTTPRequestStates state = HTTPRequestStates.Finished;
 			try
@@ -125,7 +126,7 @@ namespace BestHTTP
 				{
 					Callback(this, Response);
 				}
-			});
+			}, generation);
 		}
 
 		private HttpRequestMessage BuildMessage()
