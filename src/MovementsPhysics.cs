@@ -131,7 +131,7 @@ public class MovementsPhysics : MonoBehaviour
     {
         flyTime = 0f;
         contactTanks.Clear();
-        IsInCollisionWithTerrain = IsInsideTerrain(CachedTransform.position);
+        IsInCollisionWithTerrain = IsInsideTerrain(CachedTransform.position) && velocityVector.y > 0f;
         terrainContactPoint = CachedTransform.position;
     }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules of the weapon classes that the dealt weapons other than plain shells rest on: a railgun's pass through tanks, a cactus's split above the ground, a wildfire's turn on a tap.
+// The rules of the weapon classes that the dealt weapons other than plain shells rest on: a railgun's pass through tanks, a cactus's split above the ground, a wildfire's turn on a tap, a kamikaze's signal that calls its plane.
 public class WeaponKindTests
 {
 	private static T Weapon<T>(string name, float explosion, float hit, float radius) where T : WeaponGeneral
@@ -149,6 +149,42 @@ public class WeaponKindTests
 		int health = enemy.HealthPoints;
 		Battle.Run(level, 3f);
 		Assert.Equal(health, enemy.HealthPoints);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void KamikazeShellOnASlopeLeavesASignalThatCallsItsPlaneWhichBlastsATankNearby()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		Level level = Battle.Level(Battle.Prefab<BigShot>("BigShotPrefab"));
+		Tank shooter = Battle.Tank(level, false, 2000f, terrain);
+		SingletonMonoBehaviour<TerrainManager>.Instance.DecreaseTerrain(new Vector3(7000f, Battle.SURFACE_Y), 3f, DecalType.None, 1f, BezierPlatformType.SmallExplodeCrater);
+		Tank enemy = Battle.Tank(level, true, 6900f, terrain);
+		KamikazeEmpty plane = Weapon<KamikazeEmpty>("Plane", 3f, 0f, 500f);
+		plane.WeaponFlyType = WeaponFlyType.Direct;
+		Mark signal = Battle.Prefab<Mark>("Signal");
+		signal.gameObject.AddComponent<WeaponEffect>().weaponEffects = new WeaponEffectInfo[0];
+		Engine.Set(signal, "fallWeaponPrefab", plane, "spawnOffsetX", 0f, "spawnOffsetY", 1500f, "markDestroyDelay", 1.5f);
+		WeaponGeneralCollision prefab = Battle.Prefab<WeaponGeneralCollision>("Kamikaze");
+		prefab.gameObject.AddComponent<WeaponEffect>().weaponEffects = new WeaponEffectInfo[0];
+		prefab.ActionType = WeaponActionType.Divided;
+		prefab.TerrainDestroyRadius = 1f;
+		Engine.Set(prefab.gameObject.AddComponent<WeaponActivation>(), "activationType", WeaponActivationType.Collision, "actionType", WeaponActionType.Divided, "collideType", CollideObjectType.All, "isAutoRemoved", true);
+		Engine.Set(prefab.gameObject.AddComponent<Emission>(), "emissionType", EmissionType.Divide, "emittedObjectsPrefabs", new WeaponGeneral[] { signal });
+
+		// The shell meets the crater's wall at about (6590, 1370), a point that its own small crater leaves inside the ground.
+		WeaponGeneral shell = Fire(prefab, level, shooter, new Vector3(5800f, 3000f), -60f, 0.5f);
+		Battle.Run(level, 0.6f);
+		WeaponGeneral mark = level.Weapons.Find(item => item is Mark);
+		Assert.True(shell == null);
+		Assert.InRange(mark.CollidePosition.x, 6500f, 6700f);
+		Battle.Run(level, 1.2f);
+		Assert.Contains(level.Weapons, item => item is KamikazeEmpty);
+		Battle.Run(level, 2f);
+		Assert.InRange(enemy.HealthPoints, 65, 95);
+		Assert.Equal(100, shooter.HealthPoints);
+		Assert.Empty(level.Weapons);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 }
