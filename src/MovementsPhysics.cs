@@ -288,6 +288,11 @@ public class MovementsPhysics : MonoBehaviour
         EndTankContacts(touchedTanks, to);
 
         IsInCollisionWithTerrain = IsInsideTerrain(to, TERRAIN_CONTACT_TOLERANCE) || (first != null && first.Type == CollideObjectType.Terrain);
+        if (!wasInTerrain && IsInCollisionWithTerrain && first == null)
+        {
+            first = new CollisionInfo(CollideObjectType.Terrain, to);
+        }
+
         if (wasInTerrain && !IsInCollisionWithTerrain)
         {
             Weapon.EndCollision(new CollisionInfo(CollideObjectType.Terrain, terrainContactPoint));

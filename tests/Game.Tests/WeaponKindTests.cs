@@ -152,8 +152,10 @@ public class WeaponKindTests
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
 
-	[Fact]
-	public void KamikazeShellOnASlopeLeavesASignalThatCallsItsPlaneWhichBlastsATankNearby()
+	[Theory]
+	[InlineData(5800f)]
+	[InlineData(5700f)]
+	public void KamikazeShellOnASlopeLeavesASignalThatCallsItsPlaneWhichBlastsATankNearby(float startX)
 	{
 		Engine.Begin();
 		TerrainBase terrain = Battle.Terrain();
@@ -173,12 +175,13 @@ public class WeaponKindTests
 		Engine.Set(prefab.gameObject.AddComponent<WeaponActivation>(), "activationType", WeaponActivationType.Collision, "actionType", WeaponActionType.Divided, "collideType", CollideObjectType.All, "isAutoRemoved", true);
 		Engine.Set(prefab.gameObject.AddComponent<Emission>(), "emissionType", EmissionType.Divide, "emittedObjectsPrefabs", new WeaponGeneral[] { signal });
 
-		// The shell meets the crater's wall at about (6590, 1370), a point that its own small crater leaves inside the ground.
-		WeaponGeneral shell = Fire(prefab, level, shooter, new Vector3(5800f, 3000f), -60f, 0.5f);
+		// From 5800 the shell meets the crater's wall at about (6590, 1370), a point that its own small crater leaves inside the ground;
+		// from 5700 it meets the rim at 6390, and the signal ends a frame at (6487, 1378), less than the contact tolerance above the wall.
+		WeaponGeneral shell = Fire(prefab, level, shooter, new Vector3(startX, 3000f), -60f, 0.5f);
 		Battle.Run(level, 0.6f);
 		WeaponGeneral mark = level.Weapons.Find(item => item is Mark);
 		Assert.True(shell == null);
-		Assert.InRange(mark.CollidePosition.x, 6500f, 6700f);
+		Assert.InRange(mark.CollidePosition.x, 6450f, 6650f);
 		Battle.Run(level, 1.2f);
 		Assert.Contains(level.Weapons, item => item is KamikazeEmpty);
 		Battle.Run(level, 2f);
