@@ -58,10 +58,14 @@ public class ChestShopTests
 			GUIManager.ClearPopups();
 			Assert.True(StartTests.StepUntil(IsClaimOver));
 
+			tk2dUIItem open = (tk2dUIItem)Engine.Get(cells[0], "getButton");
+			Assert.False(open.CanBePressed);
 			Press(cells[0], "buyManyByGemsButton");
 			Assert.Equal(5, progress.Gems);
 			Assert.Equal(1, progress.GetChestsCountByType(ChestsType.Simple));
 			Assert.True(StartTests.StepUntil(() => tk2dUIManager.Instance.InputEnabled));
+			Assert.True(open.CanBePressed);
+			Assert.False(((tk2dUIItem)Engine.Get(cells[0], "buyManyByGemsButton")).gameObject.activeInHierarchy);
 
 			Press(cells[0], "getButton");
 			Assert.True(StartTests.StepUntil(() => GUIManager.AcivePopupType == PopupType.Roulette));
