@@ -85,6 +85,8 @@ public class ChestShopTests
 		InShop(800, 0, deal, (progress, shop) =>
 		{
 			List<CardShopScrollItem> cells = (List<CardShopScrollItem>)Engine.Get(shop, "cardScrollItemList");
+			tk2dTextMesh price = (tk2dTextMesh)Engine.Get(cells[0], "coinsLabel");
+			Assert.True(price.gameObject.activeInHierarchy);
 			Press(cells[0], "getButton");
 			Assert.Equal("ABRAMS", ((tk2dTextMesh)Engine.Get(GUIManager.ActivePopup, "weaponNameLabel")).text);
 			Assert.True(StartTests.StepUntil(IsClaimOver));
@@ -96,6 +98,8 @@ public class ChestShopTests
 			Assert.Equal(5, progress.GetTankCardsCount(TankType.Abrams));
 			Assert.Equal(5, progress.GetWeaponCardsCount(WeaponType.Napalm));
 			Assert.Equal(new[] { CardState.Claimed, CardState.Claimed }, SingletonMonoBehaviour<CardsManager>.Instance.UpgradeCardInfos.ConvertAll(c => c.cardState));
+			Assert.False(price.gameObject.activeInHierarchy);
+			Assert.True(((GameObject)Engine.Get(cells[0], "claimedGO")).activeInHierarchy);
 			Assert.Empty(Engine.Errors);
 		});
 	}
