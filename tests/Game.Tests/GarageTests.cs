@@ -68,6 +68,7 @@ public class GarageTests
 		{
 			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
 			Press(Field<tk2dUIItem>(menu, "playVsComputerButton"));
+			Assert.Equal("ABRAMS", Field<tk2dTextMesh>(menu, "tankNameLabel").text);
 			Press(Field<tk2dUIItem>(menu, "upgradeTankButton"));
 			Assert.Equal("10/10", Field<tk2dTextMesh>(menu, "upgradeTankBarLabel").text);
 
