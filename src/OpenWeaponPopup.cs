@@ -234,11 +234,15 @@ public class OpenWeaponPopup : GUIPopup {
                 };
             }
         } else {
+            bool isFromRoulette = CachedProgressManager.IsWeaponOpenPopupShowedFromRoulette;
             onFinishedCallback = delegate (GUIControl control) {
                 weaponSprite.gameObject.SetActive(true);
 
                 if(onFinished != null) {
                     onFinished.Invoke(control);
+                }
+                if(isFromRoulette && OnMultipleChestsOpened != null) {
+                    OnMultipleChestsOpened();
                 }
             };
         }

@@ -71,6 +71,7 @@ public class ChestShopTests
 			Assert.True(StartTests.StepUntil(() => GUIManager.AcivePopupType == PopupType.Roulette));
 			Assert.True(StartTests.StepUntil(() => progress.GetChestsCountByType(ChestsType.Simple) == 0));
 			Assert.True(StartTests.StepUntil(IsClaimOver));
+			Assert.True(StartTests.StepUntil(() => !open.CanBePressed));
 			int cards = progress.GetTankCardsCount(TankType.Abrams) + progress.GetWeaponCardsCount(WeaponType.BigShot)
 				+ progress.GetWeaponCardsCount(WeaponType.Railgun) + progress.GetWeaponCardsCount(WeaponType.Napalm);
 			Assert.True(progress.Coins > 0 || progress.Gems > 5 || cards > 0);
