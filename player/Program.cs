@@ -307,11 +307,16 @@ public static class Program
 		{
 			text.AppendLine("  animation " + PathOf(animation.transform, control.transform) + ": " + animation.AnimationName);
 		}
-		List<string> buttons = control.GetComponentsInChildren<tk2dUIItem>().Select(b => PathOf(b.transform, control.transform)).ToList();
+		// A button scaled to nothing is not on the display; it keeps its number among those with the same path, as press counts them.
+		tk2dUIItem[] items = control.GetComponentsInChildren<tk2dUIItem>();
+		List<string> buttons = items.Select(b => PathOf(b.transform, control.transform)).ToList();
 		for (int i = 0; i < buttons.Count; i++)
 		{
 			int same = buttons.Count(b => b == buttons[i]);
-			text.AppendLine("  button " + buttons[i] + (same > 1 ? "#" + (buttons.Take(i + 1).Count(b => b == buttons[i])) : string.Empty));
+			if (!IsScaledAway(items[i].transform))
+			{
+				text.AppendLine("  button " + buttons[i] + (same > 1 ? "#" + (buttons.Take(i + 1).Count(b => b == buttons[i])) : string.Empty));
+			}
 		}
 	}
 
