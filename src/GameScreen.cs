@@ -1061,7 +1061,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
                 case LevelState.FirstTeamTargeting:
                 case LevelState.SecondTeamTargeting:
 
-                    if (Level.CurrentTeam.Contains(Level.PlayerTank))
+                    if (Level.CurrentTeam.Contains(Level.PlayerTank) || Level.LevelType == LevelType.OneVsOneLevel)
                     {
                         if (Level.PlayerTank.Engine.State != MovingState.None && !Level.PlayerTank.IsReadyForShot)
                         {

@@ -60,6 +60,25 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheHudScalesAwayTheFireButtonDuringTheComputersTurnAndBringsItBackInThePlayersNextTurn()
+	{
+		FromMenu(menu =>
+		{
+			Press(menu, "playVsComputerButton");
+			Press(menu, "battleButton");
+			Assert.True(StartTests.StepUntil(() => level != null && level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			GameScreen game = (GameScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
+			Transform fire = ((tk2dUIItem)Engine.Get(game, "fireButton")).transform;
+			Press(game, "fireButton");
+
+			Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.SecondTeamTargeting, 30.0));
+			PlayerLoop.Step(1f / 60f);
+			Assert.Equal(Vector3.zero, fire.localScale);
+			Assert.True(StartTests.StepUntil(() => level.CurrentLevelState == LevelState.FirstTeamTargeting && fire.localScale == Vector3.one, 60.0));
+		});
+	}
+
+	[Fact]
 	public void AgainstAFriendTheSecondPlayerAimsItsOwnTankByDraggingTheStick()
 	{
 		FromMenu(menu =>
@@ -78,7 +97,9 @@ public class BattleTests
 			float firstAngle = first.WeaponAngle;
 			float secondAngle = second.WeaponAngle;
 			Vector3 firstStretch = first.TrajectoryDrawer.LastStretchVector;
-			Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(((Component)Engine.Get(game, "controlWeaponSpriteVertical")).transform.position);
+			Transform stick = ((Component)Engine.Get(game, "controlWeaponSpriteVertical")).transform;
+			Assert.True(StartTests.StepUntil(() => stick.localScale == Vector3.one, 5.0));
+			Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(stick.position);
 			tk2dUIItem background = ((tk2dUIItem[])Engine.Get(game, "backgroundButtons"))[0];
 			Input.SetTouches(new Touch { position = from, rawPosition = from, phase = TouchPhase.Began, tapCount = 1 });
 			Assert.True(background.SimulateDown());
