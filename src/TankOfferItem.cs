@@ -113,9 +113,9 @@ public class TankOfferItem : MonoBehaviour
             chestInfos[i].chestAnimation.gameObject.SetActive(chestInfos[i].chestType == chestInfo.Type);
         }
 
-        tankNameLabel.text = LocalisationManager.Instance.GetTextByKey(chestInfo.Name);
+        chestNameLabel.text = LocalisationManager.Instance.GetTextByKey(chestInfo.Name);
 
-        tankCardsCounterLabel.text = string.Format("{0}{1}", CARDS_COUNT_PREFIX, chestsCount.ToString());
+        chestCounterLabel.text = string.Format("{0}{1}", CARDS_COUNT_PREFIX, chestsCount.ToString());
         chestLayouter.ResetLayouter();
     }
 

@@ -107,7 +107,7 @@ public class StartTests
 		return device;
 	}
 
-	// A device past the tutorial with five battles, today's daily missions dealt and no offer popup due (the no-ads offer was just shown, another one a battle ago), and the given keys.
+	// A device past the tutorial with five battles, today's daily missions dealt and no offer popup due (the no-ads offer was just shown, another one a battle ago, the tank offer's half hour is over), and the given keys.
 	private static string PastTutorialDevice(JObject strings)
 	{
 		string device = Path.Combine(Application.persistentDataPath, "past-tutorial-device");
@@ -118,7 +118,8 @@ public class StartTests
 		Directory.CreateDirectory(device);
 		JObject ints = new JObject { ["was_privacy_popups_shown"] = 1, ["is_user_consent_available"] = 1, ["is_last_position_in_europe"] = 1, ["was_super_foolish_popup_closed"] = 1,
 			["Battles"] = 5, ["total_sessions_count"] = 5, ["battles_count_between_offset"] = 1 };
-		JObject kept = new JObject { ["last_popup_noads_date"] = DateTime.Now.ToBinary().ToString(), ["daily_mission_generate"] = DateTime.Now.ToBinary().ToString(),
+		JObject kept = new JObject { ["last_popup_noads_date"] = DateTime.Now.ToBinary().ToString(), ["last_tank_offer_time"] = DateTime.Now.AddHours(-1).ToBinary().ToString(),
+			["daily_mission_generate"] = DateTime.Now.ToBinary().ToString(),
 			["daily_mission_cell_0"] = "3", ["daily_mission_cell_1"] = "2", ["daily_mission_cell_2"] = "8",
 			["daily_mission_DriveMiles"] = "0;100;50;2", ["daily_mission_KillTanks"] = "0;2;100;2", ["daily_mission_Fires"] = "0;20;50;2" };
 		kept.Merge(strings);
@@ -173,6 +174,33 @@ public class StartTests
 			Assert.Equal(100, SingletonMonoBehaviour<ProgressManager>.Instance.Coins);
 			Assert.True(SingletonMonoBehaviour<AchivementsManager>.Instance.IsClaimedMission(1));
 			Assert.Equal("1/3", ((tk2dTextMesh)Engine.Get(GUIManager.ActivePopup, "progressBarLabel")).text);
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
+	[Fact]
+	public void DueTankOfferShowsItsBundlePriceAndRunningTimerAndABuyLeftUnpaidGrantsNothing()
+	{
+		Launch(PastTutorialDevice(new JObject { ["last_tank_offer_time"] = DateTime.Now.ToBinary().ToString() }), () =>
+		{
+			Assert.True(StepUntil(() => GUIManager.AcivePopupType == PopupType.TankOfferProposal && GUIManager.IsInputEnabled && SingletonMonoBehaviour<ShopManager>.Instance.IsAllItemsReceived));
+			GUIPopup popup = GUIManager.ActivePopup;
+			string[] labels = popup.GetComponentsInChildren<tk2dTextMesh>().Select(l => l.text).ToArray();
+			foreach (string bundle in new[] { "ABRAMS", "x30", "BIGSHOT", "x20", "GOLD", "x1", "5000", "100" })
+			{
+				Assert.Contains(bundle, labels);
+			}
+			Assert.EndsWith("$4.99", ((System.Collections.Generic.List<tk2dTextMesh>)Engine.Get(popup, "buyLabels"))[0].text);
+			tk2dTextMesh timer = (tk2dTextMesh)Engine.Get(popup, "tankOfferTimerLabel");
+			Assert.True(StepUntil(() => timer.text.Contains(" 0:29:"), 3.0));
+			string shown = timer.text;
+			Assert.True(StepUntil(() => timer.text != shown, 3.0));
+
+			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
+			((System.Collections.Generic.List<tk2dUIItem>)Engine.Get(popup, "buyButtons"))[0].SimulateClick();
+			Assert.True(StepUntil(() => tk2dUIManager.Instance.InputEnabled, 3.0));
+			Assert.Equal(new[] { 0, 0, 0 }, new[] { progress.Coins, progress.Gems, progress.GetTankCardsCount(TankType.Abrams) });
+			Assert.False(progress.LastTankOfferStoreItem.Bought);
 			Assert.Empty(Engine.Errors);
 		});
 	}
