@@ -75,6 +75,21 @@ public class ChestShopTests
 	}
 
 	[Fact]
+	public void OpeningTheFreeChestOffersNotificationsInAPopupWhoseCloseGivesInputBack()
+	{
+		InShop(0, 0, "", (progress, shop) =>
+		{
+			Press(shop.GetComponentInChildren<FreeChestScrollItem>(), "getButton");
+			Assert.True(StartTests.StepUntil(() => GUIManager.AcivePopupType == PopupType.Notifications && GUIManager.IsInputEnabled));
+			Assert.Equal("ui.popup.notifications.label", GUIManager.ActivePopup.GetComponentInChildren<tk2dTextMesh>().text);
+
+			Press(GUIManager.ActivePopup, "closeButton");
+			Assert.True(StartTests.StepUntil(IsClaimOver));
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
+	[Fact]
 	public void DailyCardBoughtForCoinsShowsTheCardAndAddsItsCardsToTheTankOrWeapon()
 	{
 		string deal = "[{\"upgradeType\":\"UpgradeTank\",\"tankType\":\"Abrams\",\"cardState\":\"ByCoins\"},{\"upgradeType\":\"UpgradeWeapon\",\"weaponType\":\"Napalm\",\"cardState\":\"ByCoins\"}]";
