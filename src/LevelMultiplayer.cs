@@ -226,6 +226,10 @@ public class LevelMultiplayer : Level
         if (modeState == LevelState.FirstTeamTargeting || modeState == LevelState.SecondTeamTargeting)
         {
             IsWasPauseOnCurrentTargeting = false;
+            foreach (Tank tank in CurrentTeam)
+            {
+                tank.IsReadyForShot = false;
+            }
             IsTimerActive = true;
             CurrentTimerTime = TimerDuration;
 

@@ -175,6 +175,29 @@ public class NetworkTests
 		Assert.Equal(other, Assert.Single(level.Weapons).TankOwner);
 	}
 
+	[Fact]
+	public void AfterBothPlayersTurnsRunOutInARowThePlayerFiresAgain()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		Level level = Battle.Level(Battle.Prefab<BigShot>("BigShotPrefab"), typeof(LevelMultiplayer));
+		Tank player = Battle.Tank(level, true, 5000f, terrain);
+		Battle.Tank(level, false, 11000f, terrain).DriverID = "other";
+		Battle.Asleep<WebsocketsManager>();
+		Engine.Set(level, "currentTeam", level.FirstTeamTanks, "currentState", LevelState.FirstTeamTargeting);
+		MethodInfo updateTimer = typeof(Level).GetMethod("UpdateTimer", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		updateTimer.Invoke(level, new object[] { 31f });
+		Assert.Equal(LevelState.SecondTeamTargeting, level.CurrentLevelState);
+		updateTimer.Invoke(level, new object[] { 31f });
+		Assert.Equal(LevelState.FirstTeamTargeting, level.CurrentLevelState);
+
+		Assert.True(level.PlayerTankShoot);
+		level.MultiplayerFire(player);
+		Assert.Equal(LevelState.FirstTeamShoot, level.CurrentLevelState);
+		Assert.Equal(player, Assert.Single(level.Weapons).TankOwner);
+	}
+
 	private static void RunUntil(Func<bool> done)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
