@@ -68,9 +68,9 @@ public class LevelMultiplayer : Level
 
     protected override void OnDisable()
     {
-        base.OnDisable();
         WebsocketsManager.OnEventCall -= WebsocketsManager_OnEventCall;
         GameManager.OnGamePause -= GameManager_OnGamePause;
+        base.OnDisable();
     }
 
     public override void MultiplayerFire(Tank tank)

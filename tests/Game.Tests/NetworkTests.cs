@@ -164,15 +164,40 @@ public class NetworkTests
 		FireMessage fire = new FireMessage { key = 5, DriverID = "other", WeaponType = (int)WeaponType.BigShot, WeaponAngle = 130f, BarrelAngle = 130f,
 			WeaponDragRatio = 0.8f, Position = new Vector3(10500f, Battle.SurfaceAt(terrain, 10500f) + 50f, 0f), Rotation = Quaternion.Euler(0f, 0f, 5f) };
 
-		string payload = new VeltanoEncoder().Encode(new List<object> { "act", fire });
-		typeof(WebsocketsManager).GetMethod("OnAct", BindingFlags.Instance | BindingFlags.NonPublic)
-			.Invoke(Battle.Asleep<WebsocketsManager>(), new object[] { null, new Packet("/", payload), new object[0] });
+		SendAct(fire);
 
 		Assert.Equal(fire.Position, other.CachedTransform.position);
 		Assert.Equal(5f, other.CachedTransform.eulerAngles.z, 3);
 		Assert.Equal(130f, other.WeaponAngle);
 		Assert.Equal(LevelState.SecondTeamShoot, level.CurrentLevelState);
 		Assert.Equal(other, Assert.Single(level.Weapons).TankOwner);
+	}
+
+	// A finished match's level is destroyed on the way to the menu, where its OnDisable meets the session tank that the result screen cleared.
+	[Fact]
+	public void AnOnlineLevelThatIsGoneTakesNoMoreActsFromTheMatchServer()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		Level level = Battle.Level(Battle.Prefab<BigShot>("BigShotPrefab"), typeof(LevelMultiplayer));
+		level.enabled = true;
+		Battle.Tank(level, true, 5000f, terrain);
+		Tank other = Battle.Tank(level, false, 11000f, terrain);
+		other.DriverID = "other";
+		Engine.Set(level, "currentTeam", level.SecondTeamTanks, "currentTank", other, "currentState", LevelState.SecondTeamTargeting);
+		UnityEngine.Object.Destroy(level.gameObject);
+		PlayerLoop.Step(0.02f);
+
+		SendAct(new FireMessage { key = 5, DriverID = "other", WeaponType = (int)WeaponType.BigShot, WeaponAngle = 130f, BarrelAngle = 130f, WeaponDragRatio = 0.8f });
+		Assert.Equal(LevelState.SecondTeamTargeting, level.CurrentLevelState);
+		Assert.Empty(level.Weapons);
+	}
+
+	private static void SendAct(object act)
+	{
+		string payload = new VeltanoEncoder().Encode(new List<object> { "act", act });
+		typeof(WebsocketsManager).GetMethod("OnAct", BindingFlags.Instance | BindingFlags.NonPublic)
+			.Invoke(Battle.Asleep<WebsocketsManager>(), new object[] { null, new Packet("/", payload), new object[0] });
 	}
 
 	[Fact]
