@@ -240,6 +240,18 @@ public class LevelMultiplayer : Level
         }
     }
 
+    // A turn that runs out passes at once to the next targeting, whose timer the base UpdateTimer then stops; it starts it again.
+    protected override void UpdateTimer(float deltaTime)
+    {
+        LevelState state = CurrentLevelState;
+        base.UpdateTimer(deltaTime);
+        if (CurrentLevelState != state && (CurrentLevelState == LevelState.FirstTeamTargeting || CurrentLevelState == LevelState.SecondTeamTargeting))
+        {
+            IsTimerActive = true;
+            CurrentTimerTime = TimerDuration;
+        }
+    }
+
     protected override void ForcedTargeting()
     {
         if (CanForceCurrentRound())

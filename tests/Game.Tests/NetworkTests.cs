@@ -216,6 +216,7 @@ public class NetworkTests
 		Assert.Equal(LevelState.SecondTeamTargeting, level.CurrentLevelState);
 		updateTimer.Invoke(level, new object[] { 31f });
 		Assert.Equal(LevelState.FirstTeamTargeting, level.CurrentLevelState);
+		Assert.True(level.IsTimerActive);
 
 		Assert.True(level.PlayerTankShoot);
 		level.MultiplayerFire(player);
