@@ -544,7 +544,7 @@ public class AchivementsManager : SingletonMonoBehaviour<AchivementsManager>
 					{
 					}
 				}
-				if (achivementInfo.damagedTank != level.PlayerTank)
+				if (achivementInfo.damageInfo.ownerTank == level.PlayerTank && achivementInfo.damagedTank != level.PlayerTank)
 				{
 					UpdateMission(DailyMissionType.KillTanks, 1, true);
 					UpdateMission(DailyMissionType.KillTankType, (int)achivementInfo.damagedTank.TankType);
@@ -584,7 +584,7 @@ public class AchivementsManager : SingletonMonoBehaviour<AchivementsManager>
 				break;
 		}
 
-		if(achivementInfo.damagedTank != level.PlayerTank)
+		if(achivementInfo.damageInfo.ownerTank == level.PlayerTank && achivementInfo.damagedTank != level.PlayerTank)
 		{
 			UpdateMission(DailyMissionType.DamageTanks, achivementInfo.damageHealthPoints, true);
 		}
