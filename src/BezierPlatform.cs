@@ -595,6 +595,7 @@ public class BezierPlatform : ObstacleBase
             {
                 if (itemInfo.decalsPrefabs != null && description.decalsTransforms != null && description.decalsTransforms.Length > 0 && DistanceBetweenDecals > 0 && decalsParent != null)
                 {
+                    DestroyDecals();
                     int standsCount = description.decalsTransforms.Length;
 
 
@@ -666,6 +667,7 @@ public class BezierPlatform : ObstacleBase
             {
                 if (itemInfo.standPrefab != null && DistanceBetweenStands > 0 && description.standPositions != null && description.standPositions.Length != 0)
                 {
+                    DestroyStands();
                     int standsCount = description.standPositions.Length;
 
 
