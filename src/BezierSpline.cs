@@ -217,7 +217,7 @@ public class BezierSpline : MonoBehaviour
             i *= 3;
         }
 
-        return Bezier.GetFirstDerivative(points[Mathf.Clamp(i, 0, points.Count - 1)], points[Mathf.Clamp(i + 1, 1, points.Count - 2)], points[Mathf.Clamp(i + 2, 2, points.Count - 3)], points[Mathf.Clamp(i + 3, 3, points.Count - 4)], t);
+        return Bezier.GetFirstDerivative(points[Mathf.Clamp(i, 0, points.Count - 4)], points[Mathf.Clamp(i + 1, 1, points.Count - 3)], points[Mathf.Clamp(i + 2, 2, points.Count - 2)], points[Mathf.Clamp(i + 3, 3, points.Count - 1)], t);
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ public class BezierSpline : MonoBehaviour
     {
         float distance = 0;
         float tValue = 0;
-        Vector3 lastPosition = Vector3.zero;
+        Vector3 lastPosition = GetPoint(0f);
 
         while (tValue < 1)
         {
@@ -328,8 +328,8 @@ public class BezierSpline : MonoBehaviour
             {
                 points.Insert(pointIndex + i, point);
             }
-            modes.Add(BezierControlPointMode.Free);
         }
+        modes.Add(BezierControlPointMode.Free);
     }
 
     /// <summary>
@@ -343,6 +343,7 @@ public class BezierSpline : MonoBehaviour
             {
                 points.RemoveAt(points.Count - 1);
             }
+            modes.RemoveAt(modes.Count - 1);
         }
     }
 

@@ -17,5 +17,7 @@ public class BezierSplineTests
 		Assert.Equal(new Vector3(6f, 0f), spline.GetPoint(1f));
 		Assert.Equal(1.5f, spline.GetPoint(0.25f).y, 3);
 		Assert.True(spline.GetLength(0.01f) > 6f);
+		Assert.Equal(0.447f, spline.GetDirection(1f).x, 3);
+		Assert.Equal(0.894f, spline.GetDirection(1f).y, 3);
 	}
 }
