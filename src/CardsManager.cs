@@ -270,6 +270,10 @@ public class CardsManager : SingletonMonoBehaviour<CardsManager>
 
                 for (int j = 0; j < tankWeapons.Length; j++)
                 {
+                    if (this.CachedProgressManager.WeaponsLevels[tankWeapons[j]].level >= this.CachedContentManager.GetWeaponByType(tankWeapons[j]).EnoughCardsForLevel.Length)
+                    {
+                        continue;
+                    }
                     availableWeapons.Add(this.CachedContentManager.GetWeaponByType(tankWeapons[j]));
                 }
             }

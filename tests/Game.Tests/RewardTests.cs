@@ -50,6 +50,19 @@ public class RewardTests
 	}
 
 	[Fact]
+	public void CardShopDealsNoCardForAWeaponAtItsLastLevel()
+	{
+		ProgressManager progress = Engine.StartGame();
+		progress.AppendWeaponLevel(WeaponType.BigShot, Engine.Upgrades.Length - 1);
+		CardsManager cards = Engine.Make<CardsManager>("totalUpgradeCardsCount", 3, "videoUpgradeCardsCount", 1, "weaponUpgradeChance", 1f);
+		Engine.Raise(typeof(GameManager), "OnGameLoaded");
+		List<UpgradeCardInfo> deal = cards.UpgradeCardInfos;
+		Assert.Equal(2, deal.Count);
+		Assert.Equal(UpgradeLevelType.UpgradeWeapon, deal[1].upgradeType);
+		Assert.Equal(WeaponType.Nuke, deal[1].weaponType);
+	}
+
+	[Fact]
 	public void FirstAdChestsFollowTheScriptAndLaterChestsDrawOnlyFromWeightedRewards()
 	{
 		ProgressManager progress = Engine.StartGame();
