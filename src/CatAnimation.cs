@@ -27,13 +27,13 @@ public class CatAnimation : MonoBehaviour
     private void OnEnable()
     {
         catAnimation.State.Event += CatAnimation_State_Event;
-        catAnimation.State.End += CatAnimation_State_End;
+        catAnimation.State.Complete += CatAnimation_State_End;
     }
 
     private void OnDisable()
     {
         catAnimation.State.Event -= CatAnimation_State_Event;
-        catAnimation.State.End -= CatAnimation_State_End;
+        catAnimation.State.Complete -= CatAnimation_State_End;
     }
 
     #endregion
