@@ -206,7 +206,7 @@ public class ContentManager : SingletonMonoBehaviour<ContentManager>
 
             int weaponType = (int)allWeapons[i].WeaponType;
 
-            if (!allCommonWeaponsDictionary.ContainsKey(weaponType))
+            if (!allTankWeaponsDictionary.ContainsKey(weaponType))
             {
                 allTankWeaponsDictionary.Add(weaponType, weapon);
                 allCommonWeapons.Add(weapon);
