@@ -34,6 +34,6 @@ public class DailyMissionBaseTankType : DailyMissionBase
 	public override void Generate()
 	{
 		base.Generate();
-		this.NecessaryValue = 1f;
+		this.NecessaryValue = (int)this.possibleValue[Random.Range(0, this.possibleValue.Count)];
 	}
 }
