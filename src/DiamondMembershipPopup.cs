@@ -216,12 +216,14 @@ public class DiamondMembershipPopup : GUIPopup
 	public override void Show()
 	{
 		base.Show();
+		bool videoStarted = false;
 		if (IsFirstLaunchPopup)
 		{
 			bool fromHalf = TypePopup == PopupType.HalfFirstLaunchDiamondMembership || TypePopup == PopupType.HalfFirstLaunchDiamondMembership_B;
 			if (!SingletonMonoBehaviour<GameManager>.Instance.IsPersonalDataDeleted && videoMesh.isActiveAndEnabled)
 			{
 				videoMesh.StartVideo(fromHalf);
+				videoStarted = true;
 			}
 		}
 		SendSubscriptionShowEvent();
@@ -234,7 +236,7 @@ public class DiamondMembershipPopup : GUIPopup
 			GameObject gameObject = SingletonMonoBehaviour<EffectManager>.Instance.PlayEffectWith(EffectType.DiamondMembershipTankIdle, tankIdleGameObject.transform, false);
 			gameObject.transform.localScale = Vector3.one;
 		}
-		if (videoMesh != null)
+		if (videoMesh != null && (videoStarted || TypePopup == PopupType.HalfFirstLaunchDiamondMembership || TypePopup == PopupType.HalfFirstLaunchDiamondMembership_B))
 		{
 			GUIManager.InputDisable(this);
 		}
