@@ -53,7 +53,8 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
     #region PrivateMethods
     private GameObject CreateEffect(EffectType effectType, Transform parent, Vector3 localPosition, float timeTodestroy = 1f, bool mustDestroy = false)
     {
-        AssetLink link = EffectsTypeInfoDictionary[(int)effectType];
+        AssetLink link;
+        EffectsTypeInfoDictionary.TryGetValue((int)effectType, out link);
 
         if (link != null)
         {
