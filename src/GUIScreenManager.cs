@@ -134,7 +134,7 @@ public class GUIScreenManager : SingletonMonoBehaviour<GUIScreenManager>
 
     public void ShowPreviousScreen(Action callback = null, bool disableSwitchAnimation = false)
     {
-        if (historyScreens.Count > 0)
+        if (historyScreens.Count > 1)
         {
             HideActiveScreen(() =>
             {
