@@ -1319,7 +1319,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
             fadeControl.Hide();
         }
 
-        SetVisibleElements(allHudElementsHorizontal, isVisible);
+        SetVisibleElements(AllHudElements, isVisible);
     }
 
     private void SetVisibleFireButton(bool isVisible)
@@ -1349,13 +1349,13 @@ public partial class GameScreen : GUIScreen, IGameScreen
 
     private void SetVisibleElementsOnReorient()
     {
-        var allHudElementsNew = isVerticalOrientationNow ? allHudElementsVertical : allHudElementsHorizontal;
+        var allHudElementsNew = isVerticalOrientationNow ? allHudElementsHorizontal : allHudElementsVertical;
         for (int i = 0; i < allHudElementsNew.Length; i++)
         {
             AllHudElements[i].transform.localScale = allHudElementsNew[i].transform.localScale;
         }
 
-        var movingHideElementsNew = isVerticalOrientationNow ? movingHideElementsVertical : movingHideElementsHorizontal;
+        var movingHideElementsNew = isVerticalOrientationNow ? movingHideElementsHorizontal : movingHideElementsVertical;
         for (int i = 0; i < movingHideElementsNew.Length; i++)
         {
             MovingHideElements[i].transform.localScale = movingHideElementsNew[i].transform.localScale;
@@ -2019,7 +2019,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
         if (foundArrow != null)
         {
             tankNavigationArrows.Remove(foundArrow);
-            Destroy(foundArrow);
+            Destroy(foundArrow.gameObject);
         }
 
         foreach (var item in tankNavigationArrows)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -81,6 +82,10 @@ public class TournamentTests
 			KillOnThisTurn(Level.SecondTeamTanks[0]);
 			Assert.True(StartTests.StepUntil(() => Level.CurrentWave == 2 && Level.SecondTeamTanks.Exists(t => t.IsAlive), 60.0));
 			Assert.Equal(TankType.Rocket, Level.SecondTeamTanks.Find(t => t.IsAlive).TankType);
+			// The killed tank's navigation arrow went with it: the screen keeps one for each tank it still points at.
+			Component game = (Component)SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
+			Assert.Equal(GarageTests.Field<System.Collections.Generic.List<TankNavigationArrow>>(game, "tankNavigationArrows").Count,
+				game.transform.Cast<Transform>().Count(child => child.name.StartsWith("tankNavigationArrowPrefab")));
 		});
 	}
 }
