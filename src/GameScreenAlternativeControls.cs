@@ -785,6 +785,8 @@ public class GameScreenAlternativeControls : GUIScreen, IGameScreen
 
 	private void OnDisable()
 	{
+		GameManager.OnGameStateChanged -= GameManager_OnGameStateChanged;
+
 		foreach (tk2dUIItem item in backgroundButtons)
 		{
 			item.OnDown -= BackgroundButton_OnDown;
@@ -1251,7 +1253,7 @@ public class GameScreenAlternativeControls : GUIScreen, IGameScreen
 
 		float angle = Mathf.Atan2(vector3.y, vector3.x);
 		bool isStretchedEnough = Mathf.Min(vector3.magnitude, maxStretchMove) >= minStretchMove;
-		MovingState movingState = Mathf.Cos(angle) >= 0 && isStretchedEnough ? MovingState.MoveRight : MovingState.MoveLeft;
+		MovingState movingState = !isStretchedEnough ? MovingState.None : (Mathf.Cos(angle) >= 0 ? MovingState.MoveRight : MovingState.MoveLeft);
 
 		Tank currentTank = levelManager.Level.CurrentTank;
 		LevelState firstPlayerShoot = levelManager.Level.FirstTeamTanks.Contains(currentTank) ? LevelState.FirstTeamShoot : LevelState.SecondTeamShoot;
@@ -1723,7 +1725,8 @@ public class GameScreenAlternativeControls : GUIScreen, IGameScreen
 					WeaponBarInfo newInfo = new WeaponBarInfo();
 					newInfo.type = availableWeapons[j].type;
 					newInfo.availableShootsCount = availableWeapons[j].availableShootsCount + 1;
-					newInfo.isRare = true;
+					newInfo.isRare = availableWeapons[j].isRare;
+					newInfo.level = availableWeapons[j].level;
 					availableWeapons[j] = newInfo;
 					used = true;
 					break;
