@@ -576,6 +576,8 @@ public class GameScreenNewControls : GUIScreen, IGameScreen
 
 	void OnDisable()
 	{
+		GameManager.OnGameStateChanged -= GameManager_OnGameStateChanged;
+
 		foreach (var backgroundButton in backgroundButtons)
 		{
 			backgroundButton.OnDown -= BackgroundButton_OnDown;
