@@ -105,7 +105,7 @@ public class GarageBox : MonoBehaviour
     {
         GarageMenuScreen.OnBoxClickWithNumber += GarageMenuScreen_OnBoxClickWithNumber;
 
-        CurrentBoxState = GarageBoxState.None;
+        BoxManager_OnBoxAdded();
 
         GUITimer boxTimer = CachedGarageBoxManager.Timer;
         boxTimer.OnTimerChanged += BoxManager_OnTimerChanged;
@@ -189,7 +189,9 @@ public class GarageBox : MonoBehaviour
     {
         if (number == BoxNumber)
         {
-            BoxPopup boxPopup = GUIManager.ShowPopup(PopupType.BoxPopup) as BoxPopup;            
+            bool showsBox = boxInfo.state == GarageBoxState.Timer || boxInfo.state == GarageBoxState.Open ||
+                (boxInfo.state == GarageBoxState.Waiting && CachedGarageBoxManager.IsAbleToOpen);
+            BoxPopup boxPopup = showsBox ? GUIManager.ShowPopup(PopupType.BoxPopup) as BoxPopup : null;
 
             switch (boxInfo.state)
             {
