@@ -98,7 +98,7 @@ public class GarageTankSlot : MonoBehaviour
                                            : new Vector3(transform.localPosition.x, 0, transform.localPosition.z);
         cursorSprite.gameObject.SetActive(isChoose);
 
-        if (OnGarageSlotClick != null && isChoose)
+        if (OnGarageSlotClick != null && isChoose && isEventNeeded)
         {
             OnGarageSlotClick(this);
         }
