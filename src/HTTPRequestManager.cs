@@ -632,7 +632,10 @@ public class HTTPRequestManager : SingletonMonoBehaviour<HTTPRequestManager>
 					if (resultCallback)
 					{
 						request.SetHeader(X_AUTH_TOKEN_KEY, XAuthToken);
-						request.Send();
+						if (request.Uri != new Uri(server_URL + "v1/ws-token"))
+						{
+							request.Send();
+						}
 					}	
 					else
 					{

@@ -44,40 +44,10 @@ public class NetworkTests
 		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
 		List<string> requests = new List<string>();
 		int registerStatus = 500;
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		HttpListener server = new HttpListener();
-		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		server.Start();
-		Thread thread = new Thread(() =>
-		{
-			try
-			{
-				while (true)
-				{
-					HttpListenerContext context = server.GetContext();
-					string path = context.Request.Url.AbsolutePath;
-					lock (requests)
-					{
-						requests.Add(context.Request.HttpMethod + " " + path + " " + context.Request.Headers["x-auth-token"]);
-					}
-					string body = path.EndsWith("/register")
-						? "{\"tokenAccess\":\"a1\",\"tokenRefresh\":\"r1\",\"userId\":\"u1\",\"anonymousId\":\"anon\"}"
-						: "{\"tokenAccess\":\"ws1\"}";
-					context.Response.StatusCode = path.EndsWith("/register") ? registerStatus : 200;
-					byte[] bytes = Encoding.UTF8.GetBytes(context.Response.StatusCode == 200 ? body : "{\"message\":\"down\"}");
-					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-					context.Response.Close();
-				}
-			}
-			catch (Exception)
-			{
-			}
-		});
-		thread.IsBackground = true;
-		thread.Start();
+		int port;
+		HttpListener server = Serve(requests, (path, token) => path.EndsWith("/register")
+			? (registerStatus, registerStatus == 200 ? "{\"tokenAccess\":\"a1\",\"tokenRefresh\":\"r1\",\"userId\":\"u1\",\"anonymousId\":\"anon\"}" : "{\"message\":\"down\"}")
+			: (200, "{\"tokenAccess\":\"ws1\"}"), out port);
 		int logins = 0;
 		Action onLogin = () => logins++;
 		HTTPRequestManager.OnSuccessfulLogin += onLogin;
@@ -108,6 +78,45 @@ public class NetworkTests
 		}
 
 		Assert.Equal(new[] { "POST /v1/login/TANKS/anonymous/register ", "POST /v1/login/TANKS/anonymous/register ", "GET /v1/ws-token a1", "GET /v1/ws-token a1" }, requests);
+	}
+
+	// An expired access token is refreshed; the request is answered once, with the new token: a socket token logs in once, a list comes to its caller.
+	[Fact]
+	public void ARequestWithAnExpiredTokenIsAnsweredOnceAfterTheRefresh()
+	{
+		Engine.StartGame();
+		Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		List<string> requests = new List<string>();
+		int port;
+		HttpListener server = Serve(requests, (path, token) => token == "a0" ? (401, "{\"code\":\"TOKEN_EXPIRED\"}")
+			: (200, path.StartsWith("/v1/get-new-tokens/") ? "{\"tokenAccess\":\"a1\",\"tokenRefresh\":\"r1\",\"userId\":\"u1\"}"
+				: path == "/v1/ws-token" ? "{\"tokenAccess\":\"ws1\"}" : path.StartsWith("/v1/tanks/") ? "[]" : "{}"), out port);
+		int logins = 0;
+		Action onLogin = () => logins++;
+		HTTPRequestManager.OnSuccessfulLogin += onLogin;
+		try
+		{
+			HTTPRequestManager http = Engine.Make<HTTPRequestManager>("server_URL", "http://127.0.0.1:" + port + "/");
+			http.XAuthToken = "a0";
+			http.RefreshToken = "r0";
+			http.Initialize();
+			RunUntil(() => logins > 0);
+			Stopwatch settle = Stopwatch.StartNew();
+			RunUntil(() => settle.ElapsedMilliseconds > 500);
+			Assert.Equal(1, logins);
+			Assert.Equal("ws1", http.WebSocketToken);
+
+			int answers = 0;
+			http.XAuthToken = "a0";
+			AccountManager.Instance.GetTanksList((request, response) => answers++);
+			RunUntil(() => answers == 1);
+			Assert.Single(requests, r => r == "GET /v1/tanks/TANKS a1");
+		}
+		finally
+		{
+			HTTPRequestManager.OnSuccessfulLogin -= onLogin;
+			server.Close();
+		}
 	}
 
 	[Fact]
@@ -222,6 +231,45 @@ public class NetworkTests
 		level.MultiplayerFire(player);
 		Assert.Equal(LevelState.FirstTeamShoot, level.CurrentLevelState);
 		Assert.Equal(player, Assert.Single(level.Weapons).TankOwner);
+	}
+
+	// A REST server on a free loopback port: it notes each request as "METHOD path token" and sends what answer gives for the path and token.
+	private static HttpListener Serve(List<string> requests, Func<string, string, (int status, string body)> answer, out int port)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.Start();
+		Thread thread = new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext context = server.GetContext();
+					string path = context.Request.Url.AbsolutePath;
+					string token = context.Request.Headers["x-auth-token"];
+					lock (requests)
+					{
+						requests.Add(context.Request.HttpMethod + " " + path + " " + token);
+					}
+					(int status, string body) = answer(path, token);
+					context.Response.StatusCode = status;
+					byte[] bytes = Encoding.UTF8.GetBytes(body);
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+			}
+			catch (Exception)
+			{
+			}
+		});
+		thread.IsBackground = true;
+		thread.Start();
+		return server;
 	}
 
 	private static void RunUntil(Func<bool> done)
