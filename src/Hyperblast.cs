@@ -105,6 +105,10 @@ public class Hyperblast : WeaponGeneral
                         IsNeedDestroy = true;
                     }, explosionSoundDelay);
                 }
+                else
+                {
+                    IsNeedDestroy = true;
+                }
 
                 IncreaseDecreaseTerrain(CollidePosition, terrainDestroyRadius * (1f / (damageApplyCounter - i)), bezierCraterType);
                 
