@@ -2028,8 +2028,8 @@ public class Level : MonoBehaviour
 
     protected virtual void SetTimerAmount()
     {
-        float amount = TimerDuration / TimerDuration;
-        var time = (int)TimerDuration;
+        float amount = CurrentTimerTime / TimerDuration;
+        var time = (int)CurrentTimerTime;
         SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen.SetTimerFillAmount(amount, time);
     }
 
