@@ -64,7 +64,7 @@ public class LoveStoryEmpty : WeaponGeneral
 
         if (CachedTransform.position.y < ParentWeaponCachedPosition.y - 800)
         {
-            Remove(this);
+            if (Remove != null) Remove(this);
             IsNeedDestroy = true;
         }
     }
@@ -150,7 +150,7 @@ public class LoveStoryEmpty : WeaponGeneral
 
         IncreaseDecreaseTerrain();
 
-        WeaponEffect.ClearEffects();
+        if (WeaponEffect != null) WeaponEffect.ClearEffects();
         ExplosionActions();
 
         if (Remove != null)
