@@ -1075,6 +1075,11 @@ public class MainMenuScreen : GUIScreen
 
 	private void InitializeUpgradeInfo()
 	{
+		if (this.weaponUpgradeInfos.Count > 0)
+		{
+			return;
+		}
+
 		for (int i = 0; i < this.weaponUpgradeInfoCells.Length; i++)
 		{
 			GUIWeaponUpgradeInfo upgradeInfo = Instantiate(this.weaponUpgradeInfoPrefab, this.weaponUpgradeInfoCells[i].transform);
@@ -3028,6 +3033,13 @@ public class MainMenuScreen : GUIScreen
 					}, 0.4f);
 				});
 			}, tween.duration);
+		}
+		else
+		{
+			SingletonMonoBehaviour<ProgressManager>.Instance.AddChestsCountByType(TournamentCell.GetChestTypeByTournamentNumber(this.SelectedTournamentNumber), 1);
+			this.CurrentTournamentResultChest.gameObject.SetActive(false);
+			GUIManager.InputEnable(this.tournamentResultClaimButton);
+			this.ChangeState(MainMenuState.Tournament);
 		}
 	}
 	#endregion

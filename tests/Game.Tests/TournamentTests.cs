@@ -47,6 +47,33 @@ public class TournamentTests
 		});
 	}
 
+	[Fact]
+	public void AWonTournamentClaimedWithNoProposalOnTheMenuStillPaysItsChest()
+	{
+		string today = DateTime.Now.ToBinary().ToString();
+		GarageTests.OnDevice("tournament-no-proposal", "\"Battles\": 3, \"opened_tanks_count\": 2",
+			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", menu =>
+		{
+			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
+			LevelManager levels = SingletonMonoBehaviour<LevelManager>.Instance;
+			levels.CurrentChoosedTournament = levels.TournamentInfo[0];
+			levels.LastLevelType = LevelType.LevelTournament;
+			levels.LastLevelResultType = ResultScreenType.Win;
+			SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState = GameState.Map;
+			Assert.True(StartTests.StepUntil(() => SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen != menu && GUIManager.IsInputEnabled));
+			MainMenuScreen result = (MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen;
+			PlayerLoop.Run(1f);
+			Assert.Equal(MainMenuState.TournamentResult, result.CurrentMainState);
+			Assert.True(result.CurrentProposal == null);
+
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(result, "tournamentResultClaimButton"));
+			Assert.True(progress.GetClaimTournament(1));
+			Assert.Equal(1, progress.GetChestsCountByType(ChestsType.Simple));
+			Assert.Equal(MainMenuState.Tournament, result.CurrentMainState);
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
 	private static LevelTournamentWave Level
 	{
 		get { return SingletonMonoBehaviour<LevelManager>.Instance.Level as LevelTournamentWave; }
