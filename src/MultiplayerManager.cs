@@ -75,7 +75,7 @@ public class MultiplayerManager : SingletonMonoBehaviour<MultiplayerManager> {
         WebsocketsManager.OnEventCall += WebsocketsManager_OnEventCall;
         Level.OnLevelStateChanged += LevelMultiplayer_OnLevelStateChanged;
 
-        var lists = androidMultiplayerContentInfos;
+        var lists = Application.platform == RuntimePlatform.IPhonePlayer ? iosMultiplayerContentInfos : androidMultiplayerContentInfos;
         for (int i = 0; i < lists.Count; i++)
         {
             multiplayerContentDictionary.Add(lists[i].applicationVersion, lists[i].contentVersion);
