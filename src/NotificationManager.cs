@@ -120,6 +120,11 @@ public class NotificationManager : SingletonMonoBehaviour<NotificationManager>
 			RegisterDailyGift();
 			RegisterDailyNotification();
 		}
+		else
+		{
+			ClearAllNotification(RidesNotificationType.DailyGift);
+			ClearAllNotification(RidesNotificationType.Daily);
+		}
 	}
 
 	public void RegisterNotification(RidesNotificationType type, DateTime fireDate, int repeatTime = 1, bool isRepeatEveryDay = false)
@@ -218,11 +223,11 @@ public class NotificationManager : SingletonMonoBehaviour<NotificationManager>
 			int num = (!isRepeatEveryDay) ? 1 : 14;
 			for (int i = 0; i < num; i++)
 			{
-				fireDate = fireDate.AddDays(1.0);
 				if (fireDate > DateTime.Now)
 				{
 					LLNotificationManager.ScheduleLocalNotification(notificationKey, notificationId, LLNotificationSettings.IconFileName(), Application.productName, alertBody, fireDate, 1);
 				}
+				fireDate = fireDate.AddDays(1.0);
 			}
 		}
 	}

@@ -104,9 +104,19 @@ public class RewardTests
 		ProposalManager proposals = SingletonMonoBehaviour<ProposalManager>.Instance;
 		Assert.False(gifts.IsGiftAvailable);
 		Assert.InRange(gifts.GiftTimeNeed.TotalHours, 5.99, 6.0);
+		List<DateTime> reminders = new List<DateTime>();
+		AndroidJavaObject.JavaSide = (className, member, isStatic, returnType, args) =>
+		{
+			if (member == "LLNotificationManagerScheduleLocalNotification" && (string)args[0] == "Daily gift ready")
+			{
+				reminders.Add(DateTime.Parse((string)args[5]));
+			}
+			return null;
+		};
 
 		proposals.TimeSpanOffset = TimeSpan.FromHours(6.01);
 		Assert.True(Claim(0).IsClaimed);
+		Assert.Equal(progress.LastGiftDate.AddDays(1).Date, reminders[0].Date);
 		Assert.Equal(150, progress.Coins);
 		Assert.Equal(1, gifts.CurrentGiftNumber);
 		Assert.True(progress.IsFirstGiftReceived);
