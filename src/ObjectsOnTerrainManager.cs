@@ -125,6 +125,10 @@ public class ObjectsOnTerrainManager : SingletonMonoBehaviour<ObjectsOnTerrainMa
 				vector = CalculateSpawnPositionOnTerrain(Vector3.right * x);
 				CreateObject(objectOnTerrainByType, vector);
 			}
+			else
+			{
+				vector.x += UnityEngine.Random.Range(minOffset, maxOffset);
+			}
 		}
 	}
 
