@@ -135,7 +135,7 @@ public class ShopScreen : GUIScreen
 			else
 			{
 				diaCardHolder.transform.localPosition = Vector3.right * (-150 * GameManager.RetinaMultiplier + i % parameters.cardsInRow * 150 * GameManager.RetinaMultiplier);
-				diaCardHolder.transform.localPosition += Vector3.down * (2.5f * packVerticalInterval + 2 * verticalInterval * (i % diamondInRow) - parameters.scrollContentOffset / 2f);
+				diaCardHolder.transform.localPosition += Vector3.down * (2.5f * packVerticalInterval + 2 * verticalInterval * (i / parameters.cardsInRow) - parameters.scrollContentOffset / 2f);
 			}
 		}
 		#endregion
@@ -158,7 +158,7 @@ public class ShopScreen : GUIScreen
 			else 
 			{
 				coinCardHolder.transform.localPosition = Vector3.right * (-150 * GameManager.RetinaMultiplier + i % parameters.cardsInRow * 150 * GameManager.RetinaMultiplier);
-				coinCardHolder.transform.localPosition += Vector3.down * (2.5f * packVerticalInterval + 2 * verticalInterval * (i % coinInRow) + 20 * GameManager.RetinaMultiplier + 2 * verticalInterval * diamondInRow - parameters.scrollContentOffset / 2f);
+				coinCardHolder.transform.localPosition += Vector3.down * (2.5f * packVerticalInterval + 2 * verticalInterval * (i / parameters.cardsInRow) + 20 * GameManager.RetinaMultiplier + 2 * verticalInterval * diamondInRow - parameters.scrollContentOffset / 2f);
 			}
 		}
 		#endregion
