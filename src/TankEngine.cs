@@ -539,7 +539,7 @@ public class TankEngine : MonoBehaviour
 	public void UpdatePosition(bool isOnStart = false, bool isFlyAfterExplode = false)
 	{
 		IsFlyAfterExplode = isFlyAfterExplode;
-		var deltaY = Mathf.Abs(Mathf.Abs(CachedTransform.position.y - this.OffsetY) - StartTerrainPoints[CurrentRoutIndex].y);
+		var deltaY = Mathf.Abs(Mathf.Abs(CachedTransform.position.y + this.OffsetY) - StartTerrainPoints[CurrentRoutIndex].y);
 
 		if (deltaY > minDistanceForFall || isOnStart)
 		{
