@@ -851,7 +851,7 @@ public class TerrainBase : MonoBehaviour
                 rb.AddForce(baseForce, mode);
             }
         }
-        else if(Mathf.Abs(Mathf.Abs(explosionPosition.x) - Mathf.Abs(rb.position.x)) < explosionRadius && isTank)
+        else if(Mathf.Abs(explosionPosition.x - rb.position.x) < explosionRadius && isTank)
         {
             rb.GetComponent<Tank>().IsFlyAfterExplode = true;
         }
