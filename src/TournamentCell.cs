@@ -190,7 +190,7 @@ public class TournamentCell : MonoBehaviour
         bool isClaimed = SingletonMonoBehaviour<ProgressManager>.Instance.GetClaimTournament(TournamentNumber);
         for (int i = 1; i < TournamentNumber; i++)
         {
-            CanStart = (SingletonMonoBehaviour<ProposalManager>.Instance.DateTimeNowWithOffSet - SingletonMonoBehaviour<ProgressManager>.Instance.GetLastDateTournament(i)).TotalSeconds < 86400;
+            CanStart = CanStart && (SingletonMonoBehaviour<ProposalManager>.Instance.DateTimeNowWithOffSet - SingletonMonoBehaviour<ProgressManager>.Instance.GetLastDateTournament(i)).TotalSeconds < 86400;
         }
 
         ChangeChestSprite(isTournamentCanBeReset && !isClaimed);
