@@ -172,9 +172,9 @@ public class TournamentPanel : MonoBehaviour
             }
         }
 
-        TankType[] tankTypesArray = new TankType[3];
+        TankType[] tankTypesArray = new TankType[typeCount.Count];
         typeCount.Keys.CopyTo(tankTypesArray, 0);
-        for (int i = 0; i < tankTypesArray.Length; i++)
+        for (int i = 0; i < tankTypesArray.Length && i < tankCount.Length && i < tankIcon.Length; i++)
         {
             tankCount[i].text = "x" + typeCount[tankTypesArray[i]].ToString();
             tankIcon[i].SetSprite(SingletonMonoBehaviour<ContentManager>.Instance.GetTankByType(tankTypesArray[i]).TankSpriteName);
