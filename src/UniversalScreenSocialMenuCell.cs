@@ -275,7 +275,7 @@ public class UniversalScreenSocialMenuCell : MonoBehaviour
                         || currentStatusDictionary[STATUS_PREFIX + onlineCells[i].Id].match != null
                         || currentStatusDictionary[STATUS_PREFIX + onlineCells[i].Id].party != null
                         ? 
-                        SocialCellState.FriendInGame : SocialCellState.FriendOffline);
+                        SocialCellState.FriendInGame : SocialCellState.Friend);
             }
 
             for (int i = 0; i < offlineCells.Count; i++)
