@@ -199,7 +199,7 @@ public class VersusScreen : GUIScreen
 
 			StartTransformForCell(generatedPlayer1Weapon[i], weaponSelectTransformPlayer1[i]);
 
-			if (isTwoRows) {
+			if (isTwoRows && i < generatedPlayer2Weapon.Count) {
 				SingletonMonoBehaviour<AudioManager>.Instance.PlayAudioWithKey(
 					"WEAPON_FLY_IN", null);
 
@@ -220,7 +220,7 @@ public class VersusScreen : GUIScreen
 		{
 			generatedPlayer1Weapon[i].TweenSelectTransform.SetOnFinishedDelegate(null);
 			
-			if (isTwoRows)
+			if (isTwoRows && i < generatedPlayer2Weapon.Count)
 			{
 				generatedPlayer2Weapon[i].TweenSelectTransform.SetOnFinishedDelegate(null); 
 			}
@@ -239,7 +239,7 @@ public class VersusScreen : GUIScreen
 		{
 			HideName1();
 			
-			for (int i = 0; i < generatedPlayer1Weapon.Count; i++)
+			for (int i = 0; i < generatedPlayer2Weapon.Count; i++)
 			{
 				SingletonMonoBehaviour<AudioManager>.Instance.PlayAudioWithKey(
 					"WEAPON_FLY_OUT", null);
