@@ -122,7 +122,7 @@ public class WeaponDamage : DamageBase
                 }
             }
 
-            else
+            else if (Weapon != null)
             {
                 Weapon.PlayAudio(WeaponSoundType.OnExplosion);
             }
