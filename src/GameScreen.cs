@@ -1231,7 +1231,7 @@ public partial class GameScreen : GUIScreen, IGameScreen
         ControlTankSprite.CachedTransform.localPosition = Vector3.ClampMagnitude(dragDelta.x * Vector3.right, maxStretchMove);
         float angle = Mathf.Atan2(dragDelta.y, dragDelta.x);
         bool isReadyToMove = Mathf.Min(dragDelta.magnitude, maxStretchMove) >= minStretchMove;
-        var moveState = Mathf.Cos(angle) >= 0 && isReadyToMove ? MovingState.MoveRight : MovingState.MoveLeft;
+        var moveState = !isReadyToMove ? MovingState.None : (Mathf.Cos(angle) >= 0 ? MovingState.MoveRight : MovingState.MoveLeft);
         var tank = levelManager.Level.CurrentTank;
         var isPlayerTank = levelManager.Level.FirstTeamTanks.Contains(tank) ? LevelState.FirstTeamTargeting : LevelState.SecondTeamTargeting;
 

@@ -121,6 +121,33 @@ public class BattleTests
 		});
 	}
 
+	[Fact]
+	public void ATouchOfTheTankStickShorterThanItsDeadZoneLeavesThePlayersTankStanding()
+	{
+		FromMenu(menu =>
+		{
+			Press(menu, "playVsComputerButton");
+			Press(menu, "battleButton");
+			Assert.True(StartTests.StepUntil(() => level != null && level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			GameScreen game = (GameScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
+			Transform stick = ((Component)Engine.Get(game, "controlTankSpriteVertical")).transform;
+			Assert.True(StartTests.StepUntil(() => stick.localScale == Vector3.one, 5.0));
+			Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(stick.position);
+			tk2dUIItem background = ((tk2dUIItem[])Engine.Get(game, "backgroundButtons"))[0];
+			Input.SetTouches(new Touch { position = from, rawPosition = from, phase = TouchPhase.Began, tapCount = 1 });
+			Assert.True(background.SimulateDown());
+			for (int i = 1; i <= 10; i++)
+			{
+				Vector2 at = from + new Vector2(1f, 0f) * i;
+				Input.SetTouches(new Touch { position = at, rawPosition = from, phase = TouchPhase.Moved, tapCount = 1 });
+				PlayerLoop.Step(1f / 60f);
+				Assert.Equal(MovingState.None, level.PlayerTank.MovingState);
+			}
+			background.SimulateRelease(true);
+			Input.SetTouches();
+		});
+	}
+
 	[Theory]
 	[InlineData(500, true)]
 	[InlineData(5, false)]
