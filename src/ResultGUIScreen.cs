@@ -415,8 +415,8 @@ public class ResultScreen : GUIScreen
         goldchestButton.OnClick += GoldchestButton_OnClick;
         subscribeOpenChestButton.OnClick += SubscribeOpenChestButton_OnClick;
         freechestAnimation.State.Event += FreechestAnimation_State_Event;
-        freechestAnimation.State.End += FreechestAnimation_State_End;
-        subscribeChestAnimation.State.End += SubscribeChestAnimation_State_End;
+        freechestAnimation.State.Complete += FreechestAnimation_State_End;
+        subscribeChestAnimation.State.Complete += SubscribeChestAnimation_State_End;
         subscribeNextButton.OnClick += SubscribeNextButton_OnClick;
         ProgressManager.CoinsUpdate += ProgressManager_CoinsUpdate;
         subscribeChestAnimation.State.Event += SubscribeChestAnimation_State_Event;
@@ -481,8 +481,8 @@ public class ResultScreen : GUIScreen
         subscribeOpenChestButton.OnClick -= SubscribeOpenChestButton_OnClick;
         subscribeNextButton.OnClick -= SubscribeNextButton_OnClick;
         freechestAnimation.State.Event -= FreechestAnimation_State_Event;
-        freechestAnimation.State.End -= FreechestAnimation_State_End;
-        subscribeChestAnimation.State.End -= SubscribeChestAnimation_State_End;
+        freechestAnimation.State.Complete -= FreechestAnimation_State_End;
+        subscribeChestAnimation.State.Complete -= SubscribeChestAnimation_State_End;
         subscribeChestAnimation.State.Event -= SubscribeChestAnimation_State_Event;
         ProgressManager.CoinsUpdate -= ProgressManager_CoinsUpdate;
         CustomGUI.OnDebugGUI -= CustomGUI_OnDebugGUI;
