@@ -204,7 +204,7 @@ public class GarageTank : MonoBehaviour
 
 	protected virtual void OnEnable()
     {
-        tankAnimation.State.End += TankAnimation_State_End;
+        tankAnimation.State.Complete += TankAnimation_State_End;
         tankAnimation.State.Complete += TankAnimation_State_Complete;
         tankAnimation.State.Event += TankAnimation_State_Event;
         tankAnimation.State.Start += TankAnimation_State_Start;
@@ -240,7 +240,7 @@ public class GarageTank : MonoBehaviour
 
 	private void OnDisable()
     {
-        tankAnimation.State.End -= TankAnimation_State_End;
+        tankAnimation.State.Complete -= TankAnimation_State_End;
         tankAnimation.State.Complete -= TankAnimation_State_Complete;
         tankAnimation.State.Event -= TankAnimation_State_Event;
         tankAnimation.State.Start -= TankAnimation_State_Start;
