@@ -31,13 +31,13 @@ public class ShopChestAnimation : MonoBehaviour
     private void OnEnable()
     {
         chestAnimation.State.Event += FreeChestAnimation_State_Event;
-        chestAnimation.State.End += FreeChestAnimation_State_End;
+        chestAnimation.State.Complete += FreeChestAnimation_State_End;
     }
 
     private void OnDisable()
     {
         chestAnimation.State.Event -= FreeChestAnimation_State_Event;
-        chestAnimation.State.End -= FreeChestAnimation_State_End;
+        chestAnimation.State.Complete -= FreeChestAnimation_State_End;
     }
 
     private void FreeChestAnimation_State_End(TrackEntry trackEntry)
