@@ -391,7 +391,7 @@ public class CardsManager : SingletonMonoBehaviour<CardsManager>
                     GUIWeapon weaponInfo = this.CachedContentManager.GetWeaponByType(this.upgradeCardInfos[i].weaponType);
                     int weaponLevel = this.CachedProgressManager.WeaponsLevels[this.upgradeCardInfos[i].weaponType].level;
 
-                    if (weaponInfo != null && weaponLevel >= 6)
+                    if (weaponInfo != null && weaponLevel >= weaponInfo.EnoughCardsForLevel.Length)
                     {
                         UpgradeCardInfo info = this.upgradeCardInfos[i];
                         info.cardState = CardState.Claimed;

@@ -60,6 +60,14 @@ public class RewardTests
 		Assert.Equal(2, deal.Count);
 		Assert.Equal(UpgradeLevelType.UpgradeWeapon, deal[1].upgradeType);
 		Assert.Equal(WeaponType.Nuke, deal[1].weaponType);
+
+		// The dealt card of a weapon that reaches its last level can no longer be bought.
+		progress.AddCoins(400);
+		progress.SetWeaponCardsCount(WeaponType.Nuke, 15);
+		Assert.True(progress.UpgradeWeapon(WeaponType.Nuke));
+		Assert.NotEqual(CardState.Claimed, cards.UpgradeCardInfos[1].cardState);
+		Assert.True(progress.UpgradeWeapon(WeaponType.Nuke));
+		Assert.Equal(CardState.Claimed, cards.UpgradeCardInfos[1].cardState);
 	}
 
 	[Fact]
