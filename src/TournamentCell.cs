@@ -369,6 +369,10 @@ public class TournamentCell : MonoBehaviour
                     });
                 }, tweenScale.duration);
             }
+            else
+            {
+                SingletonMonoBehaviour<ProgressManager>.Instance.AddChestsCountByType(GetChestTypeByTournamentNumber(TournamentNumber), 1);
+            }
         });
     }
     #endregion

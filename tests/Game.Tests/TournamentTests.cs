@@ -74,6 +74,24 @@ public class TournamentTests
 		});
 	}
 
+	[Fact]
+	public void AWonTournamentClaimedOnItsCellWithNoProposalOnTheMenuStillPaysItsChest()
+	{
+		string today = DateTime.Now.ToBinary().ToString();
+		GarageTests.OnDevice("tournament-cell-no-proposal", "\"Battles\": 3, \"opened_tanks_count\": 2",
+			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", menu =>
+		{
+			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "playTournamentsButton"));
+			Assert.True(menu.CurrentProposal == null);
+			TournamentCell first = GarageTests.Field<GameObject[]>(menu, "tournamentCellParents")[0].GetComponentInChildren<TournamentCell>();
+			GarageTests.Press(GarageTests.Field<tk2dUIItem>(first, "claimButton"));
+			Assert.True(progress.GetClaimTournament(1));
+			Assert.Equal(1, progress.GetChestsCountByType(ChestsType.Simple));
+			Assert.Empty(Engine.Errors);
+		});
+	}
+
 	private static LevelTournamentWave Level
 	{
 		get { return SingletonMonoBehaviour<LevelManager>.Instance.Level as LevelTournamentWave; }
