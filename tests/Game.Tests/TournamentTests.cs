@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -9,25 +10,15 @@ public class TournamentTests
 	[Fact]
 	public void AWonTournamentComesBackToTheMenusResultIsClaimedOnceAndTheDailyResetClearsIt()
 	{
-		string today = DateTime.Now.ToBinary().ToString();
-		GarageTests.OnDevice("tournament", "\"Battles\": 10, \"opened_tanks_count\": 2",
-			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", menu =>
+		OnDeviceWhoseFirstTournamentIsWon("tournament", 10, menu =>
 		{
 			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
-			LevelManager levels = SingletonMonoBehaviour<LevelManager>.Instance;
 			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "playTournamentsButton"));
 			GameObject[] cells = GarageTests.Field<GameObject[]>(menu, "tournamentCellParents");
 			Assert.Equal(3, cells.Length);
 			Assert.False(GarageTests.Field<GUILayouter>(menu, "tournamentResultLayouter").gameObject.activeInHierarchy);
 
-			// What Level.FinishActions does after the last wave is won.
-			levels.CurrentChoosedTournament = levels.TournamentInfo[0];
-			levels.LastLevelType = LevelType.LevelTournament;
-			levels.LastLevelResultType = ResultScreenType.Win;
-			SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState = GameState.Map;
-			Assert.True(StartTests.StepUntil(() => SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen != menu && GUIManager.IsInputEnabled));
-			MainMenuScreen result = (MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen;
-			PlayerLoop.Run(1f);
+			MainMenuScreen result = ComeBackFromTheWonTournament(menu);
 			Assert.Equal(MainMenuState.TournamentResult, result.CurrentMainState);
 			Assert.True(GarageTests.Field<GUILayouter>(result, "tournamentResultLayouter").gameObject.activeInHierarchy);
 
@@ -50,19 +41,10 @@ public class TournamentTests
 	[Fact]
 	public void AWonTournamentClaimedWithNoProposalOnTheMenuStillPaysItsChest()
 	{
-		string today = DateTime.Now.ToBinary().ToString();
-		GarageTests.OnDevice("tournament-no-proposal", "\"Battles\": 3, \"opened_tanks_count\": 2",
-			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", menu =>
+		OnDeviceWhoseFirstTournamentIsWon("tournament-no-proposal", 3, menu =>
 		{
 			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
-			LevelManager levels = SingletonMonoBehaviour<LevelManager>.Instance;
-			levels.CurrentChoosedTournament = levels.TournamentInfo[0];
-			levels.LastLevelType = LevelType.LevelTournament;
-			levels.LastLevelResultType = ResultScreenType.Win;
-			SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState = GameState.Map;
-			Assert.True(StartTests.StepUntil(() => SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen != menu && GUIManager.IsInputEnabled));
-			MainMenuScreen result = (MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen;
-			PlayerLoop.Run(1f);
+			MainMenuScreen result = ComeBackFromTheWonTournament(menu);
 			Assert.Equal(MainMenuState.TournamentResult, result.CurrentMainState);
 			Assert.True(result.CurrentProposal == null);
 
@@ -77,9 +59,7 @@ public class TournamentTests
 	[Fact]
 	public void AWonTournamentClaimedOnItsCellWithNoProposalOnTheMenuStillPaysItsChest()
 	{
-		string today = DateTime.Now.ToBinary().ToString();
-		GarageTests.OnDevice("tournament-cell-no-proposal", "\"Battles\": 3, \"opened_tanks_count\": 2",
-			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", menu =>
+		OnDeviceWhoseFirstTournamentIsWon("tournament-cell-no-proposal", 3, menu =>
 		{
 			ProgressManager progress = SingletonMonoBehaviour<ProgressManager>.Instance;
 			GarageTests.Press(GarageTests.Field<tk2dUIItem>(menu, "playTournamentsButton"));
@@ -90,6 +70,28 @@ public class TournamentTests
 			Assert.Equal(1, progress.GetChestsCountByType(ChestsType.Simple));
 			Assert.Empty(Engine.Errors);
 		});
+	}
+
+	// A device with two tanks whose first tournament was won today, after the given number of battles.
+	private static void OnDeviceWhoseFirstTournamentIsWon(string name, int battles, Action<MainMenuScreen> run)
+	{
+		string today = DateTime.Now.ToBinary().ToString();
+		GarageTests.OnDevice(name, "\"Battles\": " + battles + ", \"opened_tanks_count\": 2",
+			"\"open_tanks_64\": \"1;2\", \"open_weapon_64\": \"1;4;3;2;5;6\", \"tournament_reset\": \"" + today + "\", \"tournament_1\": \"" + today + "\", \"used_tank_1\": \"1;2\"", run);
+	}
+
+	// What Level.FinishActions does after the last wave is won: the menu comes back with the tournament's result.
+	private static MainMenuScreen ComeBackFromTheWonTournament(MainMenuScreen menu)
+	{
+		LevelManager levels = SingletonMonoBehaviour<LevelManager>.Instance;
+		levels.CurrentChoosedTournament = levels.TournamentInfo[0];
+		levels.LastLevelType = LevelType.LevelTournament;
+		levels.LastLevelResultType = ResultScreenType.Win;
+		SingletonMonoBehaviour<GameManager>.Instance.CurrentGameState = GameState.Map;
+		Assert.True(StartTests.StepUntil(() => SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen != menu && GUIManager.IsInputEnabled));
+		MainMenuScreen result = (MainMenuScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.ActiveScreen;
+		PlayerLoop.Run(1f);
+		return result;
 	}
 
 	private static LevelTournamentWave Level
@@ -129,7 +131,7 @@ public class TournamentTests
 			Assert.Equal(TankType.Rocket, Level.SecondTeamTanks.Find(t => t.IsAlive).TankType);
 			// The killed tank's navigation arrow went with it: the screen keeps one for each tank it still points at.
 			Component game = (Component)SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
-			Assert.Equal(GarageTests.Field<System.Collections.Generic.List<TankNavigationArrow>>(game, "tankNavigationArrows").Count,
+			Assert.Equal(GarageTests.Field<List<TankNavigationArrow>>(game, "tankNavigationArrows").Count,
 				game.transform.Cast<Transform>().Count(child => child.name.StartsWith("tankNavigationArrowPrefab")));
 		});
 	}
