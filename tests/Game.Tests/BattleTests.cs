@@ -20,6 +20,25 @@ public class BattleTests
 	}
 
 	// A new device through consent, then past both tutorial matches: the battle opens from the main menu.
+	// Touches the screen at the stick, moves the finger by step a frame for the given frames (checking each frame) and lifts it.
+	private static void DragStick(GameScreen game, string stick, Vector2 step, int frames, Action eachFrame)
+	{
+		Transform stickTransform = ((Component)Engine.Get(game, stick)).transform;
+		Assert.True(StartTests.StepUntil(() => stickTransform.localScale == Vector3.one, 5.0));
+		Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(stickTransform.position);
+		tk2dUIItem background = ((tk2dUIItem[])Engine.Get(game, "backgroundButtons"))[0];
+		Input.SetTouches(new Touch { position = from, rawPosition = from, phase = TouchPhase.Began, tapCount = 1 });
+		Assert.True(background.SimulateDown());
+		for (int i = 1; i <= frames; i++)
+		{
+			Input.SetTouches(new Touch { position = from + step * i, rawPosition = from, phase = TouchPhase.Moved, tapCount = 1 });
+			PlayerLoop.Step(1f / 60f);
+			eachFrame();
+		}
+		background.SimulateRelease(true);
+		Input.SetTouches();
+	}
+
 	private static void FromMenu(Action<MainMenuScreen> run)
 	{
 		string device = StartTests.FirstStart();
@@ -97,20 +116,7 @@ public class BattleTests
 			float firstAngle = first.WeaponAngle;
 			float secondAngle = second.WeaponAngle;
 			Vector3 firstStretch = first.TrajectoryDrawer.LastStretchVector;
-			Transform stick = ((Component)Engine.Get(game, "controlWeaponSpriteVertical")).transform;
-			Assert.True(StartTests.StepUntil(() => stick.localScale == Vector3.one, 5.0));
-			Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(stick.position);
-			tk2dUIItem background = ((tk2dUIItem[])Engine.Get(game, "backgroundButtons"))[0];
-			Input.SetTouches(new Touch { position = from, rawPosition = from, phase = TouchPhase.Began, tapCount = 1 });
-			Assert.True(background.SimulateDown());
-			for (int i = 1; i <= 30; i++)
-			{
-				Vector2 at = from + new Vector2(-4f, 3f) * i;
-				Input.SetTouches(new Touch { position = at, rawPosition = from, phase = TouchPhase.Moved, tapCount = 1 });
-				PlayerLoop.Step(1f / 60f);
-			}
-			background.SimulateRelease(true);
-			Input.SetTouches();
+			DragStick(game, "controlWeaponSpriteVertical", new Vector2(-4f, 3f), 30, () => { });
 			PlayerLoop.Step(1f / 60f);
 
 			Assert.NotEqual(Vector3.zero, second.StretchVector);
@@ -130,21 +136,7 @@ public class BattleTests
 			Press(menu, "battleButton");
 			Assert.True(StartTests.StepUntil(() => level != null && level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
 			GameScreen game = (GameScreen)SingletonMonoBehaviour<GUIScreenManager>.Instance.GameScreen;
-			Transform stick = ((Component)Engine.Get(game, "controlTankSpriteVertical")).transform;
-			Assert.True(StartTests.StepUntil(() => stick.localScale == Vector3.one, 5.0));
-			Vector2 from = SingletonMonoBehaviour<GUIManager>.Instance.GUICamera.WorldToScreenPoint(stick.position);
-			tk2dUIItem background = ((tk2dUIItem[])Engine.Get(game, "backgroundButtons"))[0];
-			Input.SetTouches(new Touch { position = from, rawPosition = from, phase = TouchPhase.Began, tapCount = 1 });
-			Assert.True(background.SimulateDown());
-			for (int i = 1; i <= 10; i++)
-			{
-				Vector2 at = from + new Vector2(1f, 0f) * i;
-				Input.SetTouches(new Touch { position = at, rawPosition = from, phase = TouchPhase.Moved, tapCount = 1 });
-				PlayerLoop.Step(1f / 60f);
-				Assert.Equal(MovingState.None, level.PlayerTank.MovingState);
-			}
-			background.SimulateRelease(true);
-			Input.SetTouches();
+			DragStick(game, "controlTankSpriteVertical", new Vector2(1f, 0f), 10, () => Assert.Equal(MovingState.None, level.PlayerTank.MovingState));
 		});
 	}
 
