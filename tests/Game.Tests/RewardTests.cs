@@ -137,6 +137,22 @@ public class RewardTests
 		Assert.Equal(150, progress.Coins);
 	}
 
+	[Fact]
+	public void GemsGiftPaysGemsWhenNoWeaponIsLeftToUpgrade()
+	{
+		ProgressManager progress = Engine.StartGame();
+		progress.AppendWeaponLevel(WeaponType.BigShot, Engine.Upgrades.Length - 1);
+		progress.AppendWeaponLevel(WeaponType.Nuke, Engine.Upgrades.Length - 1);
+		Assert.True(SingletonMonoBehaviour<RouletteManager>.Instance.IsNoWeaponsForUpgrade);
+		GiftInfo gems = new GiftInfo { giftType = GiftType.Gems, rewardValue = 10 };
+		Engine.Make<GiftManager>("giftSequence", new[] { new SequenceFields { info = new[] { gems } } });
+		SingletonMonoBehaviour<ProposalManager>.Instance.TimeSpanOffset = TimeSpan.FromHours(6.01);
+
+		Assert.True(Claim(0).IsClaimed);
+		Assert.Equal(10, progress.Gems);
+		Assert.Equal(0, progress.Coins);
+	}
+
 	private static GiftCell Claim(int day)
 	{
 		GameObject go = new GameObject("GiftCell");
