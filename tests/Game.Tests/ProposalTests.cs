@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -67,5 +69,37 @@ public class ProposalTests
 		((tk2dUIItem)Engine.Get(GUIManager.ShowPopup(PopupType.RateUsPopup), "rateButton")).SimulateClick();
 		proposals.TimeSpanOffset = TimeSpan.FromDays(30);
 		Assert.False(proposals.IsRateUsAvailable);
+	}
+
+	[Fact]
+	public void MenuProposalShowsOneOwnedChestAfterItIsHiddenAndShownAgain()
+	{
+		string device = Path.Combine(Application.persistentDataPath, "proposal-chest-device");
+		if (Directory.Exists(device))
+		{
+			Directory.Delete(device, true);
+		}
+		Directory.CreateDirectory(device);
+		JObject ints = new JObject { ["was_privacy_popups_shown"] = 1, ["is_user_consent_available"] = 1, ["is_last_position_in_europe"] = 1,
+			["was_super_foolish_popup_closed"] = 1, ["Battles"] = 5, ["opened_tanks_count"] = 1, ["Gold_chest"] = 1 };
+		JObject strings = new JObject { ["open_tanks_64"] = "1", ["open_weapon_64"] = "1;4;3", ["tank_level_1"] = "0;0", ["weapon_level_1"] = "1;0",
+			["weapon_level_3"] = "1;0", ["weapon_level_4"] = "1;0", ["last_tank_offer_time"] = DateTime.Now.AddHours(-1).ToBinary().ToString() };
+		File.WriteAllText(Path.Combine(device, "playerprefs.json"), new JObject { ["ints"] = ints, ["floats"] = new JObject(), ["strings"] = strings }.ToString());
+		StartTests.Launch(device, () =>
+		{
+			GUIScreenManager screens = SingletonMonoBehaviour<GUIScreenManager>.Instance;
+			Assert.True(StartTests.StepUntil(() => StartTests.IsMainMenuShown() && ((MainMenuScreen)screens.ActiveScreen).CurrentProposal != null));
+			ProposalBase proposal = ((MainMenuScreen)screens.ActiveScreen).CurrentProposal;
+			ChestAnimation[] chests = proposal.GetComponentsInChildren<ChestAnimation>();
+			Assert.Single(chests);
+			Assert.Equal(ChestsType.Gold, SingletonMonoBehaviour<ContentManager>.Instance.AllChestsInfo.Find(c => chests[0].name.StartsWith(c.ChestAnimation.name)).Type);
+
+			proposal.gameObject.SetActive(false);
+			PlayerLoop.Step(1f / 60f);
+			proposal.gameObject.SetActive(true);
+			PlayerLoop.Step(1f / 60f);
+			Assert.Single(proposal.GetComponentsInChildren<ChestAnimation>());
+			Assert.Empty(Engine.Errors);
+		});
 	}
 }
