@@ -71,8 +71,8 @@ public class ProposalTests
 		Assert.False(proposals.IsRateUsAvailable);
 	}
 
-	[Fact]
-	public void MenuProposalShowsOneOwnedChestAfterItIsHiddenAndShownAgain()
+	// A device past consent and the tutorial, with five battles and the given chests, started from the scene data up to the main menu's proposal.
+	private static void InMenu(JObject chests, Action<ProposalBase> run)
 	{
 		string device = Path.Combine(Application.persistentDataPath, "proposal-chest-device");
 		if (Directory.Exists(device))
@@ -81,7 +81,8 @@ public class ProposalTests
 		}
 		Directory.CreateDirectory(device);
 		JObject ints = new JObject { ["was_privacy_popups_shown"] = 1, ["is_user_consent_available"] = 1, ["is_last_position_in_europe"] = 1,
-			["was_super_foolish_popup_closed"] = 1, ["Battles"] = 5, ["opened_tanks_count"] = 1, ["Gold_chest"] = 1 };
+			["was_super_foolish_popup_closed"] = 1, ["Battles"] = 5, ["opened_tanks_count"] = 1 };
+		ints.Merge(chests);
 		JObject strings = new JObject { ["open_tanks_64"] = "1", ["open_weapon_64"] = "1;4;3", ["tank_level_1"] = "0;0", ["weapon_level_1"] = "1;0",
 			["weapon_level_3"] = "1;0", ["weapon_level_4"] = "1;0", ["last_tank_offer_time"] = DateTime.Now.AddHours(-1).ToBinary().ToString() };
 		File.WriteAllText(Path.Combine(device, "playerprefs.json"), new JObject { ["ints"] = ints, ["floats"] = new JObject(), ["strings"] = strings }.ToString());
@@ -89,17 +90,46 @@ public class ProposalTests
 		{
 			GUIScreenManager screens = SingletonMonoBehaviour<GUIScreenManager>.Instance;
 			Assert.True(StartTests.StepUntil(() => StartTests.IsMainMenuShown() && ((MainMenuScreen)screens.ActiveScreen).CurrentProposal != null));
-			ProposalBase proposal = ((MainMenuScreen)screens.ActiveScreen).CurrentProposal;
-			ChestAnimation[] chests = proposal.GetComponentsInChildren<ChestAnimation>();
-			Assert.Single(chests);
-			Assert.Equal(ChestsType.Gold, SingletonMonoBehaviour<ContentManager>.Instance.AllChestsInfo.Find(c => chests[0].name.StartsWith(c.ChestAnimation.name)).Type);
-
-			proposal.gameObject.SetActive(false);
-			PlayerLoop.Step(1f / 60f);
-			proposal.gameObject.SetActive(true);
-			PlayerLoop.Step(1f / 60f);
-			Assert.Single(proposal.GetComponentsInChildren<ChestAnimation>());
+			run(((MainMenuScreen)screens.ActiveScreen).CurrentProposal);
 			Assert.Empty(Engine.Errors);
+		});
+	}
+
+	private static ChestsType[] ShownChests(ProposalBase proposal)
+	{
+		return Array.ConvertAll(proposal.GetComponentsInChildren<ChestAnimation>(),
+			chest => SingletonMonoBehaviour<ContentManager>.Instance.AllChestsInfo.Find(c => chest.name.StartsWith(c.ChestAnimation.name)).Type);
+	}
+
+	private static void HideAndShow(ProposalBase proposal)
+	{
+		proposal.gameObject.SetActive(false);
+		PlayerLoop.Step(1f / 60f);
+		proposal.gameObject.SetActive(true);
+		PlayerLoop.Step(1f / 60f);
+	}
+
+	[Fact]
+	public void MenuProposalShowsOneOwnedChestAfterItIsHiddenAndShownAgain()
+	{
+		InMenu(new JObject { ["Gold_chest"] = 1 }, proposal =>
+		{
+			Assert.Equal(new[] { ChestsType.Gold }, ShownChests(proposal));
+			HideAndShow(proposal);
+			Assert.Equal(new[] { ChestsType.Gold }, ShownChests(proposal));
+		});
+	}
+
+	[Fact]
+	public void MenuProposalShowsTheCostliestOwnedChestWhateverTheOrderOfTheChestList()
+	{
+		InMenu(new JObject { ["Simple_chest"] = 1, ["Gold_chest"] = 2 }, proposal =>
+		{
+			Assert.Equal(new[] { ChestsType.Gold }, ShownChests(proposal));
+			// The costliest chest, not owned, listed first.
+			SingletonMonoBehaviour<ContentManager>.Instance.AllChestsInfo.Reverse();
+			HideAndShow(proposal);
+			Assert.Equal(new[] { ChestsType.Gold }, ShownChests(proposal));
 		});
 	}
 }
