@@ -376,6 +376,7 @@ public abstract class WeaponGeneral : MonoBehaviour, ICustomMovementPhysics
         canDivide = true;
         isDivided = false;
         isEmitting = false;
+        isDisablePhysic = false;
         IsWasActive = false;
         deltaTimeMultiple = 1f;
         removedActivations.Clear();

@@ -190,4 +190,33 @@ public class WeaponKindTests
 		Assert.Empty(level.Weapons);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void ShellThatSplitOnATapFliesAgainWhenResetForANewShot()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		Level level = Battle.Level(Battle.Prefab<BigShot>("BigShotPrefab"));
+		Tank shooter = Battle.Tank(level, false, 2000f, terrain);
+		WeaponGeneralCollision shard = Weapon<WeaponGeneralCollision>("Shard", 1f, 1f, 100f);
+		WeaponGeneralCollision prefab = Weapon<WeaponGeneralCollision>("Cluster", 1f, 1f, 100f);
+		prefab.ActionType = WeaponActionType.Divided;
+		Engine.Set(prefab, "isTapActivation", true);
+		Engine.Set(prefab.gameObject.AddComponent<Emission>(), "emissionType", EmissionType.Divide, "spreadAngle", 40f, "emittedObjectsPrefabs", new WeaponGeneral[] { shard, shard });
+
+		WeaponGeneral cluster = Fire(prefab, level, shooter, new Vector3(3000f, 2000f), 60f, 0.5f);
+		Battle.Run(level, 0.2f);
+		cluster.TapActivity();
+		Battle.Run(level, 0.02f);
+		Vector3 split = cluster.transform.position;
+		Assert.Equal(3, level.Weapons.Count);
+		Battle.Run(level, 0.2f);
+		Assert.Equal(split, cluster.transform.position);
+
+		cluster.Reset();
+		cluster.SetStartMoveParametrs(60f, 0f, 0f, 0.5f);
+		Battle.Run(level, 0.2f);
+		Assert.True(cluster.transform.position.x > split.x + 100f, cluster.transform.position.ToString());
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
