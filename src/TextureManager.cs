@@ -1,4 +1,5 @@
 using System.IO;
+using BigGustave;
 using UnityEngine;
 
 public static class TextureManager
@@ -49,6 +50,18 @@ public static class TextureManager
 		}
 		Texture2D texture = new Texture2D(info.width, info.height, TextureFormat.RGBA32, doMipMaps);
 		texture.name = Path.GetFileNameWithoutExtension(PathUtils.RemoveWWWFilePrefix(path));
+		Png png = Png.Open(PathUtils.RemoveWWWFilePrefix(path));
+		Color[] pixels = new Color[info.width * info.height];
+		for (int y = 0; y < info.height; y++)
+		{
+			for (int x = 0; x < info.width; x++)
+			{
+				Pixel pixel = png.GetPixel(x, info.height - 1 - y);
+				pixels[y * info.width + x] = new Color32(pixel.R, pixel.G, pixel.B, pixel.A);
+			}
+		}
+		texture.SetPixels(pixels);
+		texture.Apply();
 		return texture;
 	}
 

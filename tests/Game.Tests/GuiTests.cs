@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -125,5 +126,27 @@ public class GuiTests
 		Assert.True(GUIManager.IsInputEnabled);
 		Assert.Equal(1, ownerCalls);
 		Assert.Equal(0, cancelledCalls);
+	}
+
+	[Fact]
+	public void TheSplashShowsTheLoaderImagesPixelsNotABlankTextureOfItsSize()
+	{
+		string device = Path.Combine(Application.persistentDataPath, "splash-device");
+		if (Directory.Exists(device))
+		{
+			Directory.Delete(device, true);
+		}
+		Directory.CreateDirectory(device);
+		File.WriteAllText(Path.Combine(device, "playerprefs.json"), "{\"ints\": {\"was_privacy_popups_shown\": 1, \"is_user_consent_available\": 1, \"Battles\": 2}, \"floats\": {}, \"strings\": {}}");
+		// The start up to the main menu, which shows before the splash fades.
+		StartTests.Launch(device, () =>
+		{
+			GUISplashLoader loader = (GUISplashLoader)Engine.Get(SingletonMonoBehaviour<GUIManager>.Instance, "splashLoader");
+			Texture2D texture = (Texture2D)((tk2dSpriteFromTexture)Engine.Get(loader, "splashSprite")).texture;
+			Assert.Equal(new Vector2(1920f, 1080f), new Vector2(texture.width, texture.height));
+			// loader_1920x1080.png is an opaque black image: each pixel is read from it, where a texture left unfilled is transparent.
+			Assert.Equal(Color.black, texture.GetPixel(0, 0));
+			Assert.Equal(Color.black, texture.GetPixel(1919, 1079));
+		});
 	}
 }
