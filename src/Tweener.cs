@@ -153,7 +153,7 @@ public abstract class Tweener : MonoBehaviour, ITweener
 		factor += isReversed ? -step : step;
 		if (style == Style.Once)
 		{
-			if (factor >= 1f || factor <= 0f)
+			if (isReversed ? factor <= 0f : factor >= 1f)
 			{
 				factor = Mathf.Clamp01(factor);
 				Sample(factor);

@@ -149,4 +149,25 @@ public class GuiTests
 			Assert.Equal(Color.black, texture.GetPixel(1919, 1079));
 		});
 	}
+
+	[Fact]
+	public void APopupShownWhileTheGameIsPausedStaysAtItsStartAndScalesInWhenTimeRunsAgain()
+	{
+		Engine.Begin();
+		GUIPopup pause = Battle.Prefab<GUIPopup>("PausePopup", "typePopup", PopupType.PausePopup);
+		TweenScale tween = pause.gameObject.AddComponent<TweenScale>();
+		Engine.Set(tween, "beginScale", Vector3.zero, "endScale", Vector3.one, "duration", 0.5f);
+		pause.TweensData.Add(new GUIControl.TweenData { tween = tween });
+		Engine.Make<GUIPopupManager>("popups", new List<GUIPopup> { pause });
+		Time.timeScale = 0f;
+		GUIPopup popup = GUIManager.ShowPopup(PopupType.PausePopup);
+		PlayerLoop.Run(0.2f);
+		Assert.Equal(Vector3.zero, popup.transform.localScale);
+
+		Time.timeScale = 1f;
+		PlayerLoop.Run(0.25f);
+		Assert.InRange(popup.transform.localScale.x, 0.2f, 0.8f);
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(Vector3.one, popup.transform.localScale);
+	}
 }
