@@ -170,4 +170,34 @@ public class GuiTests
 		PlayerLoop.Run(0.5f);
 		Assert.Equal(Vector3.one, popup.transform.localScale);
 	}
+
+	[Fact]
+	public void APerfectShotShownRightAfterAHitStaysItsFullTimeAndIsNotHiddenWithTheHit()
+	{
+		Engine.Begin();
+		GameObject go = new GameObject("PositiveFeedback");
+		go.SetActive(false);
+		PositiveFeedback feedback = go.AddComponent<PositiveFeedback>();
+		Engine.Set(feedback, "comboGameObject", Battle.Child(feedback, "combo").gameObject, "tweenScale", Battle.Child(feedback, "feedback").gameObject.AddComponent<TweenScale>(),
+			"comboSliceSprite", Battle.Child(feedback, "comboSlice").gameObject.AddComponent<tk2dSlicedSprite>(), "retinaMultipleElements", new GameObject[0]);
+		foreach (string animation in new[] { "perfectShotAnimation", "hitAnimation", "criticalHitAnimation", "toughNutAnimation", "doubleKillAnimation", "tripleKillAnimation" })
+		{
+			Engine.Set(feedback, animation, Battle.Child(feedback, animation).gameObject.AddComponent<Spine.Unity.SkeletonAnimation>());
+		}
+		go.SetActive(true);
+		PlayerLoop.Step(0.02f);
+		GameObject hit = ((Component)Engine.Get(feedback, "hitAnimation")).gameObject;
+		GameObject perfectShot = ((Component)Engine.Get(feedback, "perfectShotAnimation")).gameObject;
+
+		feedback.StartAnimationFeedback(PositiveFeedbackType.Hit);
+		Assert.True(hit.activeSelf);
+		PlayerLoop.Run(0.3f);
+		feedback.StartAnimationFeedback(PositiveFeedbackType.PerfectShot);
+		Assert.False(hit.activeSelf);
+		PlayerLoop.Run(0.3f);
+		Assert.True(perfectShot.activeSelf);
+		PlayerLoop.Run(0.3f);
+		Assert.False(perfectShot.activeSelf);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
