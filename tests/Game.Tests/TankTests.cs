@@ -55,4 +55,32 @@ public class TankTests
 		Assert.Equal(Battle.SurfaceAt(terrain, position.x) - 15f, position.y, 0);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void ABarOverTheTankSetAtOnceStopsTheFillStillRunningToItsOldValue()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		Level level = Battle.Level(Battle.Prefab<BigShot>("BigShotPrefab"));
+		Tank player = Battle.Tank(level, true, 5000f, terrain);
+		Battle.Tank(level, false, 11000f, terrain);
+		GameObject go = Battle.Child(player, "bar").gameObject;
+		go.SetActive(false);
+		tk2dProgressBar fill = go.AddComponent<tk2dProgressBar>();
+		ProgressBar bar = go.AddComponent<ProgressBar>();
+		Engine.Set(bar, "progressBar", fill, "fillTime", 1f);
+		go.SetActive(true);
+		bar.SetFillAmount(0f, true);
+		Assert.Equal(0.1f, fill.fillAmount, 3);
+
+		int finished = 0;
+		bar.SetFillAmount(1f, false, () => finished++);
+		PlayerLoop.Run(0.3f);
+		Assert.InRange(fill.fillAmount, 0.2f, 0.5f);
+		bar.SetFillAmount(0f, true);
+		PlayerLoop.Run(1f);
+		Assert.Equal(0.1f, fill.fillAmount, 3);
+		Assert.Equal(0, finished);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
