@@ -83,4 +83,28 @@ public class TankTests
 		Assert.Equal(0, finished);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void ABarrelTurnedOnATankStandingOnASlopeEndsAtTheAngleItTurnedToOnTheTank()
+	{
+		Engine.Begin();
+		TerrainBase terrain = Battle.Terrain();
+		Level level = Battle.Level(Battle.Prefab<BigShot>("BigShotPrefab"));
+		Tank player = Battle.Tank(level, true, 5000f, terrain);
+		Battle.Tank(level, false, 11000f, terrain);
+		GameObject go = Battle.Child(player, "gun").gameObject;
+		go.SetActive(false);
+		go.AddComponent<TweenRotation>().enabled = false;
+		Barrel barrel = go.AddComponent<Barrel>();
+		go.SetActive(true);
+		player.transform.rotation = Quaternion.Euler(0f, 0f, 20f);
+
+		barrel.Rotate(60f);
+		PlayerLoop.Run(0.3f);
+		Assert.InRange(go.transform.localEulerAngles.z, 5f, 55f);
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(60f, go.transform.localEulerAngles.z, 1);
+		Assert.Equal(80f, go.transform.eulerAngles.z, 1);
+		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+	}
 }
