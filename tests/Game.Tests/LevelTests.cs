@@ -88,4 +88,24 @@ public class LevelTests
 		Assert.Equal(0, SingletonMonoBehaviour<ProgressManager>.Instance.BattleCount);
 		Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 	}
+
+	// The first tutorial match of a new device is made again while its level stands: the old level goes and a new tutorial level takes its place.
+	[Fact]
+	public void CreatingTheTutorialLevelAgainReplacesTheOneThatStands()
+	{
+		StartTests.Launch(StartTests.FirstStart(), () =>
+		{
+			LevelManager levels = SingletonMonoBehaviour<LevelManager>.Instance;
+			Assert.True(StartTests.StepUntil(StartTests.IsStartOver));
+			Assert.True(((tk2dUIItem)Engine.Get(GUIManager.ActivePopup, "closeButton")).SimulateClick());
+			Assert.True(StartTests.StepUntil(() => levels.Level is LevelTutorial && levels.Level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			Level old = levels.Level;
+
+			levels.CreateLevel();
+			Assert.True(StartTests.StepUntil(() => !old));
+			Assert.True(levels.Level is LevelTutorial);
+			Assert.True(StartTests.StepUntil(() => levels.Level && levels.Level.CurrentLevelState == LevelState.FirstTeamTargeting, 30.0));
+			Assert.Empty(Engine.Errors);
+		});
+	}
 }
