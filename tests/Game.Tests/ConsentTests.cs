@@ -8,6 +8,7 @@ public class ConsentTests
 	private readonly List<string[]> popups = new List<string[]>();
 	private readonly List<LLAndroidJavaCallback[]> buttons = new List<LLAndroidJavaCallback[]>();
 	private readonly List<bool> adsConsent = new List<bool>();
+	private readonly List<bool> analyticsConsent = new List<bool>();
 	private LLAndroidJavaCallback eeaAnswer;
 
 	private object Device(string className, string member, bool isStatic, Type returnType, object[] args)
@@ -20,6 +21,10 @@ public class ConsentTests
 		else if (member == "LLIronSourceSetUserConsent")
 		{
 			adsConsent.Add((bool)args[0]);
+		}
+		else if (member == "LLFirebaseSetUserConsent")
+		{
+			analyticsConsent.Add((bool)args[0]);
 		}
 		else if (member == "LLEEALocationManagerRequestLocation")
 		{
@@ -57,11 +62,13 @@ public class ConsentTests
 		Press("Deny");
 		Assert.Equal(new[] { PrivacyPluginResponse.AppInitializationAvailable }, responses);
 		Assert.Equal(new[] { false }, adsConsent);
+		Assert.Equal(new[] { false }, analyticsConsent);
 
 		responses = Launch(true);
 		Assert.Equal(2, popups.Count);
 		Assert.Equal(new[] { PrivacyPluginResponse.AppInitializationAvailable }, responses);
 		Assert.Equal(new[] { false, false }, adsConsent);
+		Assert.Equal(new[] { false, false }, analyticsConsent);
 		Assert.True(SingletonMonoBehaviour<LLPrivacyManager>.Instance.IsPrivacyButtonAvailable);
 		Assert.Empty(Engine.Errors);
 	}
@@ -81,6 +88,7 @@ public class ConsentTests
 
 		Assert.Equal(new[] { PrivacyPluginResponse.AppInitializationAvailable }, responses);
 		Assert.Equal(new[] { true }, adsConsent);
+		Assert.Equal(new[] { true }, analyticsConsent);
 		Assert.Empty(popups);
 		Assert.False(SingletonMonoBehaviour<LLPrivacyManager>.Instance.IsPrivacyButtonAvailable);
 	}
