@@ -282,4 +282,15 @@ public class NetworkTests
 		}
 		Assert.True(done());
 	}
+
+	[Fact]
+	public void TheFacebookLoginStateIsTheOneTheFacebookPluginReports()
+	{
+		Engine.Begin();
+		AndroidJavaObject.JavaSide = (className, member, isStatic, returnType, args) =>
+			className == "com.llplugins.LLFacebookManager" && member == "LLFacebookIsLogin" ? (object)true : null;
+
+		Assert.True(LLFacebookManager.IsLogin());
+		Assert.True(LLFacebookManager._isLogin);
+	}
 }
