@@ -112,4 +112,16 @@ public class AchievementTests
 		Assert.Equal(0f, reloaded.Find(m => m.Type == DailyMissionType.DamageTanks).CurrentValue);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void AScoreForALevelWithoutALeaderboardIsAnsweredAsNotReported()
+	{
+		StartAchievements(false);
+		Assert.True(SingletonMonoBehaviour<GameCenterManager>.Instance.IsAuthenticated);
+		List<bool> answers = new List<bool>();
+
+		SingletonMonoBehaviour<GameCenterManager>.Instance.ReportLeaderboardScore("level_1", 3, answers.Add);
+		PlayerLoop.Run(0.1f);
+		Assert.Equal(new[] { false }, answers);
+	}
 }
