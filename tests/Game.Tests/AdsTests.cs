@@ -101,4 +101,28 @@ public class AdsTests
 		Assert.Equal(new[] { "video" }, shown);
 		Assert.Equal(5, progress.GetTankCardsCount(TankType.Abrams));
 	}
+
+	// Shows an ad on a device past the tutorial whose player set sounds and music in the settings ("Sounds": 0, "Music": 0), once the start has applied them.
+	private static void ShowAdOnDevice(string device, string settings, Action<AdvertisingManager> show, Action check)
+	{
+		GarageTests.OnDevice(device, "\"Battles\": 2, " + settings, string.Empty, menu =>
+		{
+			PlayerLoop.Run(1f);
+			show(SingletonMonoBehaviour<AdvertisingManager>.Instance);
+			PlayerLoop.Run(0.2f);
+			check();
+		});
+	}
+
+	[Fact]
+	public void AVideoAdLeavesTheSoundsThatThePlayerTurnedOffSilent()
+	{
+		ShowAdOnDevice("ads-video-sounds-off", "\"Sounds\": 0", ads => ads.ShowVideo(), () =>
+		{
+			Assert.Equal(1, SingletonMonoBehaviour<AdvertisingManager>.Instance.VideoWatchCount);
+			Assert.Equal(1f, SoundsManager.GetCategoryVolume("Music"));
+			Assert.Equal(0f, SoundsManager.GetCategoryVolume("Sounds"));
+			Assert.Equal(0f, SoundsManager.GetCategoryVolume("UI"));
+		});
+	}
 }
