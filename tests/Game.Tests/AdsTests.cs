@@ -125,4 +125,16 @@ public class AdsTests
 			Assert.Equal(0f, SoundsManager.GetCategoryVolume("UI"));
 		});
 	}
+
+	[Fact]
+	public void AnInterstitialLeavesTheSoundsThatThePlayerTurnedOffSilent()
+	{
+		ShowAdOnDevice("ads-interstitial-sounds-off", "\"Sounds\": 0", ads => ads.ShowInterstitial(), () =>
+		{
+			Assert.Equal(1, SingletonMonoBehaviour<AdvertisingManager>.Instance.InterstitialWatchCount);
+			Assert.Equal(1f, SoundsManager.GetCategoryVolume("Music"));
+			Assert.Equal(0f, SoundsManager.GetCategoryVolume("Sounds"));
+			Assert.Equal(0f, SoundsManager.GetCategoryVolume("UI"));
+		});
+	}
 }
