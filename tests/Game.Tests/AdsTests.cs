@@ -137,4 +137,16 @@ public class AdsTests
 			Assert.Equal(0f, SoundsManager.GetCategoryVolume("UI"));
 		});
 	}
+
+	[Fact]
+	public void AVideoAdLeavesTheMusicAndItsRadioThatThePlayerTurnedOffSilent()
+	{
+		ShowAdOnDevice("ads-video-music-off", "\"Music\": 0", ads => ads.ShowVideo(), () =>
+		{
+			Assert.Equal(1, SingletonMonoBehaviour<AdvertisingManager>.Instance.VideoWatchCount);
+			Assert.Equal(0f, SoundsManager.GetCategoryVolume("Music"));
+			Assert.Equal(0f, SoundsManager.GetCategoryVolume("RadioMusic"));
+			Assert.Equal(1f, SoundsManager.GetCategoryVolume("Sounds"));
+		});
+	}
 }
