@@ -106,7 +106,7 @@ public class SoundsManager : SingletonMonoBehaviour<SoundsManager>
 			manager.playingObjects.RemoveAll(item => item == null);
 			foreach (SoundObject soundObject in manager.playingObjects)
 			{
-				if (soundObject.Key == key && soundObject.IsPlaying)
+				if (soundObject.Key == key && (includePaused || soundObject.IsPlaying))
 				{
 					result.Add(soundObject);
 				}
