@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -72,25 +70,14 @@ public class ProposalTests
 	}
 
 	// A device past consent and the tutorial, with five battles and the given chests, started from the scene data up to the main menu's proposal.
-	private static void InMenu(JObject chests, Action<ProposalBase> run)
+	private static void InMenu(string chests, Action<ProposalBase> run)
 	{
-		string device = Path.Combine(Application.persistentDataPath, "proposal-chest-device");
-		if (Directory.Exists(device))
+		GarageTests.OnDevice("proposal-chest-device", "\"is_last_position_in_europe\": 1, \"was_super_foolish_popup_closed\": 1, \"Battles\": 5, \"opened_tanks_count\": 1, " + chests,
+			"\"open_tanks_64\": \"1\", \"open_weapon_64\": \"1;4;3\", \"tank_level_1\": \"0;0\", \"weapon_level_1\": \"1;0\", \"weapon_level_3\": \"1;0\", \"weapon_level_4\": \"1;0\", "
+			+ "\"last_tank_offer_time\": \"" + DateTime.Now.AddHours(-1).ToBinary() + "\"", menu =>
 		{
-			Directory.Delete(device, true);
-		}
-		Directory.CreateDirectory(device);
-		JObject ints = new JObject { ["was_privacy_popups_shown"] = 1, ["is_user_consent_available"] = 1, ["is_last_position_in_europe"] = 1,
-			["was_super_foolish_popup_closed"] = 1, ["Battles"] = 5, ["opened_tanks_count"] = 1 };
-		ints.Merge(chests);
-		JObject strings = new JObject { ["open_tanks_64"] = "1", ["open_weapon_64"] = "1;4;3", ["tank_level_1"] = "0;0", ["weapon_level_1"] = "1;0",
-			["weapon_level_3"] = "1;0", ["weapon_level_4"] = "1;0", ["last_tank_offer_time"] = DateTime.Now.AddHours(-1).ToBinary().ToString() };
-		File.WriteAllText(Path.Combine(device, "playerprefs.json"), new JObject { ["ints"] = ints, ["floats"] = new JObject(), ["strings"] = strings }.ToString());
-		StartTests.Launch(device, () =>
-		{
-			GUIScreenManager screens = SingletonMonoBehaviour<GUIScreenManager>.Instance;
-			Assert.True(StartTests.StepUntil(() => StartTests.IsMainMenuShown() && ((MainMenuScreen)screens.ActiveScreen).CurrentProposal != null));
-			run(((MainMenuScreen)screens.ActiveScreen).CurrentProposal);
+			Assert.True(StartTests.StepUntil(() => menu.CurrentProposal != null));
+			run(menu.CurrentProposal);
 			Assert.Empty(Engine.Errors);
 		});
 	}
@@ -112,7 +99,7 @@ public class ProposalTests
 	[Fact]
 	public void MenuProposalShowsOneOwnedChestAfterItIsHiddenAndShownAgain()
 	{
-		InMenu(new JObject { ["Gold_chest"] = 1 }, proposal =>
+		InMenu("\"Gold_chest\": 1", proposal =>
 		{
 			Assert.Equal(new[] { ChestsType.Gold }, ShownChests(proposal));
 			HideAndShow(proposal);
@@ -123,7 +110,7 @@ public class ProposalTests
 	[Fact]
 	public void MenuProposalShowsTheCostliestOwnedChestWhateverTheOrderOfTheChestList()
 	{
-		InMenu(new JObject { ["Simple_chest"] = 1, ["Gold_chest"] = 2 }, proposal =>
+		InMenu("\"Simple_chest\": 1, \"Gold_chest\": 2", proposal =>
 		{
 			Assert.Equal(new[] { ChestsType.Gold }, ShownChests(proposal));
 			// The costliest chest, not owned, listed first.
